@@ -1,0 +1,6 @@
+using UnityEngine;
+using KBEngine;
+
+public class SendTalks_Court : SendTalks_Root
+{
+}

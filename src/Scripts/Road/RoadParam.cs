@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class RoadParam : MonoBehaviour {
+
+    public bool isOpen;
+	void Start () {
+	    
+	}
+}
