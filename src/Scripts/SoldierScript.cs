@@ -57,6 +57,11 @@ public class SoldierScript : MonoBehaviour
         Both
     }
 
+    public enum AbilityType     //主将能力类型（d_Ability 的 type），5 调动（援军位置）
+    {
+        调动 = 5
+    }
+
     //技能图标
     private const int SkillIconID_YMJR = 1;
     private const int SkillIconID_QiangGong = 2;

@@ -1,5 +1,4 @@
 using System;
-using MiniJSON;
 using LitJson;
 using UnityEngine;
 using System.Collections.Generic;
@@ -80,17 +79,17 @@ namespace KBEngine
 			return null;
 		}
 		
-		string getJsonHeroName (int HeroID)
+		static string getJsonHeroName (int HeroID)
 		{
 			return JSonLoader.self.GetTableInfo(JSonLoader.self.HeroSkillList, HeroID,"heroName").ToString();
 		}
 
-		string getJsonSoldierName (int TypeID)
+		static string getJsonSoldierName (int TypeID)
 		{
 			return JSonLoader.self.GetTableInfo(JSonLoader.self.HeroSoldierList, TypeID,"name").ToString();
 		}
 
-		string getJsonEquipName (int EquipID)
+		static string getJsonEquipName (int EquipID)
 		{
 			return JSonLoader.self.GetTableInfo(JSonLoader.self.HeroEquipList, EquipID,"equipName").ToString();
 		}

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using CopyItem;
 using UnityEngine.EventSystems;
 using LitJson;
-using Common;
 
 public class Equip_SetParament : Root_SetParament
 {

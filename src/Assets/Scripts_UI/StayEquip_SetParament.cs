@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using CopyItem;
 using LitJson;
-using Common;
 
 public class StayEquip_SetParament : Root_SetParament {
 

@@ -722,7 +722,7 @@ public partial class PlayerScript : MonoBehaviour
 	}
 	void fn_HeroMovableShow(bool OnOff)
 	{
-		fn_SetHeroBlockColor (OnOff ? BlockScript.DisplayState.HIGHLIGHT : BlockScript.DisplayState.UNAVAILABLE);
+		fn_SetHeroBlockColor (OnOff ? BlockScript.DisplayState.HIGHLIGHT : BlockScript.DisplayState.LOCK);
 	}
     public bool fn_TestHeroMoveble()
     {

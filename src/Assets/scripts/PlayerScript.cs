@@ -131,7 +131,7 @@ public partial class PlayerScript : MonoBehaviour
         SkillScript.fn_SkillUsed_RoundStart(); //【WJQ】武将技能设定
 
         fn_EquipSetting_RoundStart(playerEquip, RoundNum); //攻防替换装备设定
-        if (playerEquip2 != PlayerEquip.NoEquip) //副装备在判定设定（后面覆盖前者效果）
+        if (playerEquip2 != PlayerEquip.无) //副装备在判定设定（后面覆盖前者效果）
             fn_EquipSetting_RoundStart(playerEquip2, RoundNum); //攻防替换装备设定
 
         StartCoroutine(Wait_SyncHeroPw(-1)); //HP PW数据同步

@@ -4,6 +4,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityStandardAssets.ImageEffects;
+using GameObject = UnityEngine.GameObject;
 
 public class UI_ShowMode : MonoBehaviour
 {

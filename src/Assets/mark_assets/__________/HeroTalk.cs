@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using KBEngine;
 using LitJson;
 using Avatar = KBEngine.Avatar;
+using GameObject = UnityEngine.GameObject;
 
 public class HeroTalk : MonoBehaviour, IPointerDownHandler, IPointerClickHandler
 {

@@ -172,7 +172,7 @@ public class Button_Skill : MonoBehaviour ,IPointerDownHandler , IPointerUpHandl
 
     bool fn_TestTutorial_mode()
     {
-        if (Player.spaceType == PlayerScript.SpaceType.TUTORIAL && TutorialLevel.self.fn_GetCurLevel() > 100)
+        if (Player.spaceType == (int)ROOM_SPACETYPE.TUTORIAL && TutorialLevel.self.fn_GetCurLevel() > 100)
         {
             return true;
         }

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.EventSystems;
+using UnityStandardAssets.ImageEffects;
 
 public class Touch3DBox : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IDragHandler {
 

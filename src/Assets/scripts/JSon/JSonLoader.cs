@@ -34,6 +34,8 @@ public class JSonLoader : MonoBehaviour {
 	string heroSoldierPath = "d_soldiers.py.datas";
 	string heroEquipPath = "d_equip.py.datas";
 	string Book3_BasePath = "d_Book3_Base.py.datas";
+	string Book4_HeroStrPath = "d_Book4_HeroStr.py.datas";
+	string Book5_SoldierStrPath = "d_Book5_SoldierStr.py.datas";
 	string HeroLevelPath = "d_HeroLevel.py.datas";
 	string HeroAbilityPath = "d_Ability.py.datas";
 	string chargePath = "d_charge.py.datas";
@@ -61,6 +63,8 @@ public class JSonLoader : MonoBehaviour {
 		fn_AddToHeroList ();
 		HeroAbilityList	    = LoadJsonFromFile(HeroAbilityPath);
 		Book3_BaseList 		= LoadJsonFromFile(Book3_BasePath);
+		Book4_HeroStrList 	= LoadJsonFromFile(Book4_HeroStrPath);
+		Book5_SoldierStrList = LoadJsonFromFile(Book5_SoldierStrPath);
 		ChargeList			= LoadJsonFromFile(chargePath);
 		LocalConfigureList	= LoadJsonFromFile(LocalConfigurePath);
 		BaseSetting			= LoadJsonFromFile(BaseSettingPath);

@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using KBEngine;
 using LitJson;
+using GameObject = UnityEngine.GameObject;
 
 public class MatchScript : MonoBehaviour
 {

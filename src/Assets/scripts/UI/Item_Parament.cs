@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using KBEngine;
 using System.Collections.Generic;
-using GErrorCode = KBEngine.GlobalDefine.ErrorCode;
 
 
 /// <summary>

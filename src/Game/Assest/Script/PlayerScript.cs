@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using DG.Tweening;
 using LitJson;
 using UnityEngine.UI;
 using System.Linq;
@@ -492,7 +491,7 @@ public partial class PlayerScript : MonoBehaviour
         fn_SetPickFrameShow(0, null);
     }
 
-    public void fn_SetPickFrameShow(int PickMode, BlockScript Block)
+    public void fn_SetPickFrameShow(int PickMode = 0, BlockScript Block = null)
     {
         if (PickMode == 0)
         {
@@ -595,8 +594,6 @@ public partial class PlayerScript : MonoBehaviour
 
     #region HeroConnect Buffer
 
-    Transform[] HeroBuffers = new Transform[4];
-    public int BufferCount = 0;
 
     /// <summary> BufferIndex - 来自身上Buff.cs </summary>
     public void fn_AddBuffer(int BuffIndex, int InitNum)

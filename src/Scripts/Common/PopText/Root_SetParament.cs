@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using KBEngine;
+using GameObject = UnityEngine.GameObject;
 
 namespace CopyItem
 {

@@ -6,6 +6,7 @@ using KBEngine;
 using LitJson;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
+using GameObject = UnityEngine.GameObject;
 
 /// <summary>
 /// 单场景系统管理

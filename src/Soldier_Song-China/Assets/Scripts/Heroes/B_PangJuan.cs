@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using HeroClass;
 
 public class B_PangJuan : HeroClass.Skill_Base {
 	

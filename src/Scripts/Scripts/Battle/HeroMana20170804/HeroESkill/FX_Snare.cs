@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
+using HeroClass;
 
 public class FX_Snare : MonoBehaviour
 {

@@ -5,8 +5,8 @@ using UnityEngine.EventSystems;
 using KBEngine;
 using LitJson;
 using System.Collections.Generic;
-using msg;
 using System;
+using GameObject = UnityEngine.GameObject;
 
 
 public class HeroAbility : MonoBehaviour

@@ -6,6 +6,7 @@ using KBEngine;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
+using GameObject = UnityEngine.GameObject;
 
 public partial class PlayerScript : MonoBehaviour
 {

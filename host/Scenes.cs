@@ -1,0 +1,55 @@
+// The game's scenes are missing: these builders name only the root objects and the scripts on them that the
+// game's code looks up (GameObject.Find, GetRootGameObjects, X.self, Camera.main). Everything under them comes
+// from the scripts' own serialized fields and lookups, through the Unity stand-in's placeholders.
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+
+public static class Scenes
+{
+    public static void Register()
+    {
+        EngineLoop.RegisterScene("Start", BuildStart);
+        EngineLoop.RegisterScene("MainUI", BuildMainUI);
+        EngineLoop.RegisterScene("BattleLand", BuildBattleLand);
+    }
+
+    static GameObject Root(string name, params System.Type[] scripts)
+    {
+        var go = new GameObject(name);
+        foreach (System.Type t in scripts) go.AddComponent(t);
+        return go;
+    }
+
+    // The first scene: the persistent session objects the game reaches before any screen.
+    static void BuildStart()
+    {
+        Root("clientapp", typeof(clientapp), typeof(World), typeof(UI), typeof(JSonLoader), typeof(NameListLoder),
+            typeof(DnyamicInfoManager), typeof(DFACheck));
+    }
+
+    static void Camera(params System.Type[] scripts)
+    {
+        GameObject cam = Root("Main Camera", scripts);
+        cam.tag = "MainCamera";
+        cam.AddComponent<UnityEngine.Camera>();
+    }
+
+    static void BuildMainUI()
+    {
+        Camera(typeof(MainSound));
+        Root("EventSystem", typeof(EventSystem));
+        Root("UIManager", typeof(UI_Manager), typeof(GeneralResources));
+        Root("Canvas", typeof(UI_ShowMode));
+    }
+
+    static void BuildBattleLand()
+    {
+        Camera();
+        Root("EventSystem", typeof(EventSystem));
+        Root("MainManager", typeof(MainManager), typeof(BattleStatistics));
+        Root("Player1", typeof(PlayerScript));
+        Root("Player2", typeof(PlayerScript));
+        Root("BG_BGM", typeof(BG_BGM));
+    }
+}
