@@ -40,7 +40,8 @@ public static class Scenes
         Camera(typeof(MainSound));
         Root("EventSystem", typeof(EventSystem));
         Root("UIManager", typeof(UI_Manager), typeof(GeneralResources));
-        Root("Canvas", typeof(UI_ShowMode));
+        GameObject canvas = Root("Canvas", typeof(UI_ShowMode));
+        canvas.transform.Find("Panel_RandomMap").gameObject.AddComponent<RandomMap>();
     }
 
     static void BuildBattleLand()

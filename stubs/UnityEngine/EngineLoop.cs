@@ -59,6 +59,7 @@ namespace UnityEngine
             building = name;
             try { build(); }
             finally { building = null; }
+            Debug.Log("[scene] " + name + " loaded" + (mode == LoadSceneMode.Additive ? " (additive)" : ""));
         }
         internal static void UnloadSceneNow(string name)
         {
