@@ -102,7 +102,7 @@ public static class Program
         var shown = new List<string>();
         foreach (Component c in Find(path).GetComponentsInChildren<Component>())
         {
-            string text = c is Text t ? t.text : c is TextMesh m ? m.text : c is InputField f ? null : null;
+            string text = c is Text t ? t.text : c is TextMesh m ? m.text : null;
             if (text != null && text.Length > 0) shown.Add(PathOf(c.transform) + ": " + text);
         }
         return shown;
