@@ -94,11 +94,7 @@ namespace KBEngine
             KBEngineApp.app.entities[e.id] = e;
             Guard(e.__init__);
             foreach (var p in e.properties.ToList())
-            {
-                MethodInfo setter = e.GetType().GetMethod("set_" + p.Key, new[] { typeof(object) });
-                object old = p.Value == null || p.Value is string ? (object)"" : p.Value is List<object> ? new List<object>() : Activator.CreateInstance(p.Value.GetType());
-                if (setter != null) Invoke(e, setter, new[] { old });
-            }
+                CallSetter(e, p.Key, p.Value == null || p.Value is string ? (object)"" : p.Value is List<object> ? new List<object>() : Activator.CreateInstance(p.Value.GetType()));
             Guard(e.onEnterWorld);
             Event.fireOut("onEnterWorld", e);
         }
@@ -147,6 +143,10 @@ namespace KBEngine
             e.properties.TryGetValue(name, out object old);
             e.properties[name] = old == null ? value : Convert(value, old.GetType());
             UnityEngine.Debug.Log("[server] -> " + e.className + "(" + e.id + ")." + name + " = " + Show(e.properties[name]));
+            CallSetter(e, name, old);
+        }
+        static void CallSetter(Entity e, string name, object old)
+        {
             MethodInfo setter = e.GetType().GetMethod("set_" + name, new[] { typeof(object) });
             if (setter != null) Invoke(e, setter, new[] { old });
         }

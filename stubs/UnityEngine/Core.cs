@@ -212,7 +212,7 @@ namespace UnityEngine
             {
                 GameObject any = EngineLoop.AllObjects().FirstOrDefault(g => g.name == first);
                 if (any != null) return rest == null ? (any.activeInHierarchy ? any : null) : FindBelow(any, rest);
-                root = Placeholders.NewRoot(first);
+                root = new GameObject(first);
             }
             return FindBelow(root, rest);
         }

@@ -29,7 +29,6 @@ namespace UnityEngine
         internal static string SceneForNewObjects { get { return building ?? activeScene; } }
 
         public static void RegisterScene(string name, Action builder) { builders[name] = builder; }
-        public static bool HasScene(string name) { return builders.ContainsKey(name); }
 
         public static IEnumerable<GameObject> AllRoots() { return roots.Where(g => !g.destroyed).ToList(); }
         public static IEnumerable<GameObject> AllObjects()

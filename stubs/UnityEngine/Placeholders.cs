@@ -28,7 +28,6 @@ namespace UnityEngine
             go.transform.SetParent(parent, false);
             return go.transform;
         }
-        internal static GameObject NewRoot(string name) { return new GameObject(name); }
 
         internal static bool CanAdd(Type type)
         {
