@@ -422,7 +422,7 @@ namespace KBEngine
       else if (errorID == 4)
         Info = "IDS_FRIEND_InBattle";
       else if (errorID == 5)
-        Info = "IDS_FRIEND_ByRefuse ";
+        Info = "IDS_FRIEND_ByRefuse";
 
       if (ChallengeFriend.self.isOpen())
         ChallengeFriend.self.OpenFrame(2, name, Localization.Get(Info));
@@ -517,7 +517,7 @@ namespace KBEngine
 
       foreach (Dictionary<string, object> dicInfo in list)
       {
-        if (ReqAddList_Info.ContainsKey(ReqAddID)) continue;
+        if (GetReqAddInfo_byUID((UInt64)dicInfo["id"]).Value != null) continue;
 
         Debug.Log("请求方ID:"+ dicInfo["id"] + "    " + dicInfo["id"].GetType());
         UInt64 pID = (UInt64)dicInfo["id"];

@@ -3,7 +3,7 @@
 // properties the scripts read (first values from Avatar.def.json beside this file), runs __init__ and enters it
 // into the world. Every baseCall and cellCall is recorded and printed. What the server would send (a method call,
 // a property change through set_<name>(old), a space, another entity entering or leaving) is delivered when the
-// host or a test says.
+// host or a test says; a method's FIXED_DICT/ARRAY arguments take the field types "<class>.methods" gives there.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -61,6 +61,15 @@ namespace KBEngine
                 case "ARRAY": return v.EnumerateArray().Select(Plain).ToList();
                 default: throw new InvalidDataException("unknown property type " + type);
             }
+        }
+        // An argument typed as the definition's "<class>.methods" says, as the plugin decodes it: FIXED_DICT fields, ARRAY items.
+        static object Typed(JsonElement spec, object v)
+        {
+            if (spec.ValueKind == JsonValueKind.Object && v is Dictionary<string, object> d)
+                return d.ToDictionary(p => p.Key, p => spec.TryGetProperty(p.Key, out JsonElement s) ? Typed(s, p.Value) : p.Value);
+            if (spec.ValueKind == JsonValueKind.Array && v is List<object> l)
+                return l.Select(x => Typed(spec[0], x)).ToList();
+            return spec.ValueKind == JsonValueKind.String && v != null ? Typed(spec.GetString(), JsonSerializer.SerializeToElement(v)) : v;
         }
         // A JSON value as the plugin hands it on: FIXED_DICT as Dictionary<string,object>, ARRAY as List<object>.
         public static object Plain(JsonElement v)
@@ -157,7 +166,8 @@ namespace KBEngine
             MethodInfo m = e.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
             if (m == null) throw new MissingMethodException(e.className + " has no method " + method + " with " + args.Length + " arguments");
             ParameterInfo[] ps = m.GetParameters();
-            object[] typed = args.Select((a, i) => Convert(a, ps[i].ParameterType)).ToArray();
+            Definition(e.className + ".methods").TryGetValue(method, out JsonElement[] spec);
+            object[] typed = args.Select((a, i) => Convert(spec != null && i < spec.Length ? Typed(spec[i], a) : a, ps[i].ParameterType)).ToArray();
             UnityEngine.Debug.Log("[server] -> " + e.className + "(" + e.id + ")." + method + "(" + string.Join(", ", typed.Select(Show)) + ")");
             Invoke(e, m, typed);
         }

@@ -29,6 +29,7 @@ public class SendTalks_Friend : SendTalks_Root {
 
 	public override void other_Init(){
 		self = this;
+		InputText = inputTalk;
 		if(JSonLoader.self == null){
 			return;
 		}
