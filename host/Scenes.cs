@@ -42,8 +42,8 @@ public static class Scenes
         Root("UIManager", typeof(UI_Manager), typeof(GeneralResources));
         GameObject canvas = Root("Canvas", typeof(UI_ShowMode));
         canvas.transform.Find("Panel_RandomMap").gameObject.AddComponent<RandomMap>();
-        // The friends screen: the friend and 1v1 challenge frames and the row menu start closed; the menu holds its ten buttons
-        // (SmallMenu's modes switch ButtonArray[0..9]); the slide-out list's backdrop carries FriendPanel_Move.
+        // The friend and 1v1 challenge frames and the rows' small menu start closed; the menu holds its ten buttons
+        // (its modes switch ButtonArray[0..9]); the friends' slide-out list's backdrop carries FriendPanel_Move.
         canvas.transform.Find("F_Friends").gameObject.AddComponent<ChallengeFriend>().EnterPanel.gameObject.SetActive(false);
         canvas.transform.Find("J_Match").gameObject.AddComponent<OneVsOneMain>().EnterPanel.gameObject.SetActive(false);
         SmallMenu menu = canvas.transform.Find("SmallMenu").gameObject.AddComponent<SmallMenu>();

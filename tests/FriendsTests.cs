@@ -8,7 +8,8 @@ using Xunit;
 // Friends and chat: the list and its panel, adding and answering, removing, private chat, the friendly challenge.
 public class FriendsTests
 {
-    const string Row = "Canvas/F_Friends/FriendList_Script/Scrooll_ItemParent/Ref_ItemCell_0/F_Friend";
+    const string Cell = "Canvas/F_Friends/FriendList_Script/Scrooll_ItemParent/Ref_ItemCell_0";
+    const string Row = Cell + "/F_Friend";
     const string Frame = "Canvas/F_Friends/EnterPanel/Frame/";
 
     static readonly List<string> log = new List<string>();
@@ -153,6 +154,7 @@ public class FriendsTests
         Assert.EndsWith("reqGetPrivateChat(20001, 2)", Requests());
         Program.Perform("server player onReciveNewChat [[20002]]");
         Assert.Equal(Row + "/Text_Name: carol", Game.Show(Row));
+        Assert.True(Program.Find(Cell + "/Sprite_CornerIcon").activeSelf);
         Assert.True(Program.Find("Canvas/F_Friends/Icon_FrdButtonCorn").activeSelf);
         Assert.Empty(EngineLoop.exceptions);
     }
