@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 
 // Friends and chat: the list and its panel, adding and answering, removing, private chat, the friendly challenge.
-public class FriendsTests
+public class FriendsTests : System.IDisposable
 {
     const string Cell = "Canvas/F_Friends/FriendList_Script/Scrooll_ItemParent/Ref_ItemCell_0";
     const string Row = Cell + "/F_Friend";
@@ -35,6 +35,8 @@ public class FriendsTests
         Program.Perform("wait 1");
         Program.Perform("click Canvas/SmallMenu SmallMenu " + method);
     }
+
+    public void Dispose() { Debug.output = System.Console.WriteLine; }
 
     static bool Tipped(string tip) { return log.Contains("DnyInfo: " + tip); }
     static string Requests() { return string.Join("\n", Server.requests.Select(r => r.ToString().Split(").", 2)[1])); }
