@@ -25,7 +25,7 @@ public static class Scenes
     static void BuildStart()
     {
         Root("clientapp", typeof(clientapp), typeof(World), typeof(UI), typeof(JSonLoader), typeof(NameListLoder),
-            typeof(DnyamicInfoManager), typeof(DFACheck));
+            typeof(DnyamicInfoManager), typeof(DFACheck), typeof(TutorialLevel));
     }
 
     static void Camera(params System.Type[] scripts)
@@ -42,13 +42,20 @@ public static class Scenes
         Root("UIManager", typeof(UI_Manager), typeof(GeneralResources));
         GameObject canvas = Root("Canvas", typeof(UI_ShowMode));
         canvas.transform.Find("Panel_RandomMap").gameObject.AddComponent<RandomMap>();
+        canvas.transform.Find("Panel_RandomMap/IconRef/NumBottom");
+        canvas.transform.Find("Panel_RandomMap/Panel_Battle").gameObject.SetActive(false);
+        canvas.transform.Find("Panel_RandomMap/Panel_BattleAward").gameObject.AddComponent<LevelAffect>().gameObject.SetActive(false);
+        canvas.transform.Find("Panel_RandomMap/Panel_Mystery").gameObject.AddComponent<Fan>();
+        canvas.transform.Find("D_Home").gameObject.AddComponent<Sleep>();
+        canvas.transform.Find("M_Map/Map").gameObject.AddComponent<MapZoom>();
+        canvas.transform.Find("M_Map/Map/Tower").gameObject.AddComponent<TowerParament>();
     }
 
     static void BuildBattleLand()
     {
         Camera();
         Root("EventSystem", typeof(EventSystem));
-        Root("MainManager", typeof(MainManager), typeof(BattleStatistics));
+        Root("MainManager", typeof(MainManager), typeof(BattleStatistics), typeof(IllusoryBattle));
         Root("Player1", typeof(PlayerScript));
         Root("Player2", typeof(PlayerScript));
         Root("BG_BGM", typeof(BG_BGM));

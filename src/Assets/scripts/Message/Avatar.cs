@@ -88,6 +88,7 @@ namespace KBEngine
             //处理升级
             int oldExp = HeroValues["Exp"];
             int oldLV = HeroValues["Level"];
+            if (newLv == 0) newLv = oldLV;
             int ExpAll =  oldExp+ addExp;
             int newExp = ExpAll % 100;  //新经验
             int LVDnum = newLv - oldLV;  //等级变化量
@@ -417,14 +418,14 @@ namespace KBEngine
         public void reqIllusoryRefresh()
         {
             Debug.Log("胜利后请求金板刷新");
-            MapParamArray = new int[7];
-            MapList = new List<object>();
             int gold = (int)getDefinedProperty("gold");
             if (gold <= 0)
             {
                 DnyamicInfoManager.self.fn_AddShowDnyInfo(Localization.Get("IDS_DNYINFO_NoGoldRefresh"));
                 return;
             }       
+            MapParamArray = new int[7];
+            MapList = new List<object>();
             baseCall("reqIllusoryRefresh");
         }
         //回应刷新

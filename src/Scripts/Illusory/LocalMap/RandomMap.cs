@@ -54,7 +54,7 @@ public class RandomMap : MonoBehaviour
     public GameObject BottomPanel;
 
     public Transform PS;
-    public Sprite[] Icons = new Sprite[12];
+    public Sprite[] Icons = new Sprite[13];
 
     public Text Text_Hp;
     public Text Text_MaxHp;
@@ -1050,7 +1050,7 @@ public class RandomMap : MonoBehaviour
     public void fn_OpenBattleAffectFrame(bool open)
     {
         var player = UI.inst.player();
-        Panel_BattleAward.gameObject.SetActive(true);
+        Panel_BattleAward.gameObject.SetActive(open);
         if (open && player.MapParamArray[0] == 0)//确认参加战斗前的天象播放
         {
             LevelAffect.self.fn_StartRun();//战斗前随机娱乐

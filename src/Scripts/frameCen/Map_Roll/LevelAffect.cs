@@ -62,7 +62,7 @@ public class LevelAffect : MonoBehaviour
     public int affectID;
     public string affectText = string.Empty;
 
-    void Start()
+    void Awake()
     {
         self = this;
         Button_Super.onClick.AddListener(Click_UseSuper);
@@ -75,10 +75,11 @@ public class LevelAffect : MonoBehaviour
         KBEngine.Avatar player = UI.inst.player();
         ChouQuText.gameObject.SetActive(false);
         ButtonQian.interactable = false;
+        ButtonCancel.interactable = true;
         Qian.text = Localization.Get("IDS_ILLUSORY_Nothing");
         isPower = false;
-        Slider_Power.value = int.Parse(RandomMap.self.Text_Power.text);
         Slider_Power.maxValue = int.Parse(RandomMap.self.Text_MaxPower.text);
+        Slider_Power.value = int.Parse(RandomMap.self.Text_Power.text);
         Button_Super.interactable = Slider_Power.value == Slider_Power.maxValue;
         Debug.Log("fn_Init  GodType:" + player.MapParamArray[6]);
         switch (player.MapParamArray[6])
