@@ -68,6 +68,12 @@ public class IllusoryTests
         Vector2 at = map.anchoredPosition;
         Do("touch down Canvas/M_Map/Map", "touch drag Canvas/M_Map/Map 40 -30", "touch up Canvas/M_Map/Map");
         Assert.Equal(at + new Vector2(40, -30), map.anchoredPosition);
+        Input.mouseHeld[1] = true;   // the right button zooms, down to a fifth
+        Do("touch drag Canvas/M_Map/Map 0 -10");
+        Assert.Equal(0.5f, map.localScale.x, 3);
+        Do("touch drag Canvas/M_Map/Map 0 -100");
+        Input.mouseHeld[1] = false;
+        Assert.Equal(0.2f, map.localScale.x, 3);
 
         Do("click Canvas/M_Map/Map/Tower TowerParament Click_TowerIcon");
         string info = Game.Show("Canvas/M_Map/Map/Tower/TowerInfoScript");
