@@ -25,7 +25,7 @@ public static class Scenes
     static void BuildStart()
     {
         Root("clientapp", typeof(clientapp), typeof(World), typeof(UI), typeof(JSonLoader), typeof(NameListLoder),
-            typeof(DnyamicInfoManager), typeof(DFACheck));
+            typeof(DnyamicInfoManager), typeof(DFACheck), typeof(TutorialLevel));
     }
 
     static void Camera(params System.Type[] scripts)
@@ -50,13 +50,20 @@ public static class Scenes
         menu.MenuRect.gameObject.SetActive(false);
         for (int i = 0; i < 10; i++) menu.ButtonArray.Add((RectTransform)menu.MenuRect.Find("ButtonArray" + i));
         canvas.transform.Find("F_Friends/FriendPanel_Move").gameObject.AddComponent<FriendPanel_Move>();
+        canvas.transform.Find("Panel_RandomMap/IconRef/NumBottom");
+        canvas.transform.Find("Panel_RandomMap/Panel_Battle").gameObject.SetActive(false);
+        canvas.transform.Find("Panel_RandomMap/Panel_BattleAward").gameObject.AddComponent<LevelAffect>().gameObject.SetActive(false);
+        canvas.transform.Find("Panel_RandomMap/Panel_Mystery").gameObject.AddComponent<Fan>();
+        canvas.transform.Find("D_Home").gameObject.AddComponent<Sleep>();
+        canvas.transform.Find("M_Map/Map").gameObject.AddComponent<MapZoom>();
+        canvas.transform.Find("M_Map/Map/Tower").gameObject.AddComponent<TowerParament>();
     }
 
     static void BuildBattleLand()
     {
         Camera();
         Root("EventSystem", typeof(EventSystem));
-        Root("MainManager", typeof(MainManager), typeof(BattleStatistics));
+        Root("MainManager", typeof(MainManager), typeof(BattleStatistics), typeof(IllusoryBattle));
         Root("Player1", typeof(PlayerScript));
         Root("Player2", typeof(PlayerScript));
         Root("BG_BGM", typeof(BG_BGM));
