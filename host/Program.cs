@@ -117,7 +117,8 @@ public static class Program
     {
         string[] w = rest.Split(' ', 4);
         GameObject go = Find(w[0]);
-        Component target = go.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == w[1]);
+        // a button may call a script on another object: then the scene's live one
+        Component target = go.GetComponents<Component>().Concat(UnityEngine.Object.FindObjectsOfType<Component>()).FirstOrDefault(c => c.GetType().Name == w[1]);
         if (target == null) throw new ArgumentException(w[0] + " has no " + w[1]);
         MethodInfo m = target.GetType().GetMethods().FirstOrDefault(x => x.Name == w[2] && x.GetParameters().Length == (w.Length > 3 ? 1 : 0));
         if (m == null) throw new MissingMethodException(w[1] + " has no public " + w[2] + (w.Length > 3 ? " with one argument" : ""));
@@ -131,8 +132,17 @@ public static class Program
     {
         if (typeof(GameObject) == type) return Find(text);
         if (typeof(Component).IsAssignableFrom(type)) return Find(text).GetComponent(type);
+        if (typeof(UnityEngine.Object).IsAssignableFrom(type)) return Asset(type, text);
         if (type.IsEnum) return Enum.Parse(type, text);
         return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+    }
+
+    // An asset the scene would hand the button (a sound, a sprite): missing art, so a blank one by that name.
+    static UnityEngine.Object Asset(Type type, string name)
+    {
+        var asset = (UnityEngine.Object)Activator.CreateInstance(type);
+        asset.name = name;
+        return asset;
     }
 
     // A finger on an object: down, up, click (down and up), or drag by dx dy.

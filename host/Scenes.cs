@@ -1,6 +1,7 @@
 // The game's scenes are missing: these builders name only the root objects and the scripts on them that the
 // game's code looks up (GameObject.Find, GetRootGameObjects, X.self, Camera.main). Everything under them comes
 // from the scripts' own serialized fields and lookups, through the Unity stand-in's placeholders.
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -42,6 +43,12 @@ public static class Scenes
         Root("UIManager", typeof(UI_Manager), typeof(GeneralResources));
         GameObject canvas = Root("Canvas", typeof(UI_ShowMode));
         canvas.transform.Find("Panel_RandomMap").gameObject.AddComponent<RandomMap>();
+        canvas.transform.Find("A_MainCity").gameObject.AddComponent<PeopleMain>();
+        canvas.transform.Find("D_Home").gameObject.AddComponent<Sleep>();
+        canvas.transform.Find("LevelUpQuestTips").gameObject.AddComponent<LevelUpQuestTips>();
+        canvas.transform.Find("AwardShow").gameObject.AddComponent<AwardShow>();
+        canvas.transform.Find("O_Setting/ScrollStaff").gameObject.AddComponent<ScrollStaff>();
+        canvas.transform.Find("SmallMenu").gameObject.AddComponent<SmallMenu>().ButtonArray.AddRange(new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9 }.Select(i => (RectTransform)canvas.transform.Find("SmallMenu/MenuRect/Button" + i)));
     }
 
     static void BuildBattleLand()

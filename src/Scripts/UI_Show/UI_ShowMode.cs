@@ -1273,7 +1273,7 @@ public class UI_ShowMode : MonoBehaviour
 
         if (UIScene != SwitchedScene.F_Friends && UIScene != SwitchedScene.K_HeroInfo &&
             UIScene != SwitchedScene.L_SoldierInfo && UIScene != SwitchedScene.N_PlayerInfo &&
-            UIScene != SwitchedScene.E_GuideMode && UIScene != SwitchedScene.Q_EquipInfo && CurScene != UIScene)
+            UIScene != SwitchedScene.E_GuideMode && UIScene != SwitchedScene.Q_EquipInfo && UIScene != SwitchedScene.O_Setting && CurScene != UIScene)
         {
             BackScene = CurScene;
             CurScene = UIScene;
@@ -1486,6 +1486,9 @@ public class UI_ShowMode : MonoBehaviour
                         break;
                     case SwitchedScene.Q_EquipInfo:
                         CurFrame_FS = Q_EquipData;
+                        break;
+                    case SwitchedScene.O_Setting:
+                        CurFrame_FS = O_Setting;
                         break;
                     
                 }
