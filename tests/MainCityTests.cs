@@ -242,6 +242,24 @@ public class MainCityTests
     }
 
     [Fact]
+    public void AHeroLevelledUpByAnItemShowsTheLevelUpToastThenHidesIt()
+    {
+        City("alice");
+        const string hero = "\"HeroID\": 1, \"Exp\": 50, \"Stamina\": 10, \"HeroHp\": 10, \"EquipID\": 0, \"AbilityPoint\": 0, \"Abilities\": [], "
+            + "\"SoldierID1\": 0, \"SoldierID2\": 0, \"SoldierID3\": 0, \"SoldierID4\": 0, \"SoldierID5\": 0, \"lastDate\": -1, \"recruitDate\": 0, \"recruitPrice\": 0, \"recruitPriceType\": 0";
+        Program.Perform("server player onHeroInfoList [{\"values\": [{" + hero + ", \"Level\": 2}]}]");
+        Program.Perform("set player heroIDB 1");
+        Program.Perform("server player onUpdateHeroInfo [{" + hero + ", \"Level\": 3}]");
+        Program.Perform("server player respUseItem [34, 0]");
+        Program.Perform("wait 1");
+        Assert.Equal("Canvas/LevelUpQuestTips/Panel_LevelUp/Text_Introduce: 秦始皇 升了 1 级，能力提升！\nCanvas/LevelUpQuestTips/Panel_LevelUp/Text_Level: 秦始皇 等级 3",
+            Game.Show("Canvas/LevelUpQuestTips"));
+        Program.Perform("wait 2");
+        Assert.Equal("", Game.Show("Canvas/LevelUpQuestTips"));
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    [Fact]
     public void ThePlayerRowMenuActsOnTheRowsPlayer()
     {
         Avatar me = City("alice");
