@@ -54,6 +54,7 @@ public class MainCityTests
 
         // the home signpost fades to D_Home, starts its sleep countdown and is remembered for the next return
         Program.Perform("click Canvas/CityScript Drag_City fn_ClickMainButton 1");
+        Assert.Equal("Sound_Enter", Camera.main.GetComponent<AudioSource>().clip.name);
         Program.Perform("wait 1");
         Assert.True(ui.D_Home.activeSelf);
         Assert.Equal(UI_ShowMode.SwitchedScene.D_Home, UI_Manager.self.CurSceneMode);
