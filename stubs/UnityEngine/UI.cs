@@ -330,6 +330,8 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(v);
             }
         }
+        // As every InputField Unity makes: its text shows in a child Text.
+        void Awake() { if (textComponent == null) textComponent = transform.Find("Text").GetComponent<Text>(); }
         public bool isFocused { get; private set; }
         public void ActivateInputField() { isFocused = true; }
         public void DeactivateInputField() { isFocused = false; }
