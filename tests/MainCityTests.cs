@@ -283,6 +283,15 @@ public class MainCityTests
         Assert.DoesNotContain(Server.requests, r => r.method == "reqBattleWatch");
         Program.Perform("wait 2");
         Assert.Equal("clientapp: 对方不在线。", Game.Show("clientapp"));
+
+        // a player in battle can be watched from the arena list's menu; a tap outside closes the menu
+        row.GetComponent<Button_ParaIDs>().eID = 2;
+        Program.Perform("click Canvas/F_Friends/FriendRow SmallMenu Click_OpenMenu 7");
+        Program.Perform("wait 0.5");
+        Program.Perform("touch down Canvas/IF_PlayerInfo");
+        Assert.False(SmallMenu.self.MenuRect.gameObject.activeSelf);
+        Program.Perform("click Canvas/SmallMenu/MenuRect/Button5 SmallMenu Click_reqBattleWatch");
+        Assert.True(Asked("reqBattleWatch", (ulong)20002));
         Assert.Empty(EngineLoop.exceptions);
     }
 }
