@@ -112,13 +112,14 @@ public static class Program
         foreach (string s in Texts(path)) Console.WriteLine("  " + s);
     }
 
-    // A scene button's OnClick: object path, component, method, and an argument if the method takes one.
+    // A scene button's OnClick: object path, component (or OBJECTPATH:COMPONENT, a script on another object), method,
+    // and an argument if the method takes one.
     static void Click(string rest)
     {
         string[] w = rest.Split(' ', 4);
         GameObject go = Find(w[0]);
-        // a button may call a script on another object: then the scene's live one
-        Component target = go.GetComponents<Component>().Concat(UnityEngine.Object.FindObjectsOfType<Component>()).FirstOrDefault(c => c.GetType().Name == w[1]);
+        string[] on = w[1].Split(':');
+        Component target = (on.Length > 1 ? Find(on[0]) : go).GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == on[on.Length - 1]);
         if (target == null) throw new ArgumentException(w[0] + " has no " + w[1]);
         MethodInfo m = target.GetType().GetMethods().FirstOrDefault(x => x.Name == w[2] && x.GetParameters().Length == (w.Length > 3 ? 1 : 0));
         if (m == null) throw new MissingMethodException(w[1] + " has no public " + w[2] + (w.Length > 3 ? " with one argument" : ""));

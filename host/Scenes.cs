@@ -1,7 +1,6 @@
 // The game's scenes are missing: these builders name only the root objects and the scripts on them that the
 // game's code looks up (GameObject.Find, GetRootGameObjects, X.self, Camera.main). Everything under them comes
 // from the scripts' own serialized fields and lookups, through the Unity stand-in's placeholders.
-using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -46,9 +45,12 @@ public static class Scenes
         canvas.transform.Find("A_MainCity").gameObject.AddComponent<PeopleMain>();
         canvas.transform.Find("D_Home").gameObject.AddComponent<Sleep>();
         canvas.transform.Find("LevelUpQuestTips").gameObject.AddComponent<LevelUpQuestTips>();
-        canvas.transform.Find("AwardShow").gameObject.AddComponent<AwardShow>();
+        canvas.AddComponent<AwardShow>();
         canvas.transform.Find("O_Setting/ScrollStaff").gameObject.AddComponent<ScrollStaff>();
-        canvas.transform.Find("SmallMenu").gameObject.AddComponent<SmallMenu>().ButtonArray.AddRange(new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9 }.Select(i => (RectTransform)canvas.transform.Find("SmallMenu/MenuRect/Button" + i)));
+        // the rows' small menu starts closed and holds its ten buttons (its modes switch ButtonArray[0..9])
+        SmallMenu menu = canvas.transform.Find("SmallMenu").gameObject.AddComponent<SmallMenu>();
+        menu.MenuRect.gameObject.SetActive(false);
+        for (int i = 0; i < 10; i++) menu.ButtonArray.Add((RectTransform)menu.MenuRect.Find("ButtonArray" + i));
     }
 
     static void BuildBattleLand()

@@ -199,13 +199,13 @@ public class MainCityTests
         const string group = "Canvas/O_Setting/Frame/Bottom/Group1/";
         Assert.Equal(2, PlayerPrefs.GetInt("ShowBattleGrid"));
         Program.Perform("touch click " + group + "Toggle_ShowGrid");
-        Program.Perform("click " + group + "Toggle_ShowGrid O_Setting Click_ToggleChange_Grid");
+        Program.Perform("click " + group + "Toggle_ShowGrid Canvas/O_Setting:O_Setting Click_ToggleChange_Grid");
         Assert.Equal(1, PlayerPrefs.GetInt("ShowBattleGrid"));
         Program.Perform("touch click " + group + "Toggle_UseBlackFade");
-        Program.Perform("click " + group + "Toggle_UseBlackFade O_Setting Click_ToggleUseBlackFade");
+        Program.Perform("click " + group + "Toggle_UseBlackFade Canvas/O_Setting:O_Setting Click_ToggleUseBlackFade");
         Assert.Equal(2, PlayerPrefs.GetInt("UseBlackFade"));
         Find(group + "Slider_Volume/Slider").GetComponent<Slider>().value = 0.4f;
-        Program.Perform("click " + group + "Slider_Volume/Slider O_Setting Drag_SliderVolume");
+        Program.Perform("click " + group + "Slider_Volume/Slider Canvas/O_Setting:O_Setting Drag_SliderVolume");
         Assert.Equal(0.4f, UI.inst.fn_GetGlobalVolume());
         Assert.Equal(0.4f, Camera.main.transform.GetChild(0).GetComponent<AudioSource>().volume);
 
@@ -267,30 +267,30 @@ public class MainCityTests
         var row = new GameObject("FriendRow", typeof(Button), typeof(Button_ParaIDs));
         row.transform.SetParent(Find("Canvas/F_Friends").transform, false);
         row.GetComponent<Button_ParaIDs>().pID = 20002;
-        Program.Perform("click Canvas/F_Friends/FriendRow SmallMenu Click_OpenMenu 2");
+        Program.Perform("click Canvas/F_Friends/FriendRow Canvas/SmallMenu:SmallMenu Click_OpenMenu 2");
         Program.Perform("wait 0.5");
         Assert.True(SmallMenu.self.MenuRect.gameObject.activeSelf);
         Assert.True(SmallMenu.self.ButtonArray[4].gameObject.activeSelf);
         Assert.False(SmallMenu.self.ButtonArray[3].gameObject.activeSelf);
-        Program.Perform("click Canvas/SmallMenu/MenuRect/Button0 SmallMenu Click_ViewPlayerInfo");
+        Program.Perform("click Canvas/SmallMenu/MenuRect/ButtonArray0 Canvas/SmallMenu:SmallMenu Click_ViewPlayerInfo");
         Assert.True(Asked("reqPlayerDetailsInfo", (ulong)20002));
         Assert.False(SmallMenu.self.MenuRect.gameObject.activeSelf);
-        Program.Perform("click Canvas/SmallMenu/MenuRect/Button2 SmallMenu Click_reqAddFriend_byID");
+        Program.Perform("click Canvas/SmallMenu/MenuRect/ButtonArray2 Canvas/SmallMenu:SmallMenu Click_reqAddFriend_byID");
         Assert.True(Asked("reqAddFriend", (ulong)20002, ""));
 
         // watching a player who is not on line is refused with a toast
-        Program.Perform("click Canvas/SmallMenu/MenuRect/Button5 SmallMenu Click_reqBattleWatch");
+        Program.Perform("click Canvas/SmallMenu/MenuRect/ButtonArray5 Canvas/SmallMenu:SmallMenu Click_reqBattleWatch");
         Assert.DoesNotContain(Server.requests, r => r.method == "reqBattleWatch");
         Program.Perform("wait 2");
         Assert.Equal("clientapp: 对方不在线。", Game.Show("clientapp"));
 
         // a player in battle can be watched from the arena list's menu; a tap outside closes the menu
         row.GetComponent<Button_ParaIDs>().eID = 2;
-        Program.Perform("click Canvas/F_Friends/FriendRow SmallMenu Click_OpenMenu 7");
+        Program.Perform("click Canvas/F_Friends/FriendRow Canvas/SmallMenu:SmallMenu Click_OpenMenu 7");
         Program.Perform("wait 0.5");
         Program.Perform("touch down Canvas/IF_PlayerInfo");
         Assert.False(SmallMenu.self.MenuRect.gameObject.activeSelf);
-        Program.Perform("click Canvas/SmallMenu/MenuRect/Button5 SmallMenu Click_reqBattleWatch");
+        Program.Perform("click Canvas/SmallMenu/MenuRect/ButtonArray5 Canvas/SmallMenu:SmallMenu Click_reqBattleWatch");
         Assert.True(Asked("reqBattleWatch", (ulong)20002));
         Assert.Empty(EngineLoop.exceptions);
     }
