@@ -133,8 +133,17 @@ public static class Program
     {
         if (typeof(GameObject) == type) return Find(text);
         if (typeof(Component).IsAssignableFrom(type)) return Find(text).GetComponent(type);
+        if (typeof(UnityEngine.Object).IsAssignableFrom(type)) return Asset(type, text);
         if (type.IsEnum) return Enum.Parse(type, text);
         return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+    }
+
+    // An asset the scene would hand the button (a sound, a sprite): missing art, so a blank one by that name.
+    static UnityEngine.Object Asset(Type type, string name)
+    {
+        var asset = (UnityEngine.Object)Activator.CreateInstance(type);
+        asset.name = name;
+        return asset;
     }
 
     // A finger on an object: down, up, click (down and up), or drag by dx dy.

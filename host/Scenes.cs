@@ -57,6 +57,10 @@ public static class Scenes
         canvas.transform.Find("D_Home").gameObject.AddComponent<Sleep>();
         canvas.transform.Find("M_Map/Map").gameObject.AddComponent<MapZoom>();
         canvas.transform.Find("M_Map/Map/Tower").gameObject.AddComponent<TowerParament>();
+        canvas.transform.Find("A_MainCity").gameObject.AddComponent<PeopleMain>();
+        canvas.transform.Find("LevelUpQuestTips").gameObject.AddComponent<LevelUpQuestTips>();
+        canvas.AddComponent<AwardShow>();
+        canvas.transform.Find("O_Setting/ScrollStaff").gameObject.AddComponent<ScrollStaff>();
     }
 
     static void BuildBattleLand()
