@@ -4,6 +4,7 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 public static class Scenes
 {
@@ -42,6 +43,29 @@ public static class Scenes
         Root("UIManager", typeof(UI_Manager), typeof(GeneralResources));
         GameObject canvas = Root("Canvas", typeof(UI_ShowMode));
         canvas.transform.Find("Panel_RandomMap").gameObject.AddComponent<RandomMap>();
+        RandomMap.self.Panel_Frame_Tips = (RectTransform)canvas.transform.Find("RandomMapBottom/Panel_Frame_Tips");
+        canvas.transform.Find("C_Court").gameObject.AddComponent<C_CourtMain>().ZhengWu_Black.gameObject.SetActive(false);
+        canvas.transform.Find("C_Court/ZhengWu_Black").gameObject.AddComponent<ZhengWu_Main>();
+        canvas.transform.Find("C_Court/ZhengWu_Black/Frame_LingShang").gameObject.AddComponent<ZhengWu1_SetParament>();
+        canvas.transform.Find("C_Court/ZhengWu_Black/Frame_ZhengWu").gameObject.AddComponent<ZhengWu2_SetParament>();
+        canvas.transform.Find("C_Court/C3_ShanCai").gameObject.AddComponent<C3_ShanCai>();
+        List(canvas, "C_Court/Court_List", typeof(Court_SetParament), "List_Court");
+        List(canvas, "P_KeXiangJu/KXJ_List", typeof(KXJ_SetParament), "List_KXJ");
+        List(canvas, "P_KeXiangJu/ZK_List", typeof(ZK_SetParament), "List_ZK");
+        List(canvas, "N_PlayerData/CJ_List", typeof(CJ_SetParament), "List_CJ");
+        canvas.transform.Find("Panel_PoetrysScroll/Scrooll_ItemParent").parent.gameObject.AddComponent<Poetrys_SetParament>();
+        canvas.transform.Find("D_Home/Sleep").gameObject.AddComponent<Sleep>();
+        Finding finding = canvas.transform.Find("D_Home").gameObject.AddComponent<Finding>();
+        finding.Text_Content = canvas.transform.Find("D_Home/ContentBottom/Text_Content").GetComponent<Text>();
+        finding.Text_Tale = canvas.transform.Find("D_Home/TaleBottom/Text_Tale").GetComponent<Text>();
+    }
+
+    // A list that its scene fills from a text asset (List_LoadCopy), the scroll's content (its items' parent) first.
+    static void List(GameObject canvas, string path, System.Type script, string data)
+    {
+        GameObject list = canvas.transform.Find(path + "/Scrooll_ItemParent").parent.gameObject;
+        list.AddComponent(script);
+        list.AddComponent<List_LoadCopy>().List_Base = Resources.Load<TextAsset>("Datas/" + data);
     }
 
     static void BuildBattleLand()

@@ -35,6 +35,11 @@ public class List_LoadCopy : MonoBehaviour {
         CopyCount_ZhuJian = ListHeight_Count + 1;
 
         CurEndPos = CopyCount_ZhuJian - 1;
+
+        SetScript.Array2D_Base = Array2D_Base = fn_TextListLoad(List_Base.text.TrimEnd().Split('\n'));
+        LenghtCount = Array2D_Base.GetLength(1);
+        Scrooll_ItemParent.sizeDelta = new Vector2(Scrooll_ItemParent.sizeDelta.x, ItemHigh * LenghtCount);
+        fn_CopyItem(Scrooll_ItemParent, Ref_ItemCell);
     }
 
     public void fn_SetInitListParament(List<Dictionary<string, int>> List)
@@ -69,7 +74,7 @@ public class List_LoadCopy : MonoBehaviour {
     private void fn_CopyItem(RectTransform parent, GameObject RefItem)
     {
 
-        for (int i = 0; i < DictList.Count; i++)
+        for (int i = 0; i < LenghtCount; i++)
         {
             RectTransform TempTrans = Instantiate(RefItem).GetComponent<RectTransform>();
             TempTrans.SetParent(parent);

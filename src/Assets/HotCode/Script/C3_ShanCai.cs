@@ -33,6 +33,7 @@ public class C3_ShanCai : MonoBehaviour
         Slider_Money.minValue = MinMoney;
         Slider_Money.maxValue = MaxMoney;
         Slider_Money.value = CurMoney;
+        fn_SetMaxCount();
 
         CurCount = MinCount;
         Text_CurCount.text = CurCount.ToString();

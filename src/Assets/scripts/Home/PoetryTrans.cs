@@ -39,7 +39,7 @@ public class PoetryTrans : MonoBehaviour {
 
 	public void fn_OpenPanel(int heroType, int classLv, int CurPoetryNum){
 		ClassLV = classLv;//需兑换年代等级
-		ClassKeyTo = (classLv==1)? "IDS_FRAMEINFO_HasPoetry2" : "IDS_FRAMEINFO_HasPoetry3";
+		ClassKeyTo = (classLv==1)? "IDS_FRAMEINFO_HasPoetry1" : ((classLv==2)? "IDS_FRAMEINFO_HasPoetry2" : "IDS_FRAMEINFO_HasPoetry3");
 
 		CurHeroType = heroType;//来源
 		Text_Poetry.text = UI_ShowMode.self.fn_GetPoetryTypeKeyName(heroType, classLv) + ": " + CurPoetryNum;

@@ -64,6 +64,7 @@ public class Sleep : MonoBehaviour {
 	
 
 	public void Click_EnterSleep(){
+		StartCoroutine(IE_EnterSleep());
 		UI.inst.player().reqTakeReset();
 	}
 

@@ -206,7 +206,7 @@ public class KXJ_SetParament : CopyItem.Root_SetParament
         Transform TransOdds = TransPokeBuy.GetChild(3);
         Text_Country1.text = TransPokeBuy.GetChild(1).GetChild(0).GetComponent<Text>().text + "国";
         Text_Country2.text = TransPokeBuy.GetChild(2).GetChild(0).GetComponent<Text>().text + "国";
-        Text_City = TransOdds.GetChild(0).GetComponent<Text>();
+        Text_City.text = TransOdds.GetChild(0).GetComponent<Text>().text;
 
         P_ButtonIndex BtnIndex = EvtSys.currentSelectedGameObject.GetComponent<P_ButtonIndex>();
         if (BtnIndex.Att_Def)
