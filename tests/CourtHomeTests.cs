@@ -103,6 +103,9 @@ public class CourtHomeTests
         Assert.Equal("140", Program.Find(KXJ + "/InputText").GetComponent<Text>().text);
         Do("click " + KXJ + " KXJ_SetParament Click_AddMoney 10", "click " + KXJ + " KXJ_SetParament Click_AddMoney 10");
         Assert.Equal(150, Program.Find(KXJ + "/slider").GetComponent<Slider>().value);
+        Program.Find(KXJ + "/slider").GetComponent<Slider>().value = 75;
+        Do("click " + KXJ + " KXJ_SetParament Drag_Slider");
+        Assert.Equal("75", Program.Find(KXJ + "/InputText").GetComponent<Text>().text);
 
         Do("click Canvas UI_ShowMode Click_QuickEnterScene 0", "wait 1");
         Assert.Contains("Court_List/Scrooll_ItemParent/Ref_ItemCell_2/Child1: 刘邦", Game.Show("Canvas/C_Court/Court_List"));
@@ -119,6 +122,16 @@ public class CourtHomeTests
         Assert.Equal(new[] { true, false }, Buttons(1));
         Assert.Equal(new[] { false, false }, Buttons(2));
         Assert.Contains("Ref_ItemCell_1/Child3/Child5: 66", Game.Show(KXJ + "/Scrooll_ItemParent/Ref_ItemCell_1"));
+    }
+
+    // An achievement row offers its owner the upgrade until it is full; a full one shows it is got.
+    [Fact]
+    public void AchievementRowsOfferTheUpgradeToTheirOwnerUntilFull()
+    {
+        Enter(14);
+        const string cj = "Canvas/N_PlayerData/CJ_List/Scrooll_ItemParent/Ref_ItemCell_";
+        Assert.Equal(new[] { true, false, false, true }, new[] { cj + "0/Child3", cj + "0/Child4", cj + "1/Child3", cj + "1/Child4" }.Select(On));
+        Assert.Contains(cj + "0/Child1/Child1: 3/10", Game.Show(cj + "0"));
     }
 
     // The handout: the number of shares follows the money (ten a hundred, at most a hundred).

@@ -41,7 +41,7 @@ public class CJ_SetParament : CopyItem.Root_SetParament {
         }
         else
         {
-            SortBtn.SetActive(isSelf_Other);  //非自时，隐藏按钮
+            SortBtn.SetActive(!isSelf_Other);  //非自时，隐藏按钮
             Got_Icon.gameObject.SetActive(false);
         }
     }
