@@ -177,7 +177,7 @@ public class IllusoryTests
 
         Do("click " + Map + "/IconParent/Icons2_0 IconParam Click_IconType", "click " + Map + " RandomMap Click_reqIllusoryOpenBox",
             "server player respIllusoryOpenBox [2,4,1]");
-        Assert.Equal("Canvas/Panel_RandomMap/Panel_Frame_Tips/Frame/BottomFrame/ContentBoard/Text_Content: 获得鸡血 1个", Game.Show(Map + "/Panel_Frame_Tips"));
+        Assert.Equal("Canvas/RandomMapBottom/Panel_Frame_Tips/Frame/BottomFrame/ContentBoard/Text_Content: 获得鸡血 1个", Game.Show("Canvas/RandomMapBottom/Panel_Frame_Tips"));
         Assert.Equal("Canvas/Panel_RandomMap/ItemIcons3/Text: 2", Game.Show(Map + "/ItemIcons3"));
 
         Do("click " + Map + "/IconParent/Icons3_0 IconParam Click_IconType", "click " + Map + "/Panel_Mystery Fan Click_StartRotate", "wait 6",
@@ -186,7 +186,7 @@ public class IllusoryTests
 
         Do("click " + Map + "/IconParent/Icons4_0 IconParam Click_IconType", "click " + Map + " RandomMap Click_reqUseHotSpring",
             "server player respUseHotSpring [4,0]");
-        Assert.Contains("温泉疗养", Game.Show(Map + "/Panel_Frame_Tips"));
+        Assert.Contains("温泉疗养", Game.Show("Canvas/RandomMapBottom/Panel_Frame_Tips"));
 
         Do("click " + Map + "/IconParent/Icons5_0 IconParam Click_IconType", "wait 1");
         Assert.Contains("Text_SleepTime: 可以休息", Game.Show(Map + "/Panel_Inn"));
