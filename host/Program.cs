@@ -112,12 +112,15 @@ public static class Program
         foreach (string s in Texts(path)) Console.WriteLine("  " + s);
     }
 
-    // A scene button's OnClick: object path, component, method, and an argument if the method takes one.
+    // A scene button's OnClick: object path, component (on the object or its nearest parent that has it, as a row's
+    // button calls its row or page), method, and an argument if the method takes one.
     static void Click(string rest)
     {
         string[] w = rest.Split(' ', 4);
         GameObject go = Find(w[0]);
-        Component target = go.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == w[1]);
+        Component target = null;
+        for (Transform t = go.transform; t != null && target == null; t = t.parent)
+            target = t.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == w[1]);
         if (target == null) throw new ArgumentException(w[0] + " has no " + w[1]);
         MethodInfo m = target.GetType().GetMethods().FirstOrDefault(x => x.Name == w[2] && x.GetParameters().Length == (w.Length > 3 ? 1 : 0));
         if (m == null) throw new MissingMethodException(w[1] + " has no public " + w[2] + (w.Length > 3 ? " with one argument" : ""));

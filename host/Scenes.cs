@@ -28,25 +28,98 @@ public static class Scenes
             typeof(DnyamicInfoManager), typeof(DFACheck));
     }
 
-    static void Camera(params System.Type[] scripts)
+    static GameObject Camera(string name, params System.Type[] scripts)
     {
-        GameObject cam = Root("Main Camera", scripts);
+        GameObject cam = Root(name, scripts);
         cam.tag = "MainCamera";
         cam.AddComponent<UnityEngine.Camera>();
+        return cam;
     }
 
     static void BuildMainUI()
     {
-        Camera(typeof(MainSound));
         Root("EventSystem", typeof(EventSystem));
         Root("UIManager", typeof(UI_Manager), typeof(GeneralResources));
-        GameObject canvas = Root("Canvas", typeof(UI_ShowMode));
+        Root("BuyManager", typeof(BuyManager));
+        // UI_ShowMode sits on the main camera with MainSound (Icon_Drag.cs:49, ClickScroollGuide.cs:14).
+        GameObject canvas = Camera("Canvas", typeof(MainSound), typeof(UI_ShowMode));
         canvas.transform.Find("Panel_RandomMap").gameObject.AddComponent<RandomMap>();
+        // The hero page (hidden) and its lists (their content object, rows shown, row prefab), the row prefabs' icons
+        // that are dragged or dropped on, and buy buttons, as the Inspector sets them.
+        HeroConfig config = canvas.GetComponent<UI_ShowMode>().B_HeroSetting.GetComponent<HeroConfig>();
+        config.gameObject.SetActive(false);
+        config.transform.Find("PickIcon").gameObject.SetActive(false);
+        GameObject heroRow = List(config.List_Heros_Main.GetComponent<Hero_SetParament>(), out config.Scrooll_Hero);
+        Icon(heroRow, "Sprite_BG/Sprite_Icon", Icon_Drag.DragMode.DRAG_HERO, Icon_Drag.DropMode.NONE);
+        for (int slot = 0; slot < 5; slot++) Icon(heroRow, "Soldiers_Bottom/Slot" + slot, Icon_Drag.DragMode.DRAG_SOLDIERREMOVE, Icon_Drag.DropMode.DROP_SOLDIER);
+        Icon(heroRow, "Equip/Equip_Icon", Icon_Drag.DragMode.DRAG_EQUIPREMOVE, Icon_Drag.DropMode.DROP_EQUIP);
+        Buy(List(config.List_Heros.Find("List_Waiting").GetComponent<StayHero_SetParament>(), out _), 1);
+        GameObject soldierRow = List(config.List_Soldiers_Main.GetComponent<Soldier_SetParament>(), out config.Scrooll_Soldier);
+        Icon(soldierRow, "Sprite_Icon", Icon_Drag.DragMode.DRAG_SOLDIER, Icon_Drag.DropMode.NONE);
+        Buy(soldierRow, 2);
+        Buy(List(config.List_Soldiers.Find("List_Waiting").GetComponent<StaySoldier_SetParament>(), out config.Scrooll_SoldierWait), 2);
+        GameObject equipRow = List(config.List_Equips_Main.GetComponent<Equip_SetParament>(), out config.Scrooll_Equip);
+        Icon(equipRow, "Equip/Sprite_Icon", Icon_Drag.DragMode.DRAG_EQUIP, Icon_Drag.DropMode.NONE);
+        Buy(equipRow, 3);
+        Buy(List(config.List_Equips.Find("List_Waiting").GetComponent<StayEquip_SetParament>(), out config.Scrooll_EquipWait), 3);
+        DismissHero dismiss = config.gameObject.AddComponent<DismissHero>();
+        List(dismiss.dis_SetPara, out _);
+        // The manor books: each scroll's list (the books' page starts hidden).
+        ZJ_ShareScript books = canvas.GetComponent<UI_ShowMode>().E_Guide.GetComponent<ZJ_ShareScript>();
+        books.gameObject.SetActive(false);
+        List(books.ScroollArray[0].gameObject.AddComponent<Book1_Heros>(), out _);
+        List(books.ScroollArray[1].gameObject.AddComponent<Book2_Equips>(), out _);
+        List(books.ScroollArray[2].gameObject.AddComponent<Book3_Base>(), out _);
+        List(books.transform.Find("Book4_HeroStrategy").gameObject.AddComponent<Book4_HeroStrategy>(), out _);
+        List(books.transform.Find("Book5_SoldierStrategy").gameObject.AddComponent<Book5_SoldierStrategy>(), out _);
+        // The ability tree: its panels' buttons and the abilities set on them (the panel starts hidden).
+        HeroAbility ability = canvas.GetComponent<UI_ShowMode>().Black_Ability.GetComponent<HeroAbility>();
+        ability.gameObject.SetActive(false);
+        Abilities(ability.Panel_Equip, 1, 2);
+        Abilities(ability.Panel_Soldier, 3);
+        Abilities(ability.Panel_BackSoldier, 4);
+        Abilities(ability.Panel_CallHelp, 5);
+        Abilities(ability.Panel_CallHelpPos, 6);
+        Abilities(ability.Panel_MoraleAttack, 7, 8);
+        Abilities(ability.Panel_SuperStamina, 9);
+        Abilities(ability.Panel_FarMove, 11);
+    }
+
+    // A scrolled list: its content object "Scrooll_Parent" is its first child; four rows are shown. Gives its row prefab.
+    static GameObject List(CopyItem.Root_SetParament list, out RectTransform content)
+    {
+        content = list.Scrooll_ItemParent;
+        content.name = "Scrooll_Parent";
+        content.SetAsFirstSibling();
+        list.ListHeight_Count = 4;
+        return list.Ref_ItemCell;
+    }
+
+    // A row prefab's buy button, and the kind of thing the row holds (1 hero, 2 soldier, 3 equipment).
+    static void Buy(GameObject row, int content)
+    {
+        row.AddComponent<Item_Parament>().contentID = content;
+        row.transform.Find("BuyButton_Both").gameObject.AddComponent<BuyButton_OpenWin>();
+    }
+
+    static void Abilities(RectTransform panel, params int[] ids)
+    {
+        foreach (int id in ids) panel.Find("Ability" + id).gameObject.AddComponent<Ability_Button>().AbilityID = id;
+    }
+
+    // An icon of a row prefab: a button that is dragged, or dropped on, in the given modes.
+    static void Icon(GameObject row, string path, Icon_Drag.DragMode drag, Icon_Drag.DropMode drop)
+    {
+        GameObject icon = row.transform.Find(path).gameObject;
+        icon.AddComponent<UnityEngine.UI.Button>();
+        Icon_Drag d = icon.AddComponent<Icon_Drag>();
+        d.dragMode = drag;
+        d.dropMode = drop;
     }
 
     static void BuildBattleLand()
     {
-        Camera();
+        Camera("Main Camera");
         Root("EventSystem", typeof(EventSystem));
         Root("MainManager", typeof(MainManager), typeof(BattleStatistics));
         Root("Player1", typeof(PlayerScript));

@@ -62,12 +62,15 @@ namespace KBEngine
                 default: throw new InvalidDataException("unknown property type " + type);
             }
         }
-        // A JSON value as the plugin hands it on: FIXED_DICT as Dictionary<string,object>, ARRAY as List<object>.
+        // A JSON value as the plugin hands it on: FIXED_DICT as Dictionary<string,object> (a field named in the
+        // definition file's "FIXED_DICT" entry takes its type), ARRAY as List<object>.
         public static object Plain(JsonElement v)
         {
             switch (v.ValueKind)
             {
-                case JsonValueKind.Object: return v.EnumerateObject().ToDictionary(p => p.Name, p => Plain(p.Value));
+                case JsonValueKind.Object:
+                    var fields = Definition("FIXED_DICT");
+                    return v.EnumerateObject().ToDictionary(p => p.Name, p => fields.TryGetValue(p.Name, out var f) ? Typed(f[0].GetString(), p.Value) : Plain(p.Value));
                 case JsonValueKind.Array: return v.EnumerateArray().Select(Plain).ToList();
                 case JsonValueKind.String: return v.GetString();
                 case JsonValueKind.Number: return v.TryGetInt32(out int i) ? i : v.TryGetInt64(out long l) ? l : (object)v.GetDouble();

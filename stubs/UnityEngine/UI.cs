@@ -145,7 +145,7 @@ namespace UnityEngine.EventSystems
             pointer.pointerPress = pressed;
             Send<IPointerDownHandler>(Handler<IPointerDownHandler>(target), h => h.OnPointerDown(pointer));
         }
-        // The pointer moves by delta while held: begin-drag once, then drag.
+        // The pointer moves by delta while held: begin-drag once, then drag, to the handler of the object pressed.
         public void PointerDrag(GameObject target, Vector2 position, Vector2 delta)
         {
             Input.mousePosition = position;
@@ -153,9 +153,9 @@ namespace UnityEngine.EventSystems
             pointer.delta = delta;
             if (dragged == null)
             {
-                dragged = Handler<IDragHandler>(target);
+                dragged = Handler<IDragHandler>(pointer.rawPointerPress ?? target);
                 pointer.dragging = true;
-                Send<IBeginDragHandler>(Handler<IBeginDragHandler>(target), h => h.OnBeginDrag(pointer));
+                Send<IBeginDragHandler>(Handler<IBeginDragHandler>(pointer.rawPointerPress ?? target), h => h.OnBeginDrag(pointer));
             }
             pointer.pointerDrag = dragged;
             Send<IDragHandler>(dragged, h => h.OnDrag(pointer));

@@ -64,10 +64,10 @@ public class Dismiss_SetParament : Root_SetParament
 
         #region 武将Text和图标
         Text HeroName = CurItem.GetChild(0).GetComponent<Text>();
-        HeroName.text = jsonScript.GetTableInfo(jsonScript.HeroSkillList, HeroID, "heroName").ToString();
+        HeroName.text = Localization.Get(jsonScript.GetTableInfo(jsonScript.HeroSkillList, HeroID, "heroName").ToString());
 
         Text HeroSkillIntroduce = CurItem.GetChild(1).GetComponent<Text>();
-        HeroSkillIntroduce.text = jsonScript.GetTableInfo(jsonScript.HeroSkillList, HeroID, "skillIntroduce").ToString();
+        HeroSkillIntroduce.text = Localization.Get(jsonScript.GetTableInfo(jsonScript.HeroSkillList, HeroID, "skillIntroduce").ToString());
 
         Image Image = CurItem.GetChild(2).GetComponent<Image>();
         Image Image_Frame = Image.transform.GetChild(0).GetComponent<Image>();

@@ -35,6 +35,7 @@ public class Item_Parament : MonoBehaviour {
     }
     public void Click_OpenAskHeroDismiss()
     {
+        DismissHero.self.fn_OpenDismissWindow(ItemID);
     }
     public void Click_LingShang()
     {

@@ -480,7 +480,8 @@ namespace KBEngine
         public void onUpdateHeroInfo(Dictionary<string, object> HERO_INFO)
         {
             int heroID = (int)HERO_INFO["HeroID"];
-            OldHeroLevel = fn_GetListInfo_Hero(heroID)["Level"];
+            if (fn_GetListInfo_Hero(heroID) != null)
+                OldHeroLevel = fn_GetListInfo_Hero(heroID)["Level"];
             Debug.Log("onUpdateHeroInfo:" + heroID + "  LastDate:" + HeroID_LastDate[heroID]);
             Dictionary<string, int> NewInfo = fn_Translate_Hero(HERO_INFO);
             if (HeroID_LastDate.ContainsKey(heroID))
@@ -493,7 +494,8 @@ namespace KBEngine
                     {
                         Hero_SetParament.self.fn_UpdateItem(heroID);
 
-                        Hero_SetParament.self.fn_ChangeHero_Show(heroID, true);
+                        if (heroID == CurHeroID_Base)
+                            Hero_SetParament.self.fn_ChangeHero_Show(heroID, true);
                         
                     }
                     
@@ -600,7 +602,7 @@ namespace KBEngine
                 }
                 else
                 {
-                    List_Equip_Still[fn_GetListPosID_Equip(equipID)] = NewInfo;
+                    List_Equip_Still[fn_GetListPosID_EquipStill(equipID)] = NewInfo;
                     if (StayEquip_SetParament.self)
                     {
                         StayEquip_SetParament.self.fn_UpdateItem(equipID);
@@ -610,10 +612,11 @@ namespace KBEngine
                
             else   //不在装备表中，属于新装备
             {
-                List_Equip[fn_GetListPosID_Equip(equipID)] = NewInfo;
+                List_Equip.Add(NewInfo);
                 if (Equip_SetParament.self)
                 {
-                    Equip_SetParament.self.fn_UpdateItem(equipID);
+                    Equip_SetParament.self.fn_AddItem();
+                    Equip_SetParament.self.fn_RefurbishItems();
                 }
             }
 

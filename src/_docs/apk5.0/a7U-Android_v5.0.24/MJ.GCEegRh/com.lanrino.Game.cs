@@ -269,6 +269,7 @@ namespace KBEngine
                     if (dictionary["HeroID"] == heroID)
                     {
                         this.List_Hero.Remove(dictionary);
+                        this.HeroID_LastDate.Remove(heroID);
                         if (Hero_SetParament.self != null)
                         {
                             Hero_SetParament.self.fn_CheckRemoveOneItem();
@@ -477,7 +478,7 @@ namespace KBEngine
                         StayHero_SetParament.self.fn_CheckRemoveOneItem();
                         dictionary["recruitDate"] = (recruitDate + this.DismissDayNum) - LocalTime.GetDateNum();
                         dictionary["recruitPriceType"] = recruitPriceType;
-                        dictionary["recruitePrice"] = recruitePrice;
+                        dictionary["recruitPrice"] = recruitePrice;
                         this.List_Hero.Add(dictionary);
                         this.HeroID_LastDate[heroID] = -1;
                         if (Hero_SetParament.self != null)

@@ -367,7 +367,8 @@ public class Hero_SetParament : CopyItem.Root_SetParament
 
         Avatar player = UI.inst.player();
 
-        fn_SetParament(player.fn_GetListPosID_Hero(HeroID), null);
+        int i = player.fn_GetListPosID_Hero(HeroID);
+        fn_SetParament(i, fn_GetItemRect(i) == HeroConfig.self.AlternateItem ? HeroConfig.self.CurRectItem : null);
     }
 
 

@@ -274,7 +274,7 @@ public class HeroAbility : MonoBehaviour
         Debug.Log("curPanel:" + curPanel.name + "  type:" + abilityType + "  level:" + newLevel);
         if (curPanel == null) { return; }
         int heroType = int.Parse(JSonLoader.self.GetTableInfo(JSonLoader.self.HeroSkillList, HeroID, "heroType").ToString());
-        fn_SetAbilityPanle(curPanel, newLevel, heroType);
+        fn_SetAbilityPanle(curPanel, newLevel, heroType, HeroID);
         Dictionary<string, int> curHeroInfo = player.GetHeroInfoDict(HeroID);
         if (curPanel == Panel_Soldier)
         {

@@ -36,7 +36,7 @@ public class DismissHero : MonoBehaviour
 		HeroID = heroId;
 		var TempDict = UI.inst.player().fn_GetListInfo_Hero (heroId);
 		int tempRecruitRata = JSonLoader.self.GetLocalConfigure ("RecruitRata");
-		string heroName = JSonLoader.self.GetTableInfo (JSonLoader.self.HeroSkillList, heroId, "heroName").ToString ();
+		string heroName = Localization.Get (JSonLoader.self.GetTableInfo (JSonLoader.self.HeroSkillList, heroId, "heroName").ToString ());
 		int readPrice = TempDict ["recruitPrice"];
 		string priceType = TempDict ["recruitPriceType"] == 0 ? "铜币" : "金版";
 		int heroStrength = int.Parse (JSonLoader.self.GetTableInfo (JSonLoader.self.HeroSkillList, heroId, "strength").ToString ());
