@@ -39,8 +39,9 @@ public static class Scenes
     static void BuildMainUI()
     {
         Root("EventSystem", typeof(EventSystem));
-        Root("UIManager", typeof(UI_Manager), typeof(GeneralResources));
-        Root("BuyManager", typeof(BuyManager));
+        GeneralResources art = Root("UIManager", typeof(UI_Manager), typeof(GeneralResources)).GetComponent<GeneralResources>();
+        System.Array.Resize(ref art.EquipIcon, 36); // the Inspector's size: ids up to 35, and EquipIcon[35] (UI_CopyItemSC.cs:56)
+        BuyManager buy = Root("BuyManager", typeof(BuyManager)).GetComponent<BuyManager>();
         // UI_ShowMode sits on the main camera with MainSound (Icon_Drag.cs:49, ClickScroollGuide.cs:14).
         GameObject canvas = Camera("Canvas", typeof(MainSound), typeof(UI_ShowMode));
         canvas.transform.Find("Panel_RandomMap").gameObject.AddComponent<RandomMap>();
@@ -72,6 +73,18 @@ public static class Scenes
         List(books.ScroollArray[2].gameObject.AddComponent<Book3_Base>(), out _);
         List(books.transform.Find("Book4_HeroStrategy").gameObject.AddComponent<Book4_HeroStrategy>(), out _);
         List(books.transform.Find("Book5_SoldierStrategy").gameObject.AddComponent<Book5_SoldierStrategy>(), out _);
+        // The shop: the buy and use-item windows' poetry toggle, the two tabs' lists (the exchange tab starts hidden) and
+        // their row prefabs' buy buttons; the exchange window (hidden) whose slider calls TransCopper.Drag_Slider.
+        buy.Toggle_UsePoetry.graphic = buy.Toggle_UsePoetry.transform.Find("Background/Checkmark").gameObject.AddComponent<UnityEngine.UI.Image>();
+        G_MainShop shop = canvas.GetComponent<UI_ShowMode>().G_Shop.AddComponent<G_MainShop>();
+        shop.List_Charge.gameObject.SetActive(false);
+        GameObject shopRow = List(shop.List_Shop.gameObject.AddComponent<Eq_SetParament>(), out _);
+        shopRow.transform.Find("Text_Name"); // its first child: the item's name (Eq_SetParamt.cs:33)
+        Buy(shopRow, 3);
+        Buy(List(shop.List_Charge.gameObject.AddComponent<Charge_SetParament>(), out _), 3);
+        TransCopper exchange = canvas.GetComponent<UI_ShowMode>().TransCopperScript;
+        exchange.slider.onValueChanged.AddListener(value => exchange.Drag_Slider());
+        exchange.gameObject.SetActive(false);
         // The ability tree: its panels' buttons and the abilities set on them (the panel starts hidden).
         HeroAbility ability = canvas.GetComponent<UI_ShowMode>().Black_Ability.GetComponent<HeroAbility>();
         ability.gameObject.SetActive(false);

@@ -114,7 +114,7 @@ public class BuyButton_OpenWin : MonoBehaviour, IPointerDownHandler, IPointerUpH
 					return ;
 				}
 			} else if (BuyButton_Mode == BuyButtonMode.GOLD) {
-				if (Player.Copper < ButtonMoneyNum) {
+				if (Player.Gold < ButtonMoneyNum) {
 					DnyamicInfoManager.self.fn_AddShowDnyInfo (Localization.Get("IDS_DNYINFO_NoMoney"));
 					return ;
 				}

@@ -208,7 +208,7 @@ public class BuyManager : MonoBehaviour {
 				return;
 			}
 		} else if (Copper_Gold_0_1 == 1) {
-			if (Hero.Copper < curGold) {
+			if (Hero.Gold < curGold) {
 				DnyamicInfoManager.self.fn_AddShowDnyInfo (Localization.Get("IDS_DNYINFO_NoMoney"));
 				return;
 			}
@@ -216,7 +216,7 @@ public class BuyManager : MonoBehaviour {
 
 		switch (BuyContentID) {
 		case 1:	//人才
-			Hero.reqRecruitHero ( BuyItemID , UsePoetry );
+			Hero.reqRecruitHero ( BuyItemID , Copper_Gold_0_1 );
 			break;
 		case 2:	//兵
 			Hero.reqRecruitBarrack ( BuyItemID , Copper_Gold_0_1 );
