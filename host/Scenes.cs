@@ -73,9 +73,10 @@ public static class Scenes
         List(books.ScroollArray[2].gameObject.AddComponent<Book3_Base>(), out _);
         List(books.transform.Find("Book4_HeroStrategy").gameObject.AddComponent<Book4_HeroStrategy>(), out _);
         List(books.transform.Find("Book5_SoldierStrategy").gameObject.AddComponent<Book5_SoldierStrategy>(), out _);
-        // The shop: the buy and use-item windows' poetry toggle, the two tabs' lists (the exchange tab starts hidden) and
+        // The shop: the buy window's poetry toggle (its checkmark; it calls BuyManager.Click_ToggleChange_UsePoetry), the two tabs' lists (the exchange tab starts hidden) and
         // their row prefabs' buy buttons; the exchange window (hidden) whose slider calls TransCopper.Drag_Slider.
         buy.Toggle_UsePoetry.graphic = buy.Toggle_UsePoetry.transform.Find("Background/Checkmark").gameObject.AddComponent<UnityEngine.UI.Image>();
+        buy.Toggle_UsePoetry.onValueChanged.AddListener(on => buy.Click_ToggleChange_UsePoetry());
         G_MainShop shop = canvas.GetComponent<UI_ShowMode>().G_Shop.AddComponent<G_MainShop>();
         shop.List_Charge.gameObject.SetActive(false);
         GameObject shopRow = List(shop.List_Shop.gameObject.AddComponent<Eq_SetParament>(), out _);

@@ -26,7 +26,12 @@ public class ShopTests
     public void AWaitingHeroIsRecruitedWithGoldAndJoinsTheRoster()
     {
         Avatar me = Open(7);
+        // three poems of 周幽王's kind, two of which count (poetryMax), 50 gold off each: the toggle takes them off the price
+        Program.Perform("server player onPoetryInfoList [[{\"type\":6,\"class\":2,\"num\":3}]]");
+        Program.Perform("click Canvas/B_HeroSetting HeroConfig fn_ClickCurrentLabel 1");
         Program.Perform("touch click Canvas/B_HeroSetting/List_Heros/List_Waiting/Scrooll_Parent/Ref_ItemCell_0/BuyButton_Both");
+        Assert.Contains("Bottom_Red/Button_Gold/Text_Num: 0", Game.Show("BuyManager/Frame_Buy"));
+        Program.Perform("touch click BuyManager/Toggle_UsePoetry");
         Assert.Contains("Bottom_Red/Button_Gold/Text_Num: 100", Game.Show("BuyManager/Frame_Buy"));
         Program.Perform("click BuyManager BuyManager click_BuyOK 1");
         Assert.Equal("reqRecruitHero(3,1)", Last());

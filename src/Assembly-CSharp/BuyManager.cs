@@ -51,7 +51,7 @@ public class BuyManager : MonoBehaviour {
 			
 			Dictionary<string, int> Poetry_Could_Use = UI.inst.player ().fn_FindPoetryItem (heroType, poetryClass);
 			if (Poetry_Could_Use != null) {
-				Gold_Last = fn_GetLastGold_SubPoetry (Gold, poetryClass, Poetry_Could_Use ["num"]);
+				Gold_Last = fn_GetLastGold_SubPoetry (Gold, poetryClass, Mathf.Min (Poetry_Could_Use ["num"], poetryMax));
 			}
 		}
 
