@@ -1,6 +1,8 @@
 // The game's scenes are missing: these builders name only the root objects and the scripts on them that the
 // game's code looks up (GameObject.Find, GetRootGameObjects, X.self, Camera.main). Everything under them comes
-// from the scripts' own serialized fields and lookups, through the Unity stand-in's placeholders.
+// from the scripts' own serialized fields and lookups, through the Unity stand-in's placeholders, except what the
+// Inspector would set there for the screens the jobs reach: row prefabs' icons and buttons, list sizes, wiring of a
+// control to its script, panels that start hidden.
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -73,8 +75,9 @@ public static class Scenes
         List(books.ScroollArray[2].gameObject.AddComponent<Book3_Base>(), out _);
         List(books.transform.Find("Book4_HeroStrategy").gameObject.AddComponent<Book4_HeroStrategy>(), out _);
         List(books.transform.Find("Book5_SoldierStrategy").gameObject.AddComponent<Book5_SoldierStrategy>(), out _);
-        // The shop: the buy window's poetry toggle (its checkmark; it calls BuyManager.Click_ToggleChange_UsePoetry), the two tabs' lists (the exchange tab starts hidden) and
-        // their row prefabs' buy buttons; the exchange window (hidden) whose slider calls TransCopper.Drag_Slider.
+        // The shop: the buy window's poetry toggle (its checkmark; it calls BuyManager.Click_ToggleChange_UsePoetry),
+        // the two tabs' lists (the exchange tab starts hidden) and their row prefabs' buy buttons; the exchange window
+        // (hidden), whose slider calls TransCopper.Drag_Slider.
         buy.Toggle_UsePoetry.graphic = buy.Toggle_UsePoetry.transform.Find("Background/Checkmark").gameObject.AddComponent<UnityEngine.UI.Image>();
         buy.Toggle_UsePoetry.onValueChanged.AddListener(on => buy.Click_ToggleChange_UsePoetry());
         G_MainShop shop = canvas.GetComponent<UI_ShowMode>().G_Shop.AddComponent<G_MainShop>();
@@ -116,6 +119,7 @@ public static class Scenes
         row.transform.Find("BuyButton_Both").gameObject.AddComponent<BuyButton_OpenWin>();
     }
 
+    // An ability panel's buttons, each with the ability the Inspector sets on it.
     static void Abilities(RectTransform panel, params int[] ids)
     {
         foreach (int id in ids) panel.Find("Ability" + id).gameObject.AddComponent<Ability_Button>().AbilityID = id;
