@@ -100,6 +100,9 @@ public class HeroesTests
         Program.Perform("click " + Page + "List_Heros_Main/Scrooll_Parent/Ref_ItemCell_0/Soldiers_Bottom HeroConfig Click_OpenExtend True");
         Program.Perform("wait 2");
         string soldiers = "List_Extend/List_Soldiers_Main/Scrooll_Parent/", slots = "Scrooll_Hero/Ref_ItemCell_0/Soldiers_Bottom/";
+        // another hero's update leaves the pulled-out row alone
+        Program.Perform("server player onUpdateHeroInfo [" + Heroes.Substring(Heroes.IndexOf("{\"HeroID\":2"), Heroes.IndexOf(",{\"HeroID\":3") - Heroes.IndexOf("{\"HeroID\":2")) + "]");
+        Assert.Contains("Text_Name: 秦始皇", Game.Show(Page + "Scrooll_Hero/Ref_ItemCell_0"));
         int sent = Server.requests.Count;
         Drag(soldiers + "Ref_ItemCell_0/Sprite_Icon", slots + "Slot2");
         Assert.Equal(sent, Server.requests.Count);

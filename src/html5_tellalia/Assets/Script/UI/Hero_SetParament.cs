@@ -388,7 +388,7 @@ public class Hero_SetParament : CopyItem.Root_SetParament
                     break;
 
                 }
-                else if (ItemRect.name== "AlternateItem")
+                else if (ItemRect.name== "AlternateItem" && HeroConfig.self.CurHeroID == HeroID)
                 {
                     fn_SetParament(player.fn_GetListPosID_Hero(HeroID), HeroConfig.self.CurRectItem);
                     break;
