@@ -51,7 +51,7 @@ public class BuyManager : MonoBehaviour {
 			
 			Dictionary<string, int> Poetry_Could_Use = UI.inst.player ().fn_FindPoetryItem (heroType, poetryClass);
 			if (Poetry_Could_Use != null) {
-				Gold_Last = fn_GetLastGold_SubPoetry (Gold, poetryClass, Poetry_Could_Use ["num"]);
+				Gold_Last = fn_GetLastGold_SubPoetry (Gold, poetryClass, Mathf.Min (Poetry_Could_Use ["num"], poetryMax));
 			}
 		}
 
@@ -208,7 +208,7 @@ public class BuyManager : MonoBehaviour {
 				return;
 			}
 		} else if (Copper_Gold_0_1 == 1) {
-			if (Hero.Copper < curGold) {
+			if (Hero.Gold < curGold) {
 				DnyamicInfoManager.self.fn_AddShowDnyInfo (Localization.Get("IDS_DNYINFO_NoMoney"));
 				return;
 			}
@@ -216,7 +216,7 @@ public class BuyManager : MonoBehaviour {
 
 		switch (BuyContentID) {
 		case 1:	//人才
-			Hero.reqRecruitHero ( BuyItemID , UsePoetry );
+			Hero.reqRecruitHero ( BuyItemID , Copper_Gold_0_1 );
 			break;
 		case 2:	//兵
 			Hero.reqRecruitBarrack ( BuyItemID , Copper_Gold_0_1 );
