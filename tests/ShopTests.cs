@@ -108,7 +108,7 @@ public class ShopTests
         Assert.False(Program.Find("BuyManager/Frame_UseItem").activeSelf);
         Program.Perform("server player respUseItem [32,0]");
         Program.Perform("server player respUseItem [32,1]");
-        Assert.Equal("IDS_OPENFRAME_NoItem", Program.Find("Canvas/Panel_RandomMap/Panel_Frame_Tips/Frame/BottomFrame/ContentBoard/Text_Content").GetComponent<Text>().text);
+        Assert.Equal("IDS_OPENFRAME_NoItem", Program.Find("Canvas/RandomMapBottom/Panel_Frame_Tips/Frame/BottomFrame/ContentBoard/Text_Content").GetComponent<Text>().text);
     }
 
     [Fact]
