@@ -1,6 +1,7 @@
 // The game's scenes are missing: these builders name only the root objects and the scripts on them that the
 // game's code looks up (GameObject.Find, GetRootGameObjects, X.self, Camera.main). Everything under them comes
 // from the scripts' own serialized fields and lookups, through the Unity stand-in's placeholders.
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -42,6 +43,12 @@ public static class Scenes
         Root("UIManager", typeof(UI_Manager), typeof(GeneralResources));
         GameObject canvas = Root("Canvas", typeof(UI_ShowMode));
         canvas.transform.Find("Panel_RandomMap").gameObject.AddComponent<RandomMap>();
+        canvas.AddComponent<AwardShow>();
+        canvas.transform.Find("J_Match").gameObject.AddComponent<MatchScript>().Rank5Icon_Group.GetChild(4);
+        OneVsOneMain arena = canvas.transform.Find("J_Match").gameObject.AddComponent<OneVsOneMain>();
+        arena.ClgListPanel.AddComponent<Challenge_SetParament>();
+        arena.RankListPanel.AddComponent<ChallengeRank_SetParament>();
+        canvas.transform.Find("SmallMenu").gameObject.AddComponent<SmallMenu>().ButtonArray.AddRange(Enumerable.Range(0, 10).Select(i => (RectTransform)canvas.transform.Find("SmallMenu/MenuRect/Button" + i)));
     }
 
     static void BuildBattleLand()

@@ -157,9 +157,36 @@ namespace KBEngine
             MethodInfo m = e.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
             if (m == null) throw new MissingMethodException(e.className + " has no method " + method + " with " + args.Length + " arguments");
             ParameterInfo[] ps = m.GetParameters();
-            object[] typed = args.Select((a, i) => Convert(a, ps[i].ParameterType)).ToArray();
+            Definition(e.className + " methods").TryGetValue(method, out JsonElement[] members);
+            object[] typed = args.Select((a, i) => Convert(Members(a, members), ps[i].ParameterType)).ToArray();
             UnityEngine.Debug.Log("[server] -> " + e.className + "(" + e.id + ")." + method + "(" + string.Join(", ", typed.Select(Show)) + ")");
             Invoke(e, m, typed);
+        }
+
+        // FIXED_DICT members typed as the method's definition says ("<class> methods" in Avatar.def.json: member, type,
+        // member, type...); a JSON number comes as Int32 otherwise.
+        static object Members(object value, JsonElement[] members)
+        {
+            if (members == null) return value;
+            if (value is List<object> list)
+                for (int i = 0; i < list.Count; i++) list[i] = Members(list[i], members);
+            if (value is Dictionary<string, object> dict)
+                foreach (string key in dict.Keys.ToList())
+                {
+                    int at = Array.FindIndex(members, m => m.GetString() == key);
+                    dict[key] = at % 2 == 0 ? Convert(dict[key], ClrType(members[at + 1].GetString())) : Members(dict[key], members);
+                }
+            return value;
+        }
+        static Type ClrType(string type)
+        {
+            switch (type)
+            {
+                case "UINT64": return typeof(ulong);
+                case "UINT32": return typeof(uint);
+                case "UINT8": return typeof(byte);
+                default: return typeof(int);
+            }
         }
 
         // The space the player is put in: the plugin tells the game its geometry mapping.

@@ -2,7 +2,8 @@
 // into the scripts' fields; here, when a component is added:
 //  - a serialized field (public or [SerializeField], not [HideInInspector]) of an engine object type that is null
 //    gets a blank placeholder named after the field (a child object carrying the component type it asks for, or a
-//    blank asset); a field of a game script type links to the live instance of that script, else a new placeholder,
+//    blank asset); a field of a game script type links to the live instance of that script, else a new placeholder
+//    (a game type built on an engine component, such as a Text, always gets its own placeholder),
 //    except on an object already kept across scenes (DontDestroyOnLoad): a scene cannot reference another scene's
 //    objects, so such a field stays null until the game's code assigns it;
 //  - arrays declared with a size get placeholders in their empty slots; null serialized arrays, lists and strings
@@ -84,6 +85,13 @@ namespace UnityEngine
             }
         }
 
+        // A game script links to its live instance; a game type built on an engine component (a Text) is a widget of its own.
+        static Type EngineBase(Type type)
+        {
+            while (type.Assembly != engine) type = type.BaseType;
+            return type;
+        }
+
         static Object Make(Type type, string name, Component owner)
         {
             if (type == typeof(GameObject)) return NewChild(owner.transform, name).gameObject;
@@ -91,7 +99,7 @@ namespace UnityEngine
             if (typeof(Component).IsAssignableFrom(type))
             {
                 if (!CanAdd(type)) return null;
-                if (type.Assembly != engine)
+                if (type.Assembly != engine && EngineBase(type) == typeof(MonoBehaviour))
                 {
                     Object live = EngineLoop.AllObjects().SelectMany(g => g.components).FirstOrDefault(x => type.IsInstanceOfType(x) && !x.destroyed);
                     if (live != null || owner.transform.root.gameObject.scene == EngineLoop.DontDestroyScene) return live;

@@ -110,6 +110,7 @@ namespace KBEngine
         public void reqChallenge(UInt64 dbid, string name)
         {
             Debug.Log("发送挑战请求 reqChallenge");
+            Challenger_1V1 = dbid;
             baseCall("reqChallenge", new object[] { dbid, name });
         }
         

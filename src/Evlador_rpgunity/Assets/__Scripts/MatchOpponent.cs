@@ -72,7 +72,7 @@ public class MatchOpponent : MonoBehaviour {
 			Avatar player = UI.inst.player ();
             MainSound.self.fn_PlayEffectSound(MainSound.self.Sound_Drum, true);
             int LimitHp = int.Parse(JSonLoader.self.GetTableInfo(JSonLoader.self.BaseSetting, 1, "BaseHp").ToString());
-            if (player.Stamina == 0 && (int)player.fn_GetListInfo_Hero(player.CurHeroID_Base)["HeroHp"] > LimitHp)
+            if (player.Stamina == 0 && player.CurHeroID_Base > 0 && (int)player.fn_GetListInfo_Hero(player.CurHeroID_Base)["HeroHp"] > LimitHp)
             {
                 DnyamicInfoManager.self.fn_AddShowDnyInfo(Localization.Get("IDS_DNYINFO_EnterDecHP"));
             }
@@ -137,6 +137,7 @@ public class MatchOpponent : MonoBehaviour {
     {
 		if(UI.inst) {
 			UI.inst.player ().reqCancelLadderMate ();
+			StopAllCoroutines ();
 			GetComponent<MatchOpponent> ().fn_CloseMatchOpp ();
 		}
 	}
