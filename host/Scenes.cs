@@ -59,5 +59,7 @@ public static class Scenes
         Root("Player1", typeof(PlayerScript));
         Root("Player2", typeof(PlayerScript));
         Root("BG_BGM", typeof(BG_BGM));
+        Root("LevelUpQuestTips", typeof(LevelUpQuestTips));
+        Object.FindObjectOfType<BattleStatistics>().StatPanel.Find("Remarks").GetChild(5);
     }
 }

@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using GameObject = UnityEngine.GameObject;
 
 public class ArenaTests
 {
@@ -185,6 +186,74 @@ public class ArenaTests
         Program.Perform("click Canvas/J_Match/ClgListPanel/Scrooll_ItemParent/Ref_ItemCell_0 Button_ParaIDs Click_Req1V1Challenge");
         Program.Perform("server player respBattleWatch [10002, 3]");
         Assert.Equal("clientapp: IDS_DNYINFO_PlayerBusy", Game.Show("clientapp"));
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    // In the battle scene with bob, set up as the battle's entry does (World.fn_SetInitScene, fn_SetHeroInfoShow);
+    // what the scene would hold is set here while the battle's issue mends the stand-in's players: each player's
+    // opponent, and no placeholder children on them, so that their blocks get created.
+    static MainManager EnterBattle()
+    {
+        Game.Start("alice");
+        Program.Perform(Hero.Replace("\"Stamina\": 0", "\"Stamina\": 10"));
+        foreach (string line in new[] { "set player heroIDB 1", "set player heroID 1", "set player inBattle 1", "enter Avatar bob {\"inBattle\": 1, \"heroID\": 2, \"heroLevel\": 9}" })
+            Program.Perform(line);
+        SceneManager.LoadScene("BattleLand");
+        Program.Perform("frames 2");
+        KBEngine.Avatar me = UI.inst.player(), opp = UI.inst.playerB();
+        MainManager main = MainManager.self;
+        foreach (PlayerScript p in new[] { main.Player1, main.Player2 })
+            foreach (Transform t in p.transform.Cast<Transform>().ToList()) t.SetParent(new GameObject(p.name + "_View").transform, false);
+        main.Player1.oppScript = main.Player2; main.Player2.oppScript = main.Player1;
+        main.GetComponent<BattleStatistics>().fn_Init();
+        main.fn_CreateLineBlocks();
+        me.fn_InitSetPlayerAvatar(main.Player1, true); me.fn_InitEquip(true); me.fn_InitCreate();
+        opp.fn_InitSetPlayerAvatar(main.Player2, true); opp.fn_InitEquip(true); opp.fn_InitCreate();
+        BG_BGM.self.fn_SetBattleLandMap(0); BG_BGM.self.fn_SetBattleBGM(0);
+        main.Player1.fn_InitPlayer2(); main.Player2.fn_InitPlayer2();
+        main.Player1.fn_SetHeroInfoShow(); main.Player2.fn_SetHeroInfoShow();
+        return main;
+    }
+
+    // Job 5: the server's result of a won ladder battle: stamina and HP fall, the experience bar fills into a new
+    // level, the remarks for a short fight against a stronger opponent; a greeting and the add-friend button; exit.
+    [Fact]
+    public void BattleReportShowsAWinWithItsLosses()
+    {
+        MainManager main = EnterBattle();
+        Program.Perform("server player onLadderBattleResult [1, 70, 4, 2, 9, 18]");
+        Program.Perform("wait 8");
+        Assert.True(main.EndPanel.activeSelf);
+        string report = Game.Show("MainManager");
+        Assert.Contains("TopPanel/HeroBG/Text_St: 9\nMainManager/TopPanel/HeroBG/Text_Hp: 18", report);
+        Assert.Contains("StatPanel/Panel_Exp/Text_LV: IDS_HEROINFO_Level 4", report);
+        Assert.Contains("Text_Level: IDS_LEVELUP_Prefix", Game.Show("LevelUpQuestTips"));
+        Transform remarks = Program.Find("MainManager/StatPanel/Remarks").transform;
+        Assert.Equal(new[] { false, false, true, false, false, true }, Enumerable.Range(0, 6).Select(i => remarks.GetChild(i).gameObject.activeSelf));
+        Assert.True(Active("MainManager/OppPanel/PanelHello_Win"));
+        Assert.True(Active("MainManager/ButtonExit"));
+
+        Program.Perform("click MainManager BattleStatistics Click_ReqBattleAffterTalk 3");
+        Program.Perform("click MainManager BattleStatistics Click_ReqAddFriend");
+        Assert.Contains("reqBattleTalk(3)", Requests());
+        Assert.EndsWith("reqAddFriend(0, \"bob\")", Requests());
+        Assert.False(Program.Find("MainManager/OppPanel/Panel_OppPlayer/Button_Req").GetComponent<Button>().interactable);
+        Program.Perform("click MainManager MainManager fn_ExitBattle");
+        Assert.Contains("reqExitBattle()\nreqExitBattle()", Requests());
+        Assert.True(SceneManager.GetSceneByName("MainUI").isLoaded);
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    [Fact]
+    public void BattleReportOfALossHasNoRemarks()
+    {
+        MainManager main = EnterBattle();
+        Program.Perform("server player onLadderBattleResult [0, 10, 3, 2, 9, 18]");
+        Program.Perform("wait 8");
+        Assert.True(Active("MainManager/OppPanel/PanelHello_Lose"));
+        Assert.False(Active("MainManager/OppPanel/PanelHello_Win"));
+        Assert.Contains("StatPanel/Panel_Exp/Text_LV: IDS_HEROINFO_Level 3", Game.Show("MainManager"));
+        Assert.All(Program.Find("MainManager/StatPanel/Remarks").transform.Cast<Transform>(), r => Assert.False(r.gameObject.activeSelf));
         Assert.Empty(EngineLoop.exceptions);
     }
 }
