@@ -1,7 +1,6 @@
 // The game's scenes are missing: these builders name only the root objects and the scripts on them that the
 // game's code looks up (GameObject.Find, GetRootGameObjects, X.self, Camera.main). Everything under them comes
 // from the scripts' own serialized fields and lookups, through the Unity stand-in's placeholders.
-using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -26,7 +25,7 @@ public static class Scenes
     static void BuildStart()
     {
         Root("clientapp", typeof(clientapp), typeof(World), typeof(UI), typeof(JSonLoader), typeof(NameListLoder),
-            typeof(DnyamicInfoManager), typeof(DFACheck));
+            typeof(DnyamicInfoManager), typeof(DFACheck), typeof(TutorialLevel));
     }
 
     static void Camera(params System.Type[] scripts)
@@ -43,22 +42,37 @@ public static class Scenes
         Root("UIManager", typeof(UI_Manager), typeof(GeneralResources));
         GameObject canvas = Root("Canvas", typeof(UI_ShowMode));
         canvas.transform.Find("Panel_RandomMap").gameObject.AddComponent<RandomMap>();
-        canvas.AddComponent<AwardShow>();
+        // The friend and 1v1 challenge frames and the rows' small menu start closed; the menu holds its ten buttons
+        // (its modes switch ButtonArray[0..9]); the friends' slide-out list's backdrop carries FriendPanel_Move.
+        canvas.transform.Find("F_Friends").gameObject.AddComponent<ChallengeFriend>().EnterPanel.gameObject.SetActive(false);
+        canvas.transform.Find("J_Match").gameObject.AddComponent<OneVsOneMain>().EnterPanel.gameObject.SetActive(false);
+        // The match screen: its five rank balls, the 1v1 lists on their panels, and the match award popups.
         canvas.transform.Find("J_Match").gameObject.AddComponent<MatchScript>().Rank5Icon_Group.GetChild(4);
-        OneVsOneMain arena = canvas.transform.Find("J_Match").gameObject.AddComponent<OneVsOneMain>();
-        arena.ClgListPanel.AddComponent<Challenge_SetParament>();
-        arena.RankListPanel.AddComponent<ChallengeRank_SetParament>();
-        canvas.transform.Find("SmallMenu").gameObject.AddComponent<SmallMenu>().ButtonArray.AddRange(Enumerable.Range(0, 10).Select(i => (RectTransform)canvas.transform.Find("SmallMenu/MenuRect/Button" + i)));
+        canvas.transform.Find("J_Match").GetComponent<OneVsOneMain>().ClgListPanel.AddComponent<Challenge_SetParament>();
+        canvas.transform.Find("J_Match").GetComponent<OneVsOneMain>().RankListPanel.AddComponent<ChallengeRank_SetParament>();
+        canvas.AddComponent<AwardShow>();
+        SmallMenu menu = canvas.transform.Find("SmallMenu").gameObject.AddComponent<SmallMenu>();
+        menu.MenuRect.gameObject.SetActive(false);
+        for (int i = 0; i < 10; i++) menu.ButtonArray.Add((RectTransform)menu.MenuRect.Find("ButtonArray" + i));
+        canvas.transform.Find("F_Friends/FriendPanel_Move").gameObject.AddComponent<FriendPanel_Move>();
+        canvas.transform.Find("Panel_RandomMap/IconRef/NumBottom");
+        canvas.transform.Find("Panel_RandomMap/Panel_Battle").gameObject.SetActive(false);
+        canvas.transform.Find("Panel_RandomMap/Panel_BattleAward").gameObject.AddComponent<LevelAffect>().gameObject.SetActive(false);
+        canvas.transform.Find("Panel_RandomMap/Panel_Mystery").gameObject.AddComponent<Fan>();
+        canvas.transform.Find("D_Home").gameObject.AddComponent<Sleep>();
+        canvas.transform.Find("M_Map/Map").gameObject.AddComponent<MapZoom>();
+        canvas.transform.Find("M_Map/Map/Tower").gameObject.AddComponent<TowerParament>();
     }
 
     static void BuildBattleLand()
     {
         Camera();
         Root("EventSystem", typeof(EventSystem));
-        Root("MainManager", typeof(MainManager), typeof(BattleStatistics));
+        Root("MainManager", typeof(MainManager), typeof(BattleStatistics), typeof(IllusoryBattle));
         Root("Player1", typeof(PlayerScript));
         Root("Player2", typeof(PlayerScript));
         Root("BG_BGM", typeof(BG_BGM));
+        // The report's level-up toast and its six remarks.
         Root("LevelUpQuestTips", typeof(LevelUpQuestTips));
         Object.FindObjectOfType<BattleStatistics>().StatPanel.Find("Remarks").GetChild(5);
     }

@@ -96,7 +96,7 @@ public class ArenaTests
     {
         StartOnMatchScreen("alice");
         Program.Perform("click Canvas/J_Match MatchOpponent Click_StartMatch");
-        Assert.Equal("clientapp: IDS_DNYINFO_MustSetHero", Game.Show("clientapp"));
+        Assert.Equal("clientapp: 请先设置主将", Game.Show("clientapp"));
         Assert.DoesNotContain("reqAddLadderMate", Requests());
 
         Program.Perform(Hero);
