@@ -160,31 +160,37 @@ public class ArenaTests
         Assert.Empty(EngineLoop.exceptions);
     }
 
-    // Job 4: the menu's watch button on a player not online only tips; an arena fight is watched: the server says
-    // wait, the game asks again after ten seconds until cancelled; a busy player ends the wait with a tip.
+    // Job 4: a weekly-ranking row's menu: its watch button on a player not online only tips; when the player's
+    // battle starts, the open menu follows and asks to watch; the server says wait, the game asks again after ten
+    // seconds until cancelled. An arena fight's watch button: a busy player ends the wait with a tip.
     [Fact]
     public void WatchingABattleWaitsRetriesAndCancels()
     {
         StartOnMatchScreen("alice");
+        Program.Perform("click Canvas/J_Match MatchScript Click_SwitchList 2");
+        Program.Perform("server player respLadderWeekRankList [[{\"dbid\": 10003, \"name\": \"carol\", \"state\": 3, \"point\": 90, \"status\": 0}]]");
+        Program.Perform("click Canvas/J_Match/List_DF/List_Scrooll/Scrooll_ItemParent/Ref_ItemCell_0 Canvas/SmallMenu:SmallMenu Click_OpenMenu 7");
+        Program.Perform("wait 0.5");
         Program.Perform("click Canvas/SmallMenu SmallMenu Click_reqBattleWatch");
         Assert.Equal("clientapp: IDS_DNYINFO_NotOnLine", Game.Show("clientapp"));
-        Program.Perform("click Canvas/J_Match MatchScript Click_SwitchPanel 2");
-        Program.Perform("server player respOpenChallengeDataList [[" + Entry(10002, "bob", 2, "carol") + "]]");
-        Assert.Contains("Ref_ItemCell_0/2P/Text_PlayerName: carol", Game.Show("Canvas/J_Match/ClgListPanel"));
-
-        Program.Perform("click Canvas/J_Match/ClgListPanel/Scrooll_ItemParent/Ref_ItemCell_0 Button_ParaIDs Click_Req1V1Challenge");
-        Program.Perform("server player respBattleWatch [10002, 4]");
+        Program.Perform("server player onLadderWeekRankStatusChange [10003, 2]");
+        Program.Perform("click Canvas/SmallMenu SmallMenu Click_reqBattleWatch");
+        Program.Perform("server player respBattleWatch [10003, 4]");
         Assert.True(Active("Canvas/Black_WaitWatch"));
         Program.Perform("wait 10");
-        Assert.Equal(2, Server.requests.Count(r => r.method == "reqBattleWatch"));
-        Program.Perform("server player respBattleWatch [10002, 4]");
+        Assert.Equal(2, Server.requests.Count(r => r.ToString().EndsWith("reqBattleWatch(10003)")));
+        Program.Perform("server player respBattleWatch [10003, 4]");
         Program.Perform("click Canvas UI_ShowMode Click_CancelWatchBattle");
         Program.Perform("wait 11");
         Assert.False(Active("Canvas/Black_WaitWatch"));
         Assert.Equal(2, Server.requests.Count(r => r.method == "reqBattleWatch"));
 
+        Program.Perform("click Canvas/J_Match MatchScript Click_SwitchPanel 2");
+        Program.Perform("server player respOpenChallengeDataList [[" + Entry(10002, "bob", 2, "carol") + "]]");
+        Assert.Contains("Ref_ItemCell_0/2P/Text_PlayerName: carol", Game.Show("Canvas/J_Match/ClgListPanel"));
         Program.Perform("click Canvas/J_Match/ClgListPanel/Scrooll_ItemParent/Ref_ItemCell_0 Button_ParaIDs Click_Req1V1Challenge");
         Program.Perform("server player respBattleWatch [10002, 3]");
+        Assert.EndsWith("reqBattleWatch(10002)", Requests());
         Assert.Equal("clientapp: IDS_DNYINFO_PlayerBusy", Game.Show("clientapp"));
         Assert.Empty(EngineLoop.exceptions);
     }
