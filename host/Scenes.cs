@@ -52,6 +52,11 @@ public static class Scenes
         // (its modes switch ButtonArray[0..9]); the friends' slide-out list's backdrop carries FriendPanel_Move.
         canvas.transform.Find("F_Friends").gameObject.AddComponent<ChallengeFriend>().EnterPanel.gameObject.SetActive(false);
         canvas.transform.Find("J_Match").gameObject.AddComponent<OneVsOneMain>().EnterPanel.gameObject.SetActive(false);
+        // The match screen: its five rank balls, the 1v1 lists on their panels, and the match award popups.
+        canvas.transform.Find("J_Match").gameObject.AddComponent<MatchScript>().Rank5Icon_Group.GetChild(4);
+        canvas.transform.Find("J_Match").GetComponent<OneVsOneMain>().ClgListPanel.AddComponent<Challenge_SetParament>();
+        canvas.transform.Find("J_Match").GetComponent<OneVsOneMain>().RankListPanel.AddComponent<ChallengeRank_SetParament>();
+        canvas.AddComponent<AwardShow>();
         SmallMenu menu = canvas.transform.Find("SmallMenu").gameObject.AddComponent<SmallMenu>();
         menu.MenuRect.gameObject.SetActive(false);
         for (int i = 0; i < 10; i++) menu.ButtonArray.Add((RectTransform)menu.MenuRect.Find("ButtonArray" + i));
@@ -185,5 +190,8 @@ public static class Scenes
         Root("Player1", typeof(PlayerScript));
         Root("Player2", typeof(PlayerScript));
         Root("BG_BGM", typeof(BG_BGM));
+        // The report's level-up toast and its six remarks.
+        Root("LevelUpQuestTips", typeof(LevelUpQuestTips));
+        Object.FindObjectOfType<BattleStatistics>().StatPanel.Find("Remarks").GetChild(5);
     }
 }
