@@ -69,7 +69,6 @@ public static class Scenes
         canvas.transform.Find("M_Map/Map/Tower").gameObject.AddComponent<TowerParament>();
         canvas.transform.Find("A_MainCity").gameObject.AddComponent<PeopleMain>();
         canvas.transform.Find("LevelUpQuestTips").gameObject.AddComponent<LevelUpQuestTips>();
-        canvas.AddComponent<AwardShow>();
         canvas.transform.Find("O_Setting/ScrollStaff").gameObject.AddComponent<ScrollStaff>();
         RandomMap.self.Panel_Frame_Tips = (RectTransform)canvas.transform.Find("RandomMapBottom/Panel_Frame_Tips");
         canvas.transform.Find("C_Court").gameObject.AddComponent<C_CourtMain>().ZhengWu_Black.gameObject.SetActive(false);

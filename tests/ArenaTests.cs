@@ -172,7 +172,7 @@ public class ArenaTests
         Program.Perform("click Canvas/J_Match/List_DF/List_Scrooll/Scrooll_ItemParent/Ref_ItemCell_0 Canvas/SmallMenu:SmallMenu Click_OpenMenu 7");
         Program.Perform("wait 0.5");
         Program.Perform("click Canvas/SmallMenu SmallMenu Click_reqBattleWatch");
-        Assert.Equal("clientapp: IDS_DNYINFO_NotOnLine", Game.Show("clientapp"));
+        Assert.Equal("clientapp: 对方不在线。", Game.Show("clientapp"));
         Program.Perform("server player onLadderWeekRankStatusChange [10003, 2]");
         Program.Perform("click Canvas/SmallMenu SmallMenu Click_reqBattleWatch");
         Program.Perform("server player respBattleWatch [10003, 4]");

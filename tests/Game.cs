@@ -12,6 +12,7 @@ public static class Game
         EngineLoop.Reset();
         Server.Reset();
         PlayerPrefs.DeleteAll();
+        Random.InitState(1);
         Program.Start(account);
     }
 
