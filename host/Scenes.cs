@@ -25,7 +25,7 @@ public static class Scenes
     static void BuildStart()
     {
         Root("clientapp", typeof(clientapp), typeof(World), typeof(UI), typeof(JSonLoader), typeof(NameListLoder),
-            typeof(DnyamicInfoManager), typeof(DFACheck));
+            typeof(DnyamicInfoManager), typeof(DFACheck), typeof(TutorialLevel));
     }
 
     static void Camera(params System.Type[] scripts)
@@ -42,13 +42,17 @@ public static class Scenes
         Root("UIManager", typeof(UI_Manager), typeof(GeneralResources));
         GameObject canvas = Root("Canvas", typeof(UI_ShowMode));
         canvas.transform.Find("Panel_RandomMap").gameObject.AddComponent<RandomMap>();
+        // the HP-fragment bar is a frame of its own inside the map panel (fn_SetModePartShow hides the Fragment's parent)
+        canvas.transform.Find("Panel_RandomMap").GetComponent<RandomMap>().Fragment.transform.SetParent(canvas.transform.Find("Panel_RandomMap/FragmentFrame"), false);
     }
 
     static void BuildBattleLand()
     {
         Camera();
         Root("EventSystem", typeof(EventSystem));
-        Root("MainManager", typeof(MainManager), typeof(BattleStatistics));
+        GameObject main = Root("MainManager", typeof(MainManager), typeof(BattleStatistics), typeof(TutorialBattle));
+        // the tutorial's "heng" voices (TutorialBattle picks one of the first four for the player's talk)
+        main.GetComponent<MainManager>().Sounds_HengList.AddRange(new[] { new AudioClip(), new AudioClip(), new AudioClip(), new AudioClip() });
         Root("Player1", typeof(PlayerScript));
         Root("Player2", typeof(PlayerScript));
         Root("BG_BGM", typeof(BG_BGM));

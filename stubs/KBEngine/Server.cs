@@ -128,13 +128,21 @@ namespace KBEngine
             EnterWorld(e);
             return e;
         }
+        // The player's entity stays when it leaves a space's world (it enters the next one again); another is destroyed.
         public static void Leave(Entity e)
         {
             UnityEngine.Debug.Log("[server] leave " + e.className + "(" + e.id + ")");
             Guard(e.onLeaveWorld);
             Event.fireOut("onLeaveWorld", e);
+            if (e.isPlayer()) return;
             KBEngineApp.app.entities.Remove(e.id);
             Guard(e.onDestroy);
+        }
+        public static void EnterAgain(Entity player)
+        {
+            UnityEngine.Debug.Log("[server] enter " + player.className + "(" + player.id + ") again");
+            Guard(player.onEnterWorld);
+            Event.fireOut("onEnterWorld", player);
         }
 
         // The server sets a defined property: the value takes the property's type, then set_<name>(old) is called.

@@ -157,7 +157,7 @@ namespace UnityEngine
         }
         public Component GetComponent(Type type)
         {
-            return Existing(type) ?? (Placeholders.CanAdd(type) ? AddComponent(type) : null);
+            return Existing(type) ?? (Placeholders.CanAdd(type) ? Placeholders.Art(AddComponent(type)) : null);
         }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public Component GetComponent(string type)

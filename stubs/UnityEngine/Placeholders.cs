@@ -8,7 +8,8 @@
 //  - arrays declared with a size get placeholders in their empty slots; null serialized arrays, lists and strings
 //    come out empty, as Unity deserializes them;
 //  - Transform.Find of a missing path and GetChild past the last child create the missing children,
-//    GameObject.Find of a missing name creates that root, GetComponent of a missing component adds one.
+//    GameObject.Find of a missing name creates that root, GetComponent of a missing component adds one (an Image
+//    so added carries a blank sprite).
 // Instantiate copies an object with its children and its components' serialized fields, as Unity does.
 using System;
 using System.Collections;
@@ -27,6 +28,13 @@ namespace UnityEngine
             var go = new GameObject(name);
             go.transform.SetParent(parent, false);
             return go.transform;
+        }
+
+        // A scene's image that the stand-in adds (GetComponent of a missing Image) carries blank art, as its sprite is missing.
+        internal static Component Art(Component c)
+        {
+            if (c is UI.Image image && image.sprite == null) image.sprite = new Sprite();
+            return c;
         }
 
         internal static bool CanAdd(Type type)

@@ -117,8 +117,14 @@ public class TutorialLevel : MonoBehaviour
     }
 
 
+    /// <summary>
+    /// 没有下一关：离开教学关回到教学地图（OnStory 时回到地图后由 UI_ShowMode 播放结束故事 picID）
+    /// </summary>
     public IEnumerator IE_EntryTutorial(bool OnStory = false, int picID = 0)
     {
         yield return null;
+        Debug.Log("回到教学地图  OnStory:" + OnStory + "  picID:" + picID);
+        TutorialBattle.self.Shell_LeaveNovice();
+        UI.inst.player().reqLeaveNovice();
     }
 }

@@ -111,7 +111,7 @@ public class TutorialBattle : MonoBehaviour
                 StartCoroutine(Anim_TitleDoneShow());
                 yield return new WaitForSeconds(1.5f);
                 int isBase = int.Parse(JSonLoader.self.GetTableInfo(JSonLoader.self.TutorialLevelJson, curLevel, "base").ToString());  
-                int nextIsBase = int.Parse(JSonLoader.self.GetTableInfo(JSonLoader.self.TutorialLevelJson, nextLevelValue, "base").ToString());
+                int nextIsBase = nextLevelValue > 0 ? int.Parse(JSonLoader.self.GetTableInfo(JSonLoader.self.TutorialLevelJson, nextLevelValue, "base").ToString()) : 0;
                 Debug.Log("成功过关 nextLevelValue:"+nextLevelValue+"  curLevel:"+curLevel+"  isBase:"+isBase+"  nextIsBase:"+nextIsBase);
                 if(isBase==1 && curLevel < 60 && nextLevelValue > 0 && nextIsBase == 1){
                     Click_EntryNextLevel() ;

@@ -36,21 +36,42 @@ namespace KBEngine
 			cellCall("reqResetNovice");
 		}
 
-		// 离开教学关（同 reqExitBattle，战场内发出）
+		// 离开教学关（同 reqExitBattle，战场内发出）；下次进入教学关要重新载入战场
 		public void reqLeaveNovice()
 		{
 			Debug.Log("reqLeaveNovice");
+			isLoadedBattle = false;
 			cellCall("reqLeaveNovice");
 		}
 
-		// 记录通过的教学关
+		// 服务端：教学关（新手关）的计算结果  0 无  1 未通过  2 继续  3 通过
+		public void onNoviceResult(int result)
+		{
+			Debug.Log("onNoviceResult:" + result);
+			if (result == 3)
+			{
+				fn_AddDoneLevel(TutorialLevel.self.fn_GetCurLevel());
+			}
+			TutorialBattle.self.fn_SetNoviceResult(result);
+		}
+
+		// 记录通过的教学关；通过最后一关（下一关为 -5：结束故事）即完成基础教学，回主界面时播放结束故事
 		public void fn_AddDoneLevel(int level)
 		{
 			if (!DoneLevelsList.Contains(level))
 			{
 				DoneLevelsList.Add(level);
+				if (Tut.self != null)
+				{
+					Tut.self.fn_SetLevelDone(level);
+				}
 			}
-			Debug.Log("fn_AddDoneLevel:" + level + "  DoneLevels:" + DoneLevelsList.Count);
+			if (!isDoneBaseLevel && JSonLoader.self.GetTableInfo(JSonLoader.self.TutorialLevelJson, level, "nextLevel").ToString() == "-5")
+			{
+				isDoneBaseLevel = true;
+				isFirstDoneTut = true;
+			}
+			Debug.Log("fn_AddDoneLevel:" + level + "  DoneLevels:" + DoneLevelsList.Count + "  isDoneBaseLevel:" + isDoneBaseLevel);
 		}
 
 		public bool fn_isDoneLevel(int level)
