@@ -1,6 +1,7 @@
 // The game's scenes are missing: these builders name only the root objects and the scripts on them that the
 // game's code looks up (GameObject.Find, GetRootGameObjects, X.self, Camera.main). Everything under them comes
 // from the scripts' own serialized fields and lookups, through the Unity stand-in's placeholders.
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -25,7 +26,7 @@ public static class Scenes
     static void BuildStart()
     {
         Root("clientapp", typeof(clientapp), typeof(World), typeof(UI), typeof(JSonLoader), typeof(NameListLoder),
-            typeof(DnyamicInfoManager), typeof(DFACheck));
+            typeof(DnyamicInfoManager), typeof(DFACheck), typeof(TutorialLevel));
     }
 
     static void Camera(params System.Type[] scripts)
@@ -44,13 +45,33 @@ public static class Scenes
         canvas.transform.Find("Panel_RandomMap").gameObject.AddComponent<RandomMap>();
     }
 
+    // A player's children are the blocks it creates: what its fields hold sits elsewhere in the scene.
+    static void Player(string name)
+    {
+        Transform player = Root(name, typeof(PlayerScript)).transform, view = new GameObject(name + "_View").transform;
+        foreach (Transform t in player.Cast<Transform>().ToList()) t.SetParent(view, false);
+    }
+
+    // The soldier prefabs are assets, not scene objects (kept under an inactive root): prefab i is of soldier type i
+    // (fn_CreateNewSoldier takes SoldiersLibrary[typeID - 1]; fn_OpenSoldierInfo: typeID = soldierType + 1).
+    static void Prefabs(Transform[] soldiers)
+    {
+        Transform assets = new GameObject("Prefabs").transform;
+        assets.gameObject.SetActive(false);
+        for (int i = 0; i < soldiers.Length && i <= (int)SoldierScript.SoldierType.BAO; i++)
+        {
+            soldiers[i].SetParent(assets, false);
+            soldiers[i].gameObject.AddComponent<SoldierScript>().soldierType = (SoldierScript.SoldierType)i;
+        }
+    }
+
     static void BuildBattleLand()
     {
         Camera();
         Root("EventSystem", typeof(EventSystem));
-        Root("MainManager", typeof(MainManager), typeof(BattleStatistics));
-        Root("Player1", typeof(PlayerScript));
-        Root("Player2", typeof(PlayerScript));
+        Prefabs(Root("MainManager", typeof(MainManager), typeof(BattleStatistics)).GetComponent<MainManager>().SoldiersLibrary);
+        Player("Player1");
+        Player("Player2");
         Root("BG_BGM", typeof(BG_BGM));
     }
 }

@@ -872,6 +872,7 @@ public partial class PlayerScript : MonoBehaviour
 
     public void fn_ClearWD_AP()
     {
+        WD_SyncHeroAp.Clear();
     }
 
     #endregion

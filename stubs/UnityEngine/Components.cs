@@ -218,7 +218,7 @@ namespace UnityEngine
         public AnimationClip GetClip(string name) { return clips.TryGetValue(name, out AnimationClip c) ? c : null; }
         public void AddClip(AnimationClip clip, string newName) { clips[newName] = clip; }
         public bool Play() { isPlaying = clip != null; return isPlaying; }
-        public bool Play(string animation) { isPlaying = true; return true; }
+        public bool Play(string animation) { isPlaying = clips.ContainsKey(animation); return isPlaying; }
         public void Stop() { isPlaying = false; }
         public AnimationState this[string name] { get { return new AnimationState(); } }
     }

@@ -25,6 +25,7 @@ namespace UnityEngine
         internal static readonly List<string> loadedScenes = new List<string>();
         internal static string activeScene = "";
         static string building;
+        internal static bool deferring;
 
         internal static string SceneForNewObjects { get { return building ?? activeScene; } }
 
@@ -56,8 +57,14 @@ namespace UnityEngine
             }
             loadedScenes.Add(name);
             building = name;
-            try { build(); }
-            finally { building = null; }
+            deferring = true;
+            try
+            {
+                build();
+                deferring = false;
+                Lifecycle.WakeBuilt();
+            }
+            finally { building = null; deferring = false; Lifecycle.built.Clear(); }
             Debug.Log("[scene] " + name + " loaded" + (mode == LoadSceneMode.Additive ? " (additive)" : ""));
         }
         internal static void UnloadSceneNow(string name)
@@ -145,11 +152,22 @@ namespace UnityEngine
             catch (Exception e) { EngineLoop.Report(e); return null; }
         }
 
+        // A scene's scripts are linked and woken once all its objects are there, as Unity loads a scene.
+        internal static readonly List<MonoBehaviour> built = new List<MonoBehaviour>();
         internal static void Added(Component c)
         {
             if (!(c is MonoBehaviour mb)) return;
             EngineLoop.behaviours.Add(mb);
-            if (c.gameObject.activeInHierarchy) Wake(mb);
+            if (EngineLoop.deferring) built.Add(mb);
+            else if (c.gameObject.activeInHierarchy) Wake(mb);
+        }
+        internal static void WakeBuilt()
+        {
+            foreach (MonoBehaviour mb in built.ToList())
+            {
+                Placeholders.FillLinks(mb);
+                if (!mb.destroyed && mb.gameObject.activeInHierarchy) Wake(mb);
+            }
         }
         static void Wake(MonoBehaviour mb)
         {

@@ -1,10 +1,12 @@
 // Stand-in for the game's missing scenes and prefabs, written for this project. Unity would deserialize a scene
 // into the scripts' fields; here, when a component is added:
 //  - a serialized field (public or [SerializeField], not [HideInInspector]) of an engine object type that is null
-//    gets a blank placeholder named after the field (a child object carrying the component type it asks for, or a
-//    blank asset); a field of a game script type links to the live instance of that script, else a new placeholder,
-//    except on an object already kept across scenes (DontDestroyOnLoad): a scene cannot reference another scene's
-//    objects, so such a field stays null until the game's code assigns it;
+//    gets a blank placeholder named after the field (an object beside the owner's other placeholders, at first a
+//    child, carrying the component type it asks for, or a blank asset); a field of a game script type links to a
+//    live instance of that script other than the owner (not to a placeholder made for the same field of another
+//    instance), else a new placeholder, except on an object already kept across scenes (DontDestroyOnLoad): a scene
+//    cannot reference another scene's objects, so such a field stays null until the game's code assigns it; while a
+//    scene is built, these links wait until all its objects are there, and its scripts wake after that;
 //  - arrays declared with a size get placeholders in their empty slots; null serialized arrays, lists and strings
 //    come out empty, as Unity deserializes them;
 //  - Transform.Find of a missing path and GetChild past the last child create the missing children,
@@ -65,7 +67,7 @@ namespace UnityEngine
                 bool wired = !f.IsDefined(typeof(HideInInspector), false);
                 if (typeof(Object).IsAssignableFrom(ft))
                 {
-                    if (wired && (Object)value == null) f.SetValue(c, Make(ft, f.Name, c));
+                    if (wired && (Object)value == null && !(EngineLoop.deferring && IsScript(ft))) f.SetValue(c, Make(ft, f.Name, c, f));
                 }
                 else if (ft.IsArray)
                 {
@@ -73,7 +75,7 @@ namespace UnityEngine
                     if (array == null) { f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
                     if (!wired || !typeof(Object).IsAssignableFrom(ft.GetElementType())) continue;
                     for (int i = 0; i < array.Length; i++)
-                        if ((Object)array.GetValue(i) == null) array.SetValue(Make(ft.GetElementType(), f.Name + i, c), i);
+                        if ((Object)array.GetValue(i) == null) array.SetValue(Make(ft.GetElementType(), f.Name + i, c, f), i);
                 }
                 else if (value == null && ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
                     f.SetValue(c, Activator.CreateInstance(ft));
@@ -84,19 +86,46 @@ namespace UnityEngine
             }
         }
 
-        static Object Make(Type type, string name, Component owner)
+        static bool IsScript(Type type) { return typeof(Component).IsAssignableFrom(type) && type.Assembly != engine; }
+
+        // While a scene is built, the links to game scripts wait until all its objects are there, as Unity
+        // loads a whole scene before it links and wakes it.
+        internal static void FillLinks(Component c)
         {
-            if (type == typeof(GameObject)) return NewChild(owner.transform, name).gameObject;
-            if (typeof(Transform).IsAssignableFrom(type)) return NewChild(owner.transform, name);
+            if (c.destroyed || c.GetType().Assembly == engine) return;
+            foreach (FieldInfo f in SerializedFields(c.GetType()))
+                if (IsScript(f.FieldType) && !f.IsDefined(typeof(HideInInspector), false) && (Object)f.GetValue(c) == null)
+                    f.SetValue(c, Make(f.FieldType, f.Name, c, f));
+        }
+
+        // A placeholder sits with the owner's other placeholders. A game script's placeholder is kept by the field
+        // it was made for: another instance of the same script gets its own for that field, never itself.
+        static readonly Dictionary<Component, Transform> firstMade = new Dictionary<Component, Transform>();
+        static readonly Dictionary<Component, FieldInfo> madeFor = new Dictionary<Component, FieldInfo>();
+        static Transform Placeholder(Component owner, string name)
+        {
+            Transform parent = firstMade.TryGetValue(owner, out Transform first) && !first.gameObject.destroyed ? first.parent : owner.transform;
+            Transform made = NewChild(parent, name);
+            if (!firstMade.ContainsKey(owner)) firstMade[owner] = made;
+            return made;
+        }
+
+        static Object Make(Type type, string name, Component owner, FieldInfo field)
+        {
+            if (type == typeof(GameObject)) return Placeholder(owner, name).gameObject;
+            if (typeof(Transform).IsAssignableFrom(type)) return Placeholder(owner, name);
             if (typeof(Component).IsAssignableFrom(type))
             {
                 if (!CanAdd(type)) return null;
                 if (type.Assembly != engine)
                 {
-                    Object live = EngineLoop.AllObjects().SelectMany(g => g.components).FirstOrDefault(x => type.IsInstanceOfType(x) && !x.destroyed);
+                    Object live = EngineLoop.AllObjects().SelectMany(g => g.components).FirstOrDefault(x => type.IsInstanceOfType(x) && !x.destroyed
+                        && x != owner && !(madeFor.TryGetValue(x, out FieldInfo f) && f == field));
                     if (live != null || owner.transform.root.gameObject.scene == EngineLoop.DontDestroyScene) return live;
                 }
-                return NewChild(owner.transform, name).gameObject.AddComponent(type);
+                Component made = Placeholder(owner, name).gameObject.AddComponent(type);
+                madeFor[made] = field;
+                return made;
             }
             if (type.IsAbstract || type == typeof(Object)) return null;
             var asset = (Object)Activator.CreateInstance(type);

@@ -6,7 +6,7 @@ public class BattleTitle : MonoBehaviour {
 
     //---战斗开始的标题动画
     public static BattleTitle self;
-    public Sprite[] Img_Offensive;
+    public Sprite[] Img_Offensive = new Sprite[2];
     RectTransform SiNan;//司南
     RectTransform Arrow;//司南指针
 

@@ -41,7 +41,7 @@ public partial class PlayerScript : MonoBehaviour {
 	public Transform Barrack;
 	public Transform BattleLine;
 	public Dictionary<int, SoldierScript> SoldiersSets = new Dictionary<int, SoldierScript>();
-	public Transform[] SoldierLibrary;
+	public Transform[] SoldierLibrary = new Transform[5];
 	[Header("Hero")]
 	public MainManager.CountryName Country;
 	public Text Text_HeroName;
