@@ -524,6 +524,7 @@ public class TutorialBattle : MonoBehaviour
         CurTutRow = JSonLoader.self.GetTableRow_ByValue(JSonLoader.self.TutorialJson,"Level",level.ToString());
         if(CurTutRow!=null){
             CurTipID = (int)CurTutRow["id"]-1 ;
+            isDoneTut = false ;
         }     
     }
     // 验证当前关有无引导配置
