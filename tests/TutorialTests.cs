@@ -8,6 +8,51 @@ public class TutorialTests
 {
     const string Map = "Canvas/Panel_RandomMap";
 
+    static string Side(int id, int hero, int hp, string barrack)
+    {
+        return "{\"avatarID\":" + id + ",\"remainTime\":60,\"actionPoint\":3,\"soldiersInfoList\":{\"values\":[]},\"barrackInfoList\":{\"values\":[" + barrack
+            + "]},\"enrageList\":[],\"teamsInfoList\":{\"values\":[]},\"reserveList\":[1,2,3],\"equipInfo\":{\"equipID\":0,\"baozhuValue\":0},\"heroInfo\":{\"heroID\":"
+            + hero + ",\"heroHp\":" + hp + ",\"heroPos\":2,\"heroPower\":0,\"heroForce\":0,\"heroSkill\":{\"buffList\":[],\"idList\":[]}}}";
+    }
+
+    // What the server sends after reqEnterNovice: the player and the level's AI opponent in battle, the battle's
+    // data (a soldier of type 1 in the player's first barrack), the tutorial space.
+    static void ServerEntersLevel()
+    {
+        Program.Perform("set player spaceType 4");
+        Program.Perform("set player inBattle 1");
+        Program.Perform("enter Avatar 教头 {\"inBattle\":1,\"isRobot\":1,\"spaceType\":4}");
+        int me = UI.inst.player().id, opp = UI.inst.playerB().id;
+        Program.Perform("server player respBattleInfo [{\"space\":{\"spaceType\":4,\"roundNum\":1,\"actionAvatarID\":" + me
+            + ",\"redRound\":0,\"dec\":0,\"mapID\":1,\"musicID\":1},\"player1\":" + Side(me, 1, 10, "{\"id\":1,\"typeID\":1,\"posID\":1,\"hp\":3}")
+            + ",\"player2\":" + Side(opp, 70, 5, "") + "}, 1]");
+        Program.Perform("space battle_tutorial");
+        Program.Perform("wait 3");
+    }
+
+    // The start and the player's first round, with the opponent's hero HP as the server counts it.
+    static void ServerStartsRound(int oppHp)
+    {
+        foreach (string line in new[] { "battleStart", "roundStart [1, 60, 0]", "onUpdateHp [-1, 10, " + oppHp + "]", "onUpdatePower [-1, 0, 0]",
+            "onUpdateAp [-1, 3]", "changeTeamWaitTimes [-1, {\"values\":[]}]",
+            "onAlignmentInfo [-1, {\"values\":[]}, {\"members\":[],\"waitingTimes\":[]}, {\"values\":[]}]" })
+            Program.Perform("server player " + line);
+        Program.Perform("wait 3");
+    }
+
+    static void EnterFirstLevel()
+    {
+        Game.Start("tina");
+        Program.Perform("click " + Map + "/IconParent/Icons1_1 IconParam Click_IconType");
+        Program.Perform("click " + Map + " RandomMap Click_Entry5TutBattle");
+        ServerEntersLevel();
+    }
+
+    static string[] Sent(string method)
+    {
+        return Server.requests.Where(r => r.method == method).Select(r => string.Join(",", r.args)).ToArray();
+    }
+
     // Job 1: a new user's tutorial map; a level not yet reached refuses, the first one opens its frame and enters once.
     [Fact]
     public void TutorialMapOpensTheFirstLevelAndAsksToEnterItOnce()
@@ -22,6 +67,113 @@ public class TutorialTests
         Program.Perform("click " + Map + " RandomMap Click_Entry5TutBattle");
         Assert.Equal("baseCall Avatar(" + UI.inst.player().id + ").reqEnterNovice(101)",
             Assert.Single(Server.requests, r => r.method == "reqEnterNovice").ToString());
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    // Job 2: the space of type 4 loads BattleLand for the level: the opponent's talk, the player's answer, then the
+    // level's title and reqBeReady.
+    [Fact]
+    public void EnteringALevelTalksThenShowsItsTitleAndGetsReady()
+    {
+        EnterFirstLevel();
+        Assert.Equal("MainManager/TalksParent/FrameOpp/Text: 来者何人，报上名来！", Game.Show("MainManager/TalksParent"));
+        Program.Perform("click MainManager TutorialBattle Click_NextTalk");
+        Program.Perform("wait 1");
+        Assert.Equal("MainManager/TalksParent/FrameMe/Text: 在下初出茅庐，请赐教。", Game.Show("MainManager/TalksParent"));
+        Assert.Empty(Sent("reqBeReady"));
+        Program.Perform("click MainManager TutorialBattle Click_NextTalk");
+        Assert.Equal("", Game.Show("MainManager/TalksParent"));
+        Assert.Equal("MainManager/TitleText: 第一关 排兵布阵", Game.Show("MainManager/TitleText"));
+        Assert.Single(Sent("reqBeReady"));
+        Assert.Equal(5, MainManager.self.Player2.HitPoint);
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    // Job 3: the first round walks the level's guide rows: a tip to read, then the move from the first barrack to
+    // block 14 with the hand and the short tip; ending the round or picking another block is refused meanwhile.
+    [Fact]
+    public void GuidedStepsShowTheTipThenTheMoveAndRefuseOtherActions()
+    {
+        EnterFirstLevel();
+        Program.Perform("click MainManager TutorialBattle Click_NextTalk");
+        Program.Perform("click MainManager TutorialBattle Click_NextTalk");
+        ServerStartsRound(5);
+        Assert.Contains("Frame/Text_Title: 兵营", Game.Show("MainManager/TipFrame_Black"));
+
+        Program.Perform("click MainManager TutorialBattle Click_NextTip");
+        TutorialBattle tut = TutorialBattle.self;
+        Assert.Equal("", Game.Show("MainManager/TipFrame_Black"));
+        Assert.Contains("Text_Tips: 把兵营里的士兵拖到这一列。", Game.Show("MainManager/SimTips"));
+        Assert.Equal(new[] { 3, 0, 1, 14 }, new[] { tut.area1, tut.pos1, tut.area2, tut.pos2 });
+        Assert.True(tut.isHandShow);
+
+        Program.Perform("click MainManager MainManager fn_RoundEnd");
+        Assert.Equal("clientapp: 请按提示操作", Game.Show("clientapp"));
+        Assert.Empty(Sent("reqRoundEnd"));
+        PlayerScript me = MainManager.self.Player1;
+        Assert.False(me.fn_TestTutorialPick(me.Blocks[2, 2]));
+        Assert.True(me.fn_TestTutorialPick(me.Barrack.GetChild(0).GetComponent<BlockScript>()));
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    // Job 4: the opponent's hero falls: the level is done and the end panel says so; back on the map (the server
+    // moves the player out of the battle) the next level opens and loads its battle again.
+    [Fact]
+    public void WinningALevelMarksItDoneAndTheMapEntersTheNext()
+    {
+        EnterFirstLevel();
+        Program.Perform("click MainManager TutorialBattle Click_NextTalk");
+        Program.Perform("click MainManager TutorialBattle Click_NextTalk");
+        ServerStartsRound(0);
+        Assert.Contains("ContentBoard/Text_Content: 恭喜过关！", Game.Show("MainManager/TutorialEnd_Black"));
+        Assert.Contains(101, UI.inst.player().DoneLevelsList);
+
+        Program.Perform("click MainManager TutorialBattle Click_BackTutorialMap");
+        Assert.Single(Sent("reqLeaveNovice"));
+        Program.Perform("leave " + UI.inst.playerB().id);
+        Program.Perform("set player inBattle 0");
+        Program.Perform("leave player");
+        Program.Perform("enter player");
+        Program.Perform("wait 1");
+        Program.Perform("click " + Map + "/IconParent/Icons1_2 IconParam Click_IconType");
+        Program.Perform("click " + Map + " RandomMap Click_Entry5TutBattle");
+        Assert.Equal(new[] { "101", "102" }, Sent("reqEnterNovice"));
+        ServerEntersLevel();
+        Assert.Equal("MainManager/TitleText: 第二关 主将技能", Game.Show("MainManager/TitleText"));
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    // A novice level's result comes from the server once the player's moves are spent: a failure offers the reset,
+    // a pass of a base level goes on to the next base level, a pass of the last one offers to leave.
+    [Fact]
+    public void NoviceResultOffersResetOnFailNextLevelOnPassAndLeaveAfterTheLast()
+    {
+        Game.Start("tina");
+        TutorialLevel.self.fn_EntryLevel(1);
+        ServerEntersLevel();
+        TutorialBattle tut = TutorialBattle.self;
+        tut.fn_ShowNoviceResult();
+        Program.Perform("server player onNoviceResult [1]");
+        Program.Perform("wait 2");
+        string panel = Game.Show("MainManager/NoticeResult");
+        Assert.Contains("Text_Tale: 很遗憾，没有通过。", panel);
+        Assert.True(tut.NoticeResult.Find("NoticeResult/Button_Reset").gameObject.activeSelf);
+        Program.Perform("click MainManager TutorialBattle Click_reqResetLevel");
+        Assert.Single(Sent("reqResetNovice"));
+
+        tut.fn_ShowNoviceResult();
+        Program.Perform("server player onNoviceResult [3]");
+        Program.Perform("wait 3");
+        Assert.Equal(new[] { "1", "2" }, Sent("reqEnterNovice"));
+
+        tut.fn_ShowNoviceResult();
+        Program.Perform("server player onNoviceResult [3]");
+        Program.Perform("wait 3");
+        Assert.Contains("Text_Tale: 恭喜您！顺利通过！", Game.Show("MainManager/NoticeResult"));
+        Assert.True(tut.NoticeResult.Find("NoticeResult/Button_LeaveNovice").gameObject.activeSelf);
+        Assert.Equal(new[] { 1, 2 }, UI.inst.player().DoneLevelsList);
+        Program.Perform("click MainManager TutorialBattle Click_LeaveNovice");
+        Assert.Single(Sent("reqLeaveNovice"));
         Assert.Empty(EngineLoop.exceptions);
     }
 
