@@ -116,6 +116,41 @@ public class TutorialTests
         Assert.Empty(EngineLoop.exceptions);
     }
 
+    // Job 3, the skill step of level 102: the tip asks for the hero's skill; the skill's reply moves the guide on
+    // to ending the round, which is then let through; the next round finds the guide done.
+    [Fact]
+    public void SkillStepAdvancesOnTheSkillsReplyThenLetsTheRoundEnd()
+    {
+        Game.Start("tina");
+        TutorialLevel.self.fn_EntryLevel(102);
+        ServerEntersLevel();
+        Program.Perform("set player heroSkillUseRemain 2");
+        ServerStartsRound(5);
+        Assert.Contains("Frame/Text_Title: 主将技能", Game.Show("MainManager/TipFrame_Black"));
+
+        Program.Perform("touch down Player1_View/SkillButtonScript");
+        Program.Perform("touch up Player1_View/SkillButtonScript");
+        Assert.Single(Sent("reqSkill"));
+        int opp = UI.inst.playerB().id;
+        foreach (string line in new[] { "player respSkill [1, 1, {\"values\":[]}, {\"values\":[]}, [], {\"values\":[]}, [-1,-1], [-1,-1]]",
+            "player onUpdateHp [1, 10, 5]", "player onUpdateAp [1, 0]", "player onUpdatePower [1, 0, 0]", "player onUpdateForce [1, 0, 0]",
+            "player oppFroutMoveResult [1, {\"values\":[]}, {\"values\":[]}]", opp + " oppFroutMoveResult [1, {\"values\":[]}, {\"values\":[]}]",
+            "player onAlignmentInfo [1, {\"values\":[]}, {\"members\":[],\"waitingTimes\":[]}, {\"values\":[]}]" })
+            Program.Perform("server " + line);
+        Program.Perform("wait 3");
+        Assert.Equal("", Game.Show("MainManager/TipFrame_Black"));
+        Program.Perform("click MainManager MainManager fn_RoundEnd");
+        Program.Perform("wait 2");
+        Assert.Single(Sent("reqRoundEnd"));
+
+        Assert.False(TutorialBattle.self.isDoneTut);
+        Program.Perform("server player roundEnd");
+        Program.Perform("wait 2");
+        ServerStartsRound(5);
+        Assert.True(TutorialBattle.self.isDoneTut);
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
     // Job 4: the opponent's hero falls: the level is done and the end panel says so; back on the map (the server
     // moves the player out of the battle) the next level opens and loads its battle again.
     [Fact]
