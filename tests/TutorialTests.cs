@@ -17,14 +17,14 @@ public class TutorialTests
 
     // What the server sends after reqEnterNovice: the player and the level's AI opponent in battle, the battle's
     // data (a soldier of type 1 in the player's first barrack), the tutorial space.
-    static void ServerEntersLevel()
+    static void ServerEntersLevel(string barrack = "{\"id\":1,\"typeID\":1,\"posID\":1,\"hp\":3}")
     {
         Program.Perform("set player spaceType 4");
         Program.Perform("set player inBattle 1");
         Program.Perform("enter Avatar 教头 {\"inBattle\":1,\"isRobot\":1,\"spaceType\":4}");
         int me = UI.inst.player().id, opp = UI.inst.playerB().id;
         Program.Perform("server player respBattleInfo [{\"space\":{\"spaceType\":4,\"roundNum\":1,\"actionAvatarID\":" + me
-            + ",\"redRound\":0,\"dec\":0,\"mapID\":1,\"musicID\":1},\"player1\":" + Side(me, 1, 10, "{\"id\":1,\"typeID\":1,\"posID\":1,\"hp\":3}")
+            + ",\"redRound\":0,\"dec\":0,\"mapID\":1,\"musicID\":1},\"player1\":" + Side(me, 1, 10, barrack)
             + ",\"player2\":" + Side(opp, 70, 5, "") + "}, 1]");
         Program.Perform("space battle_tutorial");
         Program.Perform("wait 3");
@@ -37,6 +37,18 @@ public class TutorialTests
             "onUpdateAp [-1, 3]", "changeTeamWaitTimes [-1, {\"values\":[]}]",
             "onAlignmentInfo [-1, {\"values\":[]}, {\"members\":[],\"waitingTimes\":[]}, {\"values\":[]}]" })
             Program.Perform("server player " + line);
+        Program.Perform("wait 3");
+    }
+
+    // The hero's skill (operation 1) done, its last action point spent, nothing else changed.
+    static void ServerRepliesSkill()
+    {
+        int opp = UI.inst.playerB().id;
+        foreach (string line in new[] { "player respSkill [1, 1, {\"values\":[]}, {\"values\":[]}, [], {\"values\":[]}, [-1,-1], [-1,-1]]",
+            "player onUpdateHp [1, 10, 5]", "player onUpdateAp [1, 0]", "player onUpdatePower [1, 0, 0]", "player onUpdateForce [1, 0, 0]",
+            "player oppFroutMoveResult [1, {\"values\":[]}, {\"values\":[]}]", opp + " oppFroutMoveResult [1, {\"values\":[]}, {\"values\":[]}]",
+            "player onAlignmentInfo [1, {\"values\":[]}, {\"members\":[],\"waitingTimes\":[]}, {\"values\":[]}]" })
+            Program.Perform("server " + line);
         Program.Perform("wait 3");
     }
 
@@ -131,13 +143,7 @@ public class TutorialTests
         Program.Perform("touch down Player1_View/SkillButtonScript");
         Program.Perform("touch up Player1_View/SkillButtonScript");
         Assert.Single(Sent("reqSkill"));
-        int opp = UI.inst.playerB().id;
-        foreach (string line in new[] { "player respSkill [1, 1, {\"values\":[]}, {\"values\":[]}, [], {\"values\":[]}, [-1,-1], [-1,-1]]",
-            "player onUpdateHp [1, 10, 5]", "player onUpdateAp [1, 0]", "player onUpdatePower [1, 0, 0]", "player onUpdateForce [1, 0, 0]",
-            "player oppFroutMoveResult [1, {\"values\":[]}, {\"values\":[]}]", opp + " oppFroutMoveResult [1, {\"values\":[]}, {\"values\":[]}]",
-            "player onAlignmentInfo [1, {\"values\":[]}, {\"members\":[],\"waitingTimes\":[]}, {\"values\":[]}]" })
-            Program.Perform("server " + line);
-        Program.Perform("wait 3");
+        ServerRepliesSkill();
         Assert.Equal("", Game.Show("MainManager/TipFrame_Black"));
         Program.Perform("click MainManager MainManager fn_RoundEnd");
         Program.Perform("wait 2");
@@ -148,6 +154,26 @@ public class TutorialTests
         Program.Perform("wait 2");
         ServerStartsRound(5);
         Assert.True(TutorialBattle.self.isDoneTut);
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    // Once a level's guide is done (level 200's only row), spending the last action point with an empty barrack
+    // brings the hand to the end of the round after a while.
+    [Fact]
+    public void AfterTheGuideTheHandPointsAtTheRoundEndOnceMovesAreSpent()
+    {
+        Game.Start("tina");
+        TutorialLevel.self.fn_EntryLevel(200);
+        ServerEntersLevel("");
+        Program.Perform("set player heroSkillUseRemain 2");
+        ServerStartsRound(5);
+        Assert.True(TutorialBattle.self.isDoneTut);
+        Program.Perform("touch down Player1_View/SkillButtonScript");
+        Program.Perform("touch up Player1_View/SkillButtonScript");
+        ServerRepliesSkill();
+        Assert.False(TutorialBattle.self.isHandShow);
+        Program.Perform("wait 5");
+        Assert.True(TutorialBattle.self.isHandShow);
         Assert.Empty(EngineLoop.exceptions);
     }
 

@@ -681,7 +681,7 @@ public partial class PlayerScript : MonoBehaviour
 
     void fn_CheckTutRoundEndTips()
     {
-        if (spaceType == 4 && !TutorialBattle.self.isDoneTut)
+        if (spaceType == 4 && TutorialBattle.self.isDoneTut)
         {
             TutorialBattle.self.Shell_CheckRoundEndHandTip();
         }
