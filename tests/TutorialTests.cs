@@ -238,6 +238,24 @@ public class TutorialTests
         Assert.Empty(EngineLoop.exceptions);
     }
 
+    // A novice level whose next is -5 ends the tutorial: its pass shows the last panel, whose button leaves for the map.
+    [Fact]
+    public void PassingTheLastNoviceLevelLeavesForTheMapAfterTheLastPanel()
+    {
+        Game.Start("tina");
+        TutorialLevel.self.fn_EntryLevel(3);
+        ServerEntersLevel();
+        TutorialBattle.self.fn_ShowNoviceResult();
+        Program.Perform("server player onNoviceResult [3]");
+        Program.Perform("wait 2");
+        Assert.True(TutorialBattle.self.LastResult.gameObject.activeSelf);
+        Assert.True(UI.inst.player().isDoneBaseLevel);
+        Program.Perform("click MainManager TutorialBattle Click_EntryNextLevel");
+        Assert.Single(Sent("reqLeaveNovice"));
+        Assert.False(UI.inst.player().isLoadedBattle);
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
     // Passing the level whose next is -5 (the end story) completes the base tutorial: back in the world the player
     // gets the end story and the main city instead of the tutorial map; an earlier level does not.
     [Fact]
