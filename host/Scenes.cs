@@ -53,7 +53,8 @@ public static class Scenes
     }
 
     // The soldier prefabs are assets, not scene objects (kept under an inactive root): prefab i is of soldier type i
-    // (fn_CreateNewSoldier takes SoldiersLibrary[typeID - 1]; fn_OpenSoldierInfo: typeID = soldierType + 1).
+    // (fn_CreateNewSoldier takes SoldiersLibrary[typeID - 1]; fn_OpenSoldierInfo: typeID = soldierType + 1), and its
+    // soldiers run (a team's attack moves by RunSpeed until it is done).
     static void Prefabs(Transform[] soldiers)
     {
         Transform assets = new GameObject("Prefabs").transform;
@@ -61,7 +62,9 @@ public static class Scenes
         for (int i = 0; i < soldiers.Length && i <= (int)SoldierScript.SoldierType.BAO; i++)
         {
             soldiers[i].SetParent(assets, false);
-            soldiers[i].gameObject.AddComponent<SoldierScript>().soldierType = (SoldierScript.SoldierType)i;
+            SoldierScript soldier = soldiers[i].gameObject.AddComponent<SoldierScript>();
+            soldier.soldierType = (SoldierScript.SoldierType)i;
+            soldier.RunSpeed = 3f;
         }
     }
 
@@ -69,7 +72,7 @@ public static class Scenes
     {
         Camera();
         Root("EventSystem", typeof(EventSystem));
-        Prefabs(Root("MainManager", typeof(MainManager), typeof(BattleStatistics)).GetComponent<MainManager>().SoldiersLibrary);
+        Prefabs(Root("MainManager", typeof(MainManager), typeof(BattleStatistics), typeof(TutorialBattle)).GetComponent<MainManager>().SoldiersLibrary);
         Player("Player1");
         Player("Player2");
         Root("BG_BGM", typeof(BG_BGM));

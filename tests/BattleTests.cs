@@ -2,52 +2,129 @@ using System.Linq;
 using KBEngine;
 using UnityEngine;
 using Xunit;
-using GameObject = UnityEngine.GameObject;
 
+// The battle, driven as the host does: OPP in an action line stands for bob's entity id.
 public class BattleTests
 {
-    // What the server sends when alice (hero 1) is matched with bob (hero 2): the fighters, their
-    // first soldiers and soldier library, the battle space; then the first values, the start and alice's round.
-    static readonly string[] Matched =
-    {
-        "click Canvas UI_ShowMode fn_GoBack_Tut",
-        "click Canvas UI_ShowMode fn_GoBack",
-        "server player onHeroInfoList [{\"values\":[{\"HeroID\":1,\"EquipID\":0,\"SoldierID1\":1,\"SoldierID2\":2,\"SoldierID3\":0,\"SoldierID4\":0,\"SoldierID5\":0,\"Stamina\":10,\"HeroHp\":10,\"Level\":1,\"Exp\":0,\"lastDate\":-1,\"recruitPriceType\":0,\"recruitPrice\":0,\"recruitDate\":0,\"Abilities\":[],\"AbilityPoint\":0}]}]",
-        "set player heroIDB 1",
-        "set player heroID 1",
-        "set player inBattle 1",
-        "set player spaceType 1",
-        "enter Avatar bob {\"inBattle\":1,\"heroID\":2,\"heroIDB\":2,\"spaceType\":1}",
-        "server player battleDataInit [1, {\"values\":[{\"id\":1,\"typeID\":1,\"posID\":0,\"hp\":3},{\"id\":2,\"typeID\":2,\"posID\":7,\"hp\":3},{\"id\":3,\"typeID\":1,\"posID\":14,\"hp\":3}]}, [1,2], 1, 1, 3]",
-        "server OPP battleDataInit [0, {\"values\":[{\"id\":101,\"typeID\":1,\"posID\":0,\"hp\":3},{\"id\":102,\"typeID\":2,\"posID\":7,\"hp\":3},{\"id\":103,\"typeID\":1,\"posID\":14,\"hp\":3}]}, [1,2], 1, 1, 3]",
-        "space battle",
-        "wait 10",
-    };
-    static readonly string[] Started =
-    {
-        "server player onUpdateHp [-10, 10, 10]",
-        "server player onUpdateAp [-10, 5]",
-        "server OPP onUpdateAp [-10, 0]",
-        "server player onUpdatePower [-10, 0, 0]",
-        "server player battleStart",
-        "wait 2",
-        "server player roundStart [1, 60, 0]",
-        "server player onUpdateHp [-1, 10, 10]",
-        "server player onUpdatePower [-1, 0, 0]",
-        "server player onUpdateAp [-1, 5]",
-        "server player changeTeamWaitTimes [-1, {\"values\":[]}]",
-        "server player onAlignmentInfo [-1, {\"values\":[{\"id\":1,\"hp\":3},{\"id\":2,\"hp\":3},{\"id\":3,\"hp\":3}]}, {\"members\":[{\"id\":1,\"teamID\":0},{\"id\":2,\"teamID\":0},{\"id\":3,\"teamID\":0}],\"waitingTimes\":[]}, {\"values\":[]}]",
-        "wait 2",
-    };
+    // What the server sends when alice (hero 1) is matched with bob (hero 2): alice's hero, the fighters, their
+    // first soldiers and soldier library, the battle space.
+    const string Matched = """
+        click Canvas UI_ShowMode fn_GoBack_Tut
+        click Canvas UI_ShowMode fn_GoBack
+        wait 1
+        server player onHeroInfoList [{"values":[{"HeroID":1,"EquipID":0,"SoldierID1":1,"SoldierID2":2,"SoldierID3":0,"SoldierID4":0,"SoldierID5":0,"Stamina":10,"HeroHp":10,"Level":1,"Exp":0,"lastDate":-1,"recruitPriceType":0,"recruitPrice":0,"recruitDate":0,"Abilities":[3,4,5],"AbilityPoint":0}]}]
+        set player heroIDB 1
+        set player heroID 1
+        set player inBattle 1
+        set player spaceType 1
+        enter Avatar bob {"inBattle":1,"heroID":2,"heroIDB":2,"spaceType":1}
+        server player battleDataInit [1, {"values":[{"id":1,"typeID":1,"posID":0,"hp":3},{"id":2,"typeID":2,"posID":7,"hp":3},{"id":3,"typeID":1,"posID":14,"hp":3}]}, [1,2], 1, 1, 3]
+        server OPP battleDataInit [0, {"values":[{"id":101,"typeID":1,"posID":0,"hp":3},{"id":102,"typeID":2,"posID":7,"hp":3},{"id":103,"typeID":1,"posID":14,"hp":3}]}, [1,2], 1, 1, 3]
+        space battle
+        wait 10
+        """;
+    // The first values, the start and alice's first round.
+    const string Started = """
+        server player onUpdateHp [-10, 10, 10]
+        server player onUpdateAp [-10, 8]
+        server OPP onUpdateAp [-10, 0]
+        server player onUpdatePower [-10, 0, 0]
+        server player battleStart
+        wait 2
+        server player roundStart [1, 60, 0]
+        server player onUpdateHp [-1, 10, 10]
+        server player onUpdatePower [-1, 0, 0]
+        server player onUpdateAp [-1, 8]
+        server player changeTeamWaitTimes [-1, {"values":[]}]
+        server player onAlignmentInfo [-1, {"values":[{"id":1,"hp":3},{"id":2,"hp":3},{"id":3,"hp":3}]}, {"members":[{"id":1,"teamID":0},{"id":2,"teamID":0},{"id":3,"teamID":0}], "waitingTimes":[]}, {"values":[]}]
+        wait 2
+        """;
+    // Alice's round: barrack soldiers onto the field, a swap, the hero, a team's move and attack, a call for help,
+    // the spare barrack, a pick without AP, the end button; each with the server's answers.
+    const string Round = """
+        server player resetBarrack [{"values":[{"id":11,"typeID":1,"posID":1,"hp":3},{"id":12,"typeID":3,"posID":2,"hp":3},{"id":13,"typeID":1,"posID":3,"hp":3}]}]
+        frames 2
+        # drag barrack soldier 11 (DAO) behind soldier 1
+        touch down Player1_View/Barrack/BlockRef0
+        touch drag Player1/BlockRef06 0 0
+        touch up Player1/BlockRef06
+        server player onUpdateAp [1, 7]
+        server player onAlignmentInfo [1, {"values":[{"id":1,"hp":3},{"id":2,"hp":3},{"id":3,"hp":3},{"id":11,"hp":3}]}, {"members":[{"id":1,"teamID":0},{"id":2,"teamID":0},{"id":3,"teamID":0},{"id":11,"teamID":0}], "waitingTimes":[]}, {"values":[]}]
+        wait 2
+        # and 13 (DAO) behind it: a column team of three
+        touch down Player1_View/Barrack/BlockRef2
+        touch drag Player1/BlockRef12 0 0
+        touch up Player1/BlockRef12
+        server player onUpdateAp [3, 6]
+        server player onAlignmentInfo [3, {"values":[{"id":1,"hp":3},{"id":2,"hp":3},{"id":3,"hp":3},{"id":11,"hp":3},{"id":13,"hp":3}]}, {"members":[{"id":1,"teamID":1},{"id":2,"teamID":0},{"id":3,"teamID":0},{"id":11,"teamID":1},{"id":13,"teamID":1}], "waitingTimes":[{"teamID":1,"waitingTimes":0}]}, {"values":[]}]
+        wait 2
+        # swap soldiers 2 (QIANG) and 3 (DAO) in the front row
+        touch down Player1/BlockRef01
+        touch drag Player1/BlockRef02 0 0
+        touch up Player1/BlockRef02
+        server player onUpdateAp [5, 5]
+        server player onAlignmentInfo [5, {"values":[{"id":1,"hp":3},{"id":2,"hp":3},{"id":3,"hp":3},{"id":11,"hp":3},{"id":13,"hp":3}]}, {"members":[{"id":1,"teamID":1},{"id":2,"teamID":0},{"id":3,"teamID":0},{"id":11,"teamID":1},{"id":13,"teamID":1}], "waitingTimes":[{"teamID":1,"waitingTimes":0}]}, {"values":[]}]
+        wait 2
+        # the hero one block right
+        set player heroMN 1
+        touch down Player1/BlockRef38
+        touch drag Player1/BlockRef40 0 0
+        touch up Player1/BlockRef40
+        server player onUpdateAp [7, 4]
+        wait 2
+        # move the column team one column right
+        touch down Player1/BlockRef00
+        touch drag Player1/BlockRef07 0 0
+        touch up Player1/BlockRef07
+        server player changeTeamWaitTimes [9, {"values":[]}]
+        server player onUpdateAp [9, 3]
+        server player onAlignmentInfo [9, {"values":[{"id":1,"hp":3},{"id":2,"hp":3},{"id":3,"hp":3},{"id":11,"hp":3},{"id":13,"hp":3}]}, {"members":[{"id":1,"teamID":1},{"id":2,"teamID":0},{"id":3,"teamID":0},{"id":11,"teamID":1},{"id":13,"teamID":1}], "waitingTimes":[{"teamID":1,"waitingTimes":0}]}, {"values":[]}]
+        wait 3
+        # the column team attacks
+        touch down Player1/BlockRef01
+        touch drag Player2/BlockRef05 0 0
+        touch up Player2/BlockRef05
+        # the server plays the attack: soldier 1 hits bob's 101 for 3
+        server player onStartAttack [11, 1, 1, 5, {"values":[{"mySoldierID":1,"oppSoldierID":101,"myHpDec":0,"oppHpDec":3,"extend":0,"posY":0},{"mySoldierID":1,"oppSoldierID":0,"myHpDec":3,"oppHpDec":2,"extend":0,"posY":6}]}]
+        server player onUpdateHp [11, 10, 8]
+        server OPP oppFroutMoveResult [11, {"values":[]}, {"values":[]}]
+        server player onUpdatePower [11, 1, 0]
+        server player onUpdateForce [11, 0, 0]
+        server player onAlignmentInfo [11, {"values":[{"id":2,"hp":3},{"id":3,"hp":3},{"id":11,"hp":3},{"id":13,"hp":3}]}, {"members":[{"id":2,"teamID":0},{"id":3,"teamID":0},{"id":11,"teamID":0},{"id":13,"teamID":0}], "waitingTimes":[]}, {"values":[]}]
+        server player onUpdateAp [11, 0]
+        wait 8
+        # call for help: the server sends a soldier to column 3
+        click Player1 PlayerScript Click_CallForHelp -1
+        server player respCallForHelp [13, {"values":[{"id":21,"typeID":2,"posID":3,"hp":3}]}]
+        server player onUpdateHp [13, 10, 8]
+        server player onAlignmentInfo [13, {"values":[{"id":2,"hp":3},{"id":3,"hp":3},{"id":11,"hp":3},{"id":13,"hp":3},{"id":21,"hp":3}]}, {"members":[{"id":2,"teamID":0},{"id":3,"teamID":0},{"id":11,"teamID":0},{"id":13,"teamID":0},{"id":21,"teamID":0}], "waitingTimes":[]}, {"values":[]}]
+        set player callForHelpUsed 1
+        wait 3
+        # the spare barrack
+        click Player1 PlayerScript Click_UseBarrackSpare
+        server player respUseBarrackSpare [0, 1]
+        server player resetBarrack [{"values":[{"id":31,"typeID":4,"posID":1,"hp":3}]}]
+        set player reserveSpareUsed 0
+        wait 1
+        # a harmless mistake: no AP left, pick a soldier
+        touch down Player1/BlockRef01
+        touch up Player1/BlockRef01
+        """;
+    const string EndButton = """
+        # end the round with the button
+        touch click MainManager/EndButton
+        server player roundEnd
+        wait 2
+        """;
 
-    // OPP stands for bob's entity id.
-    static void Perform(params string[] lines)
+    static void Perform(string lines)
     {
-        foreach (string line in lines)
+        foreach (string line in lines.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")))
             Program.Perform(line.Replace("OPP", KBEngineApp.app.entities.Values.Where(e => !e.isPlayer()).Select(e => e.id).DefaultIfEmpty().Last().ToString()));
     }
-    static PlayerScript Player(int n) { return GameObject.Find("Player" + n).GetComponent<PlayerScript>(); }
-    static string[] Sent() { return Server.requests.Select(r => r.method).ToArray(); }
+    static PlayerScript Player(int n) { return n == 1 ? MainManager.self.Player1 : MainManager.self.Player2; }
+    static string[] Sent() { return Server.requests.Where(r => r.kind == "cellCall").Select(r => r.ToString()).ToArray(); }
+    static void Battle() { Game.Start("alice"); Perform(Matched); Perform(Started); }
 
     // Job 1: the match's messages load BattleLand, set up both players' heroes, skills, blocks and soldiers, send
     // reqBeReady after the title; battleStart and roundStart give alice her round.
@@ -62,15 +139,38 @@ public class BattleTests
         Assert.Equal("G_HuHai", opp.SkillScript.GetType().Name);
         Assert.Equal(3, me.SoldiersSets.Count);
         Assert.Same(me.SoldiersSets[2], me.Blocks[1, 1].soldierScript);
+        Assert.Null(me.Blocks[2, 1].soldierScript);
         Assert.Equal(SoldierScript.SoldierType.QIANG, me.SoldiersSets[2].soldierType);
-        Assert.Contains("reqBeReady", Sent());
+        Assert.Contains("cellCall Avatar(" + UI.inst.player().id + ").reqBeReady()", Sent());
         Assert.Contains("TitelInfoShow_opp/Text_PlayerName: bob", Game.Show("MainManager/TitleScript"));
 
         Perform(Started);
         Assert.True(me.ActivePlayer);
         Assert.False(opp.ActivePlayer);
-        Assert.Equal(5, me.ActionPoints);
+        Assert.Equal(8, me.ActionPoints);
+        Assert.Same(me.SoldiersSets[2], me.Blocks[1, 0].soldierScript);
         Assert.Equal("MainManager/Text_RoundEnd: 我方回合", Game.Show("MainManager/Text_RoundEnd"));
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    // Job 2: each action of alice's round goes through the touch handling on the blocks to its request, with the
+    // operation id raised by 2 each time; the server's answers let the round go on until the end button.
+    [Fact]
+    public void ARoundsActionsSendTheirRequests()
+    {
+        Battle();
+        Perform(Round);
+        Assert.Equal("clientapp: 机动力不足", Game.Show("clientapp"));
+        Perform(EndButton);
+        int id = UI.inst.player().id;
+        Assert.Equal(new[] { "reqBeReady()", "reqSoldierMove(1, 11, 1, 6, 1)", "reqSoldierMove(3, 13, 1, 12, 1)", "reqSoldiersWarp(5, 2, 3, 1)",
+            "reqMoveHero(7, 1, 1)", "reqTeamMove(9, 1, 1, 1)", "reqStartAttack(11, 1, 5)", "reqCallForHelp(13, -1)", "reqUseBarrackSpare()", "reqRoundEnd()" },
+            Sent().Select(r => r.Replace("cellCall Avatar(" + id + ").", "")));
+        PlayerScript me = Player(1), opp = Player(2);
+        Assert.Equal(8, opp.HitPoint);
+        Assert.False(opp.SoldiersSets.ContainsKey(101));
+        Assert.Equal(SoldierScript.SoldierType.QIANG, me.SoldiersSets[21].soldierType);
+        Assert.False(me.ActivePlayer);
         Assert.Empty(EngineLoop.exceptions);
     }
 }

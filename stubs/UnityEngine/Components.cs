@@ -1,6 +1,7 @@
 // Stand-in for Unity's rendering, audio, animation, physics and camera components and assets, written for this
 // project: nothing is drawn or played; each component holds the values the scripts set on it.
 using System;
+using System.Linq;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -102,10 +103,19 @@ namespace UnityEngine
     }
     public static class Physics
     {
-        // Nothing has a collider shape here, so a ray hits nothing.
-        public static bool Raycast(Ray ray, out RaycastHit hit) { hit = default(RaycastHit); return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { hit = default(RaycastHit); return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, int layerMask) { hit = default(RaycastHit); return false; }
+        // Nothing has a collider shape here: a ray hits the world object (one without a UI Graphic) that the host's
+        // pointer is on, unless its layer is masked out.
+        public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, float.PositiveInfinity, ~0); }
+        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { return Raycast(ray, out hit, maxDistance, ~0); }
+        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, int layerMask)
+        {
+            GameObject on = EventSystems.EventSystem.current?.PointerObject;
+            hit = default(RaycastHit);
+            if (on == null || on.destroyed || on.components.Any(c => c is UI.Graphic) || (layerMask & (1 << on.layer)) == 0) return false;
+            hit.transform = on.transform;
+            hit.point = on.transform.position;
+            return true;
+        }
     }
 
     public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }

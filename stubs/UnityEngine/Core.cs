@@ -107,6 +107,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal string scene;
+        internal bool instance;     // made by Instantiate: a prefab's copy
         bool active = true;
         public string tag = "Untagged";
         public int layer;

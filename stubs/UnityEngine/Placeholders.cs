@@ -6,7 +6,8 @@
 //    live instance of that script other than the owner (not to a placeholder made for the same field of another
 //    instance), else a new placeholder, except on an object already kept across scenes (DontDestroyOnLoad): a scene
 //    cannot reference another scene's objects, so such a field stays null until the game's code assigns it; while a
-//    scene is built, these links wait until all its objects are there, and its scripts wake after that;
+//    scene is built, these links wait until all its objects are there, and its scripts wake after that; on a
+//    prefab's copy (made by Instantiate) such a field stays null, as a prefab cannot reference a scene's objects;
 //  - arrays declared with a size get placeholders in their empty slots; null serialized arrays, lists and strings
 //    come out empty, as Unity deserializes them;
 //  - Transform.Find of a missing path and GetChild past the last child create the missing children,
@@ -67,7 +68,7 @@ namespace UnityEngine
                 bool wired = !f.IsDefined(typeof(HideInInspector), false);
                 if (typeof(Object).IsAssignableFrom(ft))
                 {
-                    if (wired && (Object)value == null && !(EngineLoop.deferring && IsScript(ft))) f.SetValue(c, Make(ft, f.Name, c, f));
+                    if (wired && (Object)value == null && !(IsScript(ft) && (EngineLoop.deferring || InInstance(c.transform)))) f.SetValue(c, Make(ft, f.Name, c, f));
                 }
                 else if (ft.IsArray)
                 {
@@ -86,6 +87,11 @@ namespace UnityEngine
             }
         }
 
+        static bool InInstance(Transform t)
+        {
+            for (; t != null; t = t.parent) if (t.gameObject.instance) return true;
+            return false;
+        }
         static bool IsScript(Type type) { return typeof(Component).IsAssignableFrom(type) && type.Assembly != engine; }
 
         // While a scene is built, the links to game scripts wait until all its objects are there, as Unity
@@ -160,7 +166,7 @@ namespace UnityEngine
 
         static GameObject CopyTree(GameObject source, Dictionary<object, object> map)
         {
-            var go = new GameObject(source.name) { tag = source.tag, layer = source.layer };
+            var go = new GameObject(source.name) { tag = source.tag, layer = source.layer, instance = true };
             if (!source.activeSelf) go.SetActive(false);
             map[source] = go;
             var from = (RectTransform)source.transform;

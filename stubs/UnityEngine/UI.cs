@@ -98,6 +98,7 @@ namespace UnityEngine.EventSystems
         void OnDisable() { if (currentSystem == this) currentSystem = null; }
 
         public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
+        internal GameObject PointerObject { get { return pointer?.pointerCurrentRaycast.gameObject; } }
         public bool IsPointerOverGameObject() { return pointer != null && pointer.pointerEnter != null; }
         public bool IsPointerOverGameObject(int pointerId) { return IsPointerOverGameObject(); }
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
@@ -382,10 +383,12 @@ namespace UnityEngine.UI
     }
     public class GraphicRaycaster : UIBehaviour
     {
-        // Only the object the host's pointer is over is hit.
+        // Only the object the host's pointer is over is hit, if it is a UI Graphic.
         public void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
         {
-            if (eventData.pointerCurrentRaycast.gameObject != null) resultAppendList.Add(eventData.pointerCurrentRaycast);
+            GameObject on = EventSystem.current?.PointerObject;
+            if (on != null && !on.destroyed && on.components.Any(c => c is Graphic))
+                resultAppendList.Add(new RaycastResult { gameObject = on, screenPosition = eventData.position });
         }
     }
 }
