@@ -19,7 +19,7 @@ public class BattleTests
         set player spaceType 1
         enter Avatar bob {"inBattle":1,"heroID":2,"heroIDB":2,"spaceType":1}
         server player battleDataInit [1, {"values":[{"id":1,"typeID":1,"posID":0,"hp":3},{"id":2,"typeID":2,"posID":7,"hp":3},{"id":3,"typeID":1,"posID":14,"hp":3}]}, [1,2], 1, 1, 3]
-        server OPP battleDataInit [0, {"values":[{"id":101,"typeID":1,"posID":0,"hp":3},{"id":102,"typeID":2,"posID":7,"hp":3},{"id":103,"typeID":1,"posID":14,"hp":3}]}, [1,2], 1, 1, 3]
+        server OPP battleDataInit [0, {"values":[{"id":101,"typeID":1,"posID":0,"hp":3},{"id":102,"typeID":1,"posID":7,"hp":3},{"id":103,"typeID":1,"posID":14,"hp":3}]}, [1,2], 1, 1, 3]
         space battle
         wait 10
         """;
@@ -116,6 +116,43 @@ public class BattleTests
         server player roundEnd
         wait 2
         """;
+    // Bob's round after alice's, as the server replays it: his barrack soldier, a broken move, his hero, his row
+    // team's attack on alice's hero with the results, a failed skill, the end.
+    const string OppRound = """
+        # bob's round
+        server OPP resetBarrack [{"values":[{"id":111,"typeID":1,"posID":1,"hp":3}]}]
+        server OPP roundStart [2, 60, 0]
+        server OPP onUpdateHp [-1, 8, 10]
+        server OPP onUpdatePower [-1, 0, 1]
+        server OPP onUpdateAp [-1, 5]
+        server OPP changeTeamWaitTimes [-1, {"values":[]}]
+        server OPP onAlignmentInfo [-1, {"values":[{"id":102,"hp":3},{"id":103,"hp":3}]}, {"members":[{"id":102,"teamID":0},{"id":103,"teamID":0}], "waitingTimes":[]}, {"values":[]}]
+        wait 3
+        # bob drags his barrack soldier to (0,0): a row team
+        server OPP onSoldierMove [2, 111, 1, 0]
+        server OPP onUpdateAp [2, 4]
+        server OPP onAlignmentInfo [2, {"values":[{"id":102,"hp":3},{"id":103,"hp":3},{"id":111,"hp":3}]}, {"members":[{"id":102,"teamID":2},{"id":103,"teamID":2},{"id":111,"teamID":2}], "waitingTimes":[{"teamID":2,"waitingTimes":0}]}, {"values":[]}]
+        wait 4
+        # a broken move, then the hero
+        server OPP onSoldierMove [4, -1, 1, 6]
+        server OPP onMoveHero [4, -1]
+        server OPP onUpdateAp [4, 3]
+        wait 4
+        # the team attacks alice's hero
+        server OPP onStartAttack [6, 2, 0, 0, {"values":[{"mySoldierID":111,"oppSoldierID":0,"myHpDec":3,"oppHpDec":1,"extend":0,"posY":6},{"mySoldierID":102,"oppSoldierID":0,"myHpDec":3,"oppHpDec":1,"extend":0,"posY":6},{"mySoldierID":103,"oppSoldierID":0,"myHpDec":3,"oppHpDec":1,"extend":0,"posY":6}]}]
+        server OPP onUpdateAp [6, 2]
+        server OPP onUpdateHp [6, 8, 7]
+        server player oppFroutMoveResult [6, {"values":[]}, {"values":[]}]
+        server OPP onUpdatePower [6, 1, 1]
+        server OPP onUpdateForce [6, 0, 0]
+        server OPP onAlignmentInfo [6, {"values":[]}, {"members":[], "waitingTimes":[]}, {"values":[]}]
+        wait 10
+        # a skill that failed
+        server OPP respSkill [8, 0, {"values":[]}, {"values":[]}, [], {"values":[]}, [0, 0], [0, 0]]
+        wait 3
+        server OPP roundEnd
+        wait 2
+        """;
 
     static void Perform(string lines)
     {
@@ -171,6 +208,26 @@ public class BattleTests
         Assert.False(opp.SoldiersSets.ContainsKey(101));
         Assert.Equal(SoldierScript.SoldierType.QIANG, me.SoldiersSets[21].soldierType);
         Assert.False(me.ActivePlayer);
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    // Job 3: bob's moves arrive as server messages on his Avatar and are replayed in order on Player2, each waiting
+    // for its results (AP, teams, HP, order, power, force); a broken move is dropped; alice sends nothing.
+    [Fact]
+    public void TheOpponentsMovesAreReplayedWithTheirResults()
+    {
+        Battle();
+        Perform(Round);
+        Perform(EndButton);
+        int sent = Server.requests.Count;
+        Perform(OppRound);
+        PlayerScript me = Player(1), opp = Player(2);
+        Assert.Equal(sent, Server.requests.Count);
+        Assert.Equal(7, me.HitPoint);
+        Assert.Equal(1, opp.HeroPos1);
+        Assert.Empty(opp.SoldiersSets);
+        Assert.Empty(opp.WD_BehaviorSequence);
+        Assert.False(opp.ActivePlayer);
         Assert.Empty(EngineLoop.exceptions);
     }
 }
