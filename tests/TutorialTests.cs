@@ -102,9 +102,10 @@ public class TutorialTests
     }
 
     // Job 3: the first round walks the level's guide rows: a tip to read, then the move from the first barrack to
-    // block 14 with the hand and the short tip; ending the round or picking another block is refused meanwhile.
+    // column 2 with the hand and the short tip, where a drop elsewhere or ending the round is refused; the move
+    // done, the guide lets the round end.
     [Fact]
-    public void GuidedStepsShowTheTipThenTheMoveAndRefuseOtherActions()
+    public void GuidedStepsLeadTheMoveAndRefuseOtherActions()
     {
         EnterFirstLevel();
         Program.Perform("click MainManager TutorialBattle Click_NextTalk");
@@ -116,15 +117,25 @@ public class TutorialTests
         TutorialBattle tut = TutorialBattle.self;
         Assert.Equal("", Game.Show("MainManager/TipFrame_Black"));
         Assert.Contains("Text_Tips: 把兵营里的士兵拖到这一列。", Game.Show("MainManager/SimTips"));
-        Assert.Equal(new[] { 3, 0, 1, 14 }, new[] { tut.area1, tut.pos1, tut.area2, tut.pos2 });
+        Assert.Equal(new[] { 3, 0, 1, 2 }, new[] { tut.area1, tut.pos1, tut.area2, tut.pos2 });
         Assert.True(tut.isHandShow);
 
         Program.Perform("click MainManager MainManager fn_RoundEnd");
         Assert.Equal("clientapp: 请按提示操作", Game.Show("clientapp"));
-        Assert.Empty(Sent("reqRoundEnd"));
-        PlayerScript me = MainManager.self.Player1;
-        Assert.False(me.fn_TestTutorialPick(me.Blocks[2, 2]));
-        Assert.True(me.fn_TestTutorialPick(me.Barrack.GetChild(0).GetComponent<BlockScript>()));
+        foreach (string to in new[] { "BlockRef01", "BlockRef02" })
+        {
+            Program.Perform("touch down Player1_View/Barrack/BlockRef0");
+            Program.Perform("touch drag Player1/" + to + " 0 0");
+            Program.Perform("touch up Player1/" + to);
+        }
+        Assert.Equal(new[] { "1,1,1,2,1" }, Sent("reqSoldierMove"));
+        Program.Perform("server player onUpdateAp [1, 2]");
+        Program.Perform("server player onAlignmentInfo [1, {\"values\":[{\"id\":1,\"hp\":3}]}, {\"members\":[{\"id\":1,\"teamID\":0}], \"waitingTimes\":[]}, {\"values\":[]}]");
+        Program.Perform("wait 2");
+        Assert.Equal("end", tut.CurTutRow["Next"].ToString());
+        Program.Perform("click MainManager MainManager fn_RoundEnd");
+        Program.Perform("wait 2");
+        Assert.Single(Sent("reqRoundEnd"));
         Assert.Empty(EngineLoop.exceptions);
     }
 
