@@ -17,11 +17,15 @@ public class TutorialTests
 
     // What the server sends after reqEnterNovice: the player and the level's AI opponent in battle, the battle's
     // data (a soldier of type 1 in the player's first barrack), the tutorial space.
-    static void ServerEntersLevel(string barrack = "{\"id\":1,\"typeID\":1,\"posID\":1,\"hp\":3}")
+    // (With newOpponent false, the level starts again in the same battle with the same opponent.)
+    static void ServerEntersLevel(string barrack = "{\"id\":1,\"typeID\":1,\"posID\":1,\"hp\":3}", bool newOpponent = true)
     {
+        if (UI.inst.playerB() != null && newOpponent)
+            Program.Perform("leave " + UI.inst.playerB().id);
         Program.Perform("set player spaceType 4");
         Program.Perform("set player inBattle 1");
-        Program.Perform("enter Avatar 教头 {\"inBattle\":1,\"isRobot\":1,\"spaceType\":4}");
+        if (newOpponent)
+            Program.Perform("enter Avatar 教头 {\"inBattle\":1,\"isRobot\":1,\"spaceType\":4}");
         int me = UI.inst.player().id, opp = UI.inst.playerB().id;
         Program.Perform("server player respBattleInfo [{\"space\":{\"spaceType\":4,\"roundNum\":1,\"actionAvatarID\":" + me
             + ",\"redRound\":0,\"dec\":0,\"mapID\":1,\"musicID\":1},\"player1\":" + Side(me, 1, 10, barrack)
@@ -38,6 +42,17 @@ public class TutorialTests
             "onAlignmentInfo [-1, {\"values\":[]}, {\"members\":[],\"waitingTimes\":[]}, {\"values\":[]}]" })
             Program.Perform("server player " + line);
         Program.Perform("wait 3");
+    }
+
+    // The first barrack's soldier dragged to column 2's front block (operation oID), spending the last action point.
+    static void MoveSpendingLastPoint(int oID)
+    {
+        Program.Perform("touch down Player1_View/Barrack/BlockRef0");
+        Program.Perform("touch drag Player1/BlockRef02 0 0");
+        Program.Perform("touch up Player1/BlockRef02");
+        Program.Perform("server player onUpdateAp [" + oID + ", 0]");
+        Program.Perform("server player onAlignmentInfo [" + oID + ", {\"values\":[{\"id\":1,\"hp\":3}]}, {\"members\":[{\"id\":1,\"teamID\":0}], \"waitingTimes\":[]}, {\"values\":[]}]");
+        Program.Perform("wait 2");
     }
 
     // The hero's skill (operation 1) done, its last action point spent, nothing else changed.
@@ -215,35 +230,43 @@ public class TutorialTests
         Assert.Empty(EngineLoop.exceptions);
     }
 
-    // A novice level's result comes from the server once the player's moves are spent: a failure offers the reset,
-    // a pass of a base level goes on to the next base level, a pass of the last one offers to leave.
+    // Job 4 on novice levels (1 and 2, the Tut map's): once a move spends the last action point the server's result
+    // shows: a failure offers the reset (the level starts again in place), a pass of base level 1 goes on to level 2
+    // in the same battle, a pass of level 2 (next 0) offers a restart or to leave.
     [Fact]
-    public void NoviceResultOffersResetOnFailNextLevelOnPassAndLeaveAfterTheLast()
+    public void NoviceResultOffersResetNextLevelRestartAndLeave()
     {
         Game.Start("tina");
         TutorialLevel.self.fn_EntryLevel(1);
         ServerEntersLevel();
-        TutorialBattle tut = TutorialBattle.self;
-        tut.fn_ShowNoviceResult();
+        ServerStartsRound(5);
+        MoveSpendingLastPoint(1);
         Program.Perform("server player onNoviceResult [1]");
         Program.Perform("wait 2");
-        string panel = Game.Show("MainManager/NoticeResult");
-        Assert.Contains("Text_Tale: 很遗憾，没有通过。", panel);
+        TutorialBattle tut = TutorialBattle.self;
+        Assert.Contains("Text_Tale: 很遗憾，没有通过。", Game.Show("MainManager/NoticeResult"));
         Assert.True(tut.NoticeResult.Find("NoticeResult/Button_Reset").gameObject.activeSelf);
         Program.Perform("click MainManager TutorialBattle Click_reqResetLevel");
         Assert.Single(Sent("reqResetNovice"));
 
-        tut.fn_ShowNoviceResult();
+        ServerEntersLevel(newOpponent: false);
+        ServerStartsRound(5);
+        MoveSpendingLastPoint(3);
         Program.Perform("server player onNoviceResult [3]");
         Program.Perform("wait 3");
         Assert.Equal(new[] { "1", "2" }, Sent("reqEnterNovice"));
 
-        tut.fn_ShowNoviceResult();
+        ServerEntersLevel();
+        Assert.Equal("MainManager/TitleText: 新手二 一击制胜", Game.Show("MainManager/TitleText"));
+        ServerStartsRound(5);
+        MoveSpendingLastPoint(5);
         Program.Perform("server player onNoviceResult [3]");
         Program.Perform("wait 3");
         Assert.Contains("Text_Tale: 恭喜您！顺利通过！", Game.Show("MainManager/NoticeResult"));
         Assert.True(tut.NoticeResult.Find("NoticeResult/Button_LeaveNovice").gameObject.activeSelf);
         Assert.Equal(new[] { 1, 2 }, UI.inst.player().DoneLevelsList);
+        Program.Perform("click MainManager TutorialBattle Click_RestartCurLevel");
+        Assert.Equal(new[] { "1", "2", "2" }, Sent("reqEnterNovice"));
         Program.Perform("click MainManager TutorialBattle Click_LeaveNovice");
         Assert.Single(Sent("reqLeaveNovice"));
         Assert.Empty(EngineLoop.exceptions);
@@ -256,7 +279,8 @@ public class TutorialTests
         Game.Start("tina");
         TutorialLevel.self.fn_EntryLevel(3);
         ServerEntersLevel();
-        TutorialBattle.self.fn_ShowNoviceResult();
+        ServerStartsRound(5);
+        MoveSpendingLastPoint(1);
         Program.Perform("server player onNoviceResult [3]");
         Program.Perform("wait 2");
         Assert.True(TutorialBattle.self.LastResult.gameObject.activeSelf);
