@@ -118,7 +118,7 @@ public class TutorialLevel : MonoBehaviour
 
 
     /// <summary>
-    /// 没有下一关：离开教学关回到教学地图（OnStory 时回到地图后由 UI_ShowMode 播放结束故事 picID）
+    /// 没有下一关：离开教学关回到教学地图（通过最后一关后，回到主界面时 UI_ShowMode 播放结束故事）
     /// </summary>
     public IEnumerator IE_EntryTutorial(bool OnStory = false, int picID = 0)
     {
