@@ -1,6 +1,7 @@
 using System.Linq;
 using KBEngine;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // The battle, driven as the host does: OPP in an action line stands for bob's entity id.
@@ -153,6 +154,21 @@ public class BattleTests
         server OPP roundEnd
         wait 2
         """;
+    // Alice ends her round; the server ends the ladder battle (alice wins), then bob's hero loses his last HP to
+    // fatigue at the start of his round.
+    const string HeroDies = """
+        touch click MainManager/EndButton
+        server player roundEnd
+        wait 2
+        # fatigue: bob's hero loses his last HP at the start of his round
+        server player onLadderBattleResult [1, 20, 1, 1, 9, 10]
+        server OPP onFatigueReduce [2, 8]
+        server OPP roundStart [2, 60, 0]
+        server OPP onUpdateHp [-1, 0, 10]
+        server OPP onUpdatePower [-1, 0, 0]
+        server OPP onUpdateAp [-1, 5]
+        wait 8
+        """;
 
     static void Perform(string lines)
     {
@@ -228,6 +244,49 @@ public class BattleTests
         Assert.Empty(opp.SoldiersSets);
         Assert.Empty(opp.WD_BehaviorSequence);
         Assert.False(opp.ActivePlayer);
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    static bool Shown(string path) { return Program.Find(path).activeInHierarchy; }
+
+    // Job 4: a hero's HP reaching 0 ends the battle: the end panel shows the win and the experience; its exit
+    // button sends reqExitBattle twice and brings back the main city.
+    [Fact]
+    public void AHerosDeathEndsTheBattleAndTheExitLeadsBackToTheMainCity()
+    {
+        Battle();
+        Perform(HeroDies);
+        Assert.Same(Player(1), MainManager.self.WinPlayer);
+        Assert.True(Shown("MainManager/EndPanel"));
+        Assert.True(Shown("MainManager/OppPanel/PanelHello_Win"));
+        Assert.Equal("MainManager/StatPanel/Panel_Exp/Text_LV: 等级 1", Game.Show("MainManager/StatPanel/Panel_Exp"));
+        int sent = Sent().Length;
+        Perform("touch click MainManager/EndPanel/ButtonExit\nwait 2");
+        Assert.Equal(new[] { "reqExitBattle()", "reqExitBattle()" }, Sent().Skip(sent).Select(r => r.Substring(r.IndexOf('.') + 1)));
+        Assert.False(SceneManager.GetSceneByName("BattleLand").isLoaded);
+        Assert.Equal("Canvas/IF_PlayerInfo/Text_PlayerName: alice", Game.Show("Canvas/IF_PlayerInfo/Text_PlayerName"));
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    // Surrender asks the server once to leave and stops alice's rounds; the server's results end the battle by
+    // their reason: a lose shows the lose panel, a challenge the opponent left is won with a notice.
+    [Fact]
+    public void SurrenderAndTheServersResultsEndTheBattle()
+    {
+        Battle();
+        Perform("click MainManager/TalkScript HeroTalk Click_SendTalk 5\ntouch click MainManager/TalkScript/SurrenderWindow/Surrender/Button_Ok");
+        Assert.True(UI.inst.player().isSurrender);
+        Assert.Equal(1, Sent().Count(r => r.EndsWith("reqExitBattle()")));
+        Perform("server player onLadderBattleResult [0, 5, 1, 2, 9, 8]\nwait 3");
+        Assert.True(Shown("MainManager/OppPanel/PanelHello_Lose"));
+        Assert.False(Shown("MainManager/OppPanel/PanelHello_Win"));
+
+        Battle();
+        Perform("server player onChallengeBattleResult [1, 3, 50]\nwait 1");
+        Assert.Equal("clientapp: 对手已离开", Game.Show("clientapp"));
+        Perform("wait 2");
+        Assert.True(Shown("MainManager/OppPanel/PanelHello_Win"));
+        Assert.Equal(50, UI.inst.player().fn_GetResetCopperAward1V1());
         Assert.Empty(EngineLoop.exceptions);
     }
 }

@@ -243,10 +243,13 @@ namespace UnityEngine.UI
     }
     public class Outline : Shadow { }
 
-    public class Selectable : UIBehaviour
+    // A selectable takes the press itself, as Unity's does, so that a parent's handlers don't.
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         public bool interactable = true;
         public Graphic targetGraphic;
+        public virtual void OnPointerDown(PointerEventData eventData) { }
+        public virtual void OnPointerUp(PointerEventData eventData) { }
     }
     public class Button : Selectable, IPointerClickHandler
     {
