@@ -71,6 +71,7 @@ public static class Program
             case "server": ServerCall(rest); break;
             case "set": SetProperty(rest); break;
             case "space": Server.AddSpace(rest); EngineLoop.Frame(); break;
+            case "relogin": Server.Relogin(); EngineLoop.Frame(); break;
             case "enter": EnterEntity(rest); break;
             case "leave": Server.Leave(Entity(rest)); EngineLoop.Frame(); break;
             case "requests": foreach (Server.Request r in Server.requests) Console.WriteLine(r); break;

@@ -169,11 +169,22 @@ public class BattleTests
         server OPP onUpdateAp [-1, 5]
         wait 8
         """;
+    // ALICE stands for alice's entity id.
+    const string Rejoin = """
+        # the connection drops in alice's round; the plugin logs in again, the server sends the space and the battle
+        relogin
+        space battle
+        # a move of bob's that arrives before the battle information is dropped
+        server OPP onTeamMove [2, 2, 1]
+        server player respBattleInfo [{"space":{"spaceType":1,"roundNum":1,"actionAvatarID":ALICE,"redRound":10,"dec":1,"mapID":1,"musicID":1},"player1":{"avatarID":ALICE,"remainTime":40,"actionPoint":6,"soldiersInfoList":{"values":[{"id":1,"typeID":1,"posID":0,"hp":3},{"id":2,"typeID":2,"posID":1,"hp":3},{"id":3,"typeID":1,"posID":2,"hp":2}]},"barrackInfoList":{"values":[{"id":11,"typeID":1,"posID":1,"hp":3}]},"enrageList":[],"teamsInfoList":{"values":[]},"reserveList":[1,2],"equipInfo":{"equipID":0,"baozhuValue":0},"heroInfo":{"heroID":1,"heroHp":9,"heroPos":3,"heroPower":2,"heroForce":0,"heroSkill":{"buffList":[],"idList":[]}}},"player2":{"avatarID":OPP,"remainTime":0,"actionPoint":0,"soldiersInfoList":{"values":[{"id":101,"typeID":1,"posID":0,"hp":3},{"id":102,"typeID":1,"posID":1,"hp":3},{"id":103,"typeID":1,"posID":2,"hp":3}]},"barrackInfoList":{"values":[]},"enrageList":[],"teamsInfoList":{"values":[{"teamID":2,"waitingTimes":1,"members":[101,102,103]}]},"reserveList":[1,2],"equipInfo":{"equipID":0,"baozhuValue":0},"heroInfo":{"heroID":2,"heroHp":7,"heroPos":2,"heroPower":0,"heroForce":0,"heroSkill":{"buffList":[],"idList":[]}}}}, 0]
+        wait 2
+        """;
 
     static void Perform(string lines)
     {
         foreach (string line in lines.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")))
-            Program.Perform(line.Replace("OPP", KBEngineApp.app.entities.Values.Where(e => !e.isPlayer()).Select(e => e.id).DefaultIfEmpty().Last().ToString()));
+            Program.Perform(line.Replace("OPP", KBEngineApp.app.entities.Values.Where(e => !e.isPlayer()).Select(e => e.id).DefaultIfEmpty().Last().ToString())
+                .Replace("ALICE", KBEngineApp.app.entity_id.ToString()));
     }
     static PlayerScript Player(int n) { return n == 1 ? MainManager.self.Player1 : MainManager.self.Player2; }
     static string[] Sent() { return Server.requests.Where(r => r.kind == "cellCall").Select(r => r.ToString()).ToArray(); }
@@ -287,6 +298,28 @@ public class BattleTests
         Perform("wait 2");
         Assert.True(Shown("MainManager/OppPanel/PanelHello_Win"));
         Assert.Equal(50, UI.inst.player().fn_GetResetCopperAward1V1());
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    // Job 5: after a disconnect in alice's round, the relogin holds the battle messages back, the space rebuilds the
+    // battle from the server's battle information: soldiers, barrack, teams, heroes' HP, AP, places, and alice's turn.
+    [Fact]
+    public void RejoiningABattleRebuildsItFromTheServersInformation()
+    {
+        Battle();
+        Perform(Rejoin);
+        PlayerScript me = Player(1), opp = Player(2);
+        Assert.False(UI.inst.isReloginSetting);
+        Assert.False(UI.inst.startRelogin);
+        Assert.Equal(new[] { 1, 2, 3, 11 }, me.SoldiersSets.Keys.OrderBy(k => k));
+        Assert.Equal(2, me.Blocks[2, 0].soldierScript.HitPoint);
+        Assert.Equal(2, opp.SoldiersSets[103].Team_Index);
+        Assert.Equal(9, me.HitPoint);
+        Assert.Equal(7, opp.HitPoint);
+        Assert.Equal(6, me.ActionPoints);
+        Assert.Equal(3, me.HeroPos1);
+        Assert.True(me.ActivePlayer);
+        Assert.Empty(opp.WD_BehaviorSequence);
         Assert.Empty(EngineLoop.exceptions);
     }
 }

@@ -2,8 +2,8 @@
 // of the game's rules and answers nothing by itself. Logging in an account creates its Avatar with the defined
 // properties the scripts read (first values from Avatar.def.json beside this file), runs __init__ and enters it
 // into the world. Every baseCall and cellCall is recorded and printed. What the server would send (a method call,
-// a property change through set_<name>(old), a space, another entity entering or leaving) is delivered when the
-// host or a test says.
+// a property change through set_<name>(old), a space, another entity entering or leaving, a relogin after the
+// connection dropped) is delivered when the host or a test says.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -160,6 +160,13 @@ namespace KBEngine
             object[] typed = args.Select((a, i) => Convert(a, ps[i].ParameterType)).ToArray();
             UnityEngine.Debug.Log("[server] -> " + e.className + "(" + e.id + ")." + method + "(" + string.Join(", ", typed.Select(Show)) + ")");
             Invoke(e, m, typed);
+        }
+
+        // The connection dropped and the plugin logged in again to the baseapp: the entities are kept.
+        public static void Relogin()
+        {
+            UnityEngine.Debug.Log("[server] relogin " + KBEngineApp.app.username);
+            Event.fireOut("onReloginBaseappSuccessfully");
         }
 
         // The space the player is put in: the plugin tells the game its geometry mapping.

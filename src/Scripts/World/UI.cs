@@ -33,6 +33,7 @@ public class UI : MonoBehaviour
     void Start()
     {
         KBEngine.Event.registerOut("onAvatarEnterWorld", this, "onAvatarEnterWorld");
+        KBEngine.Event.registerOut("onReloginBaseappSuccessfully", this, "onReloginBaseappSuccessfully");
     }
 
     void OnDestroy()
@@ -51,6 +52,15 @@ public class UI : MonoBehaviour
         avatar.fn_Init();
         NameListLoder.self.Init();
         SceneManager.LoadScene("MainUI");
+    }
+
+    // 断线重连成功：战场中时，在服务器送回战场信息(respBattleInfo)之前不处理战斗消息，并重建战场(World.IE_ResetBattle)
+    public void onReloginBaseappSuccessfully()
+    {
+        KBEngine.Avatar avatar = player();
+        Debug.Log("重连成功  isLoadedBattle:" + (avatar != null && avatar.isLoadedBattle));
+        if (avatar != null && avatar.isLoadedBattle)
+            startRelogin = isReloginSetting = true;
     }
 
     public bool hasKBEngineApp()
