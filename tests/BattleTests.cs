@@ -1,6 +1,7 @@
 using System.Linq;
 using KBEngine;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // The battle, driven as the host does: OPP in an action line stands for bob's entity id.
@@ -153,11 +154,37 @@ public class BattleTests
         server OPP roundEnd
         wait 2
         """;
+    // Alice ends her round; the server ends the ladder battle (alice wins), then bob's hero loses his last HP to
+    // fatigue at the start of his round.
+    const string HeroDies = """
+        touch click MainManager/EndButton
+        server player roundEnd
+        wait 2
+        # fatigue: bob's hero loses his last HP at the start of his round
+        server player onLadderBattleResult [1, 20, 1, 1, 9, 10]
+        server OPP onFatigueReduce [2, 8]
+        server OPP roundStart [2, 60, 0]
+        server OPP onUpdateHp [-1, 0, 10]
+        server OPP onUpdatePower [-1, 0, 0]
+        server OPP onUpdateAp [-1, 5]
+        wait 8
+        """;
+    // ALICE stands for alice's entity id.
+    const string Rejoin = """
+        # the connection drops in alice's round; the plugin logs in again, the server sends the space and the battle
+        relogin
+        space battle
+        # a move of bob's that arrives before the battle information is dropped
+        server OPP onTeamMove [2, 2, 1]
+        server player respBattleInfo [{"space":{"spaceType":1,"roundNum":1,"actionAvatarID":ALICE,"redRound":10,"dec":1,"mapID":1,"musicID":1},"player1":{"avatarID":ALICE,"remainTime":40,"actionPoint":6,"soldiersInfoList":{"values":[{"id":1,"typeID":1,"posID":0,"hp":3},{"id":2,"typeID":2,"posID":1,"hp":3},{"id":3,"typeID":1,"posID":2,"hp":2}]},"barrackInfoList":{"values":[{"id":11,"typeID":1,"posID":1,"hp":3}]},"enrageList":[],"teamsInfoList":{"values":[]},"reserveList":[1,2],"equipInfo":{"equipID":0,"baozhuValue":0},"heroInfo":{"heroID":1,"heroHp":9,"heroPos":3,"heroPower":2,"heroForce":0,"heroSkill":{"buffList":[],"idList":[]}}},"player2":{"avatarID":OPP,"remainTime":0,"actionPoint":0,"soldiersInfoList":{"values":[{"id":101,"typeID":1,"posID":0,"hp":3},{"id":102,"typeID":1,"posID":1,"hp":3},{"id":103,"typeID":1,"posID":2,"hp":3}]},"barrackInfoList":{"values":[]},"enrageList":[],"teamsInfoList":{"values":[{"teamID":2,"waitingTimes":1,"members":[101,102,103]}]},"reserveList":[1,2],"equipInfo":{"equipID":0,"baozhuValue":0},"heroInfo":{"heroID":2,"heroHp":7,"heroPos":2,"heroPower":0,"heroForce":0,"heroSkill":{"buffList":[],"idList":[]}}}}, 0]
+        wait 2
+        """;
 
     static void Perform(string lines)
     {
         foreach (string line in lines.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")))
-            Program.Perform(line.Replace("OPP", KBEngineApp.app.entities.Values.Where(e => !e.isPlayer()).Select(e => e.id).DefaultIfEmpty().Last().ToString()));
+            Program.Perform(line.Replace("OPP", KBEngineApp.app.entities.Values.Where(e => !e.isPlayer()).Select(e => e.id).DefaultIfEmpty().Last().ToString())
+                .Replace("ALICE", KBEngineApp.app.entity_id.ToString()));
     }
     static PlayerScript Player(int n) { return n == 1 ? MainManager.self.Player1 : MainManager.self.Player2; }
     static string[] Sent() { return Server.requests.Where(r => r.kind == "cellCall").Select(r => r.ToString()).ToArray(); }
@@ -228,6 +255,71 @@ public class BattleTests
         Assert.Empty(opp.SoldiersSets);
         Assert.Empty(opp.WD_BehaviorSequence);
         Assert.False(opp.ActivePlayer);
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    static bool Shown(string path) { return Program.Find(path).activeInHierarchy; }
+
+    // Job 4: a hero's HP reaching 0 ends the battle: the end panel shows the win and the experience; its exit
+    // button sends reqExitBattle twice and brings back the main city.
+    [Fact]
+    public void AHerosDeathEndsTheBattleAndTheExitLeadsBackToTheMainCity()
+    {
+        Battle();
+        Perform(HeroDies);
+        Assert.Same(Player(1), MainManager.self.WinPlayer);
+        Assert.True(Shown("MainManager/EndPanel"));
+        Assert.True(Shown("MainManager/OppPanel/PanelHello_Win"));
+        Assert.Equal("MainManager/StatPanel/Panel_Exp/Text_LV: 等级 1", Game.Show("MainManager/StatPanel/Panel_Exp"));
+        int sent = Sent().Length;
+        Perform("touch click MainManager/EndPanel/ButtonExit\nwait 2");
+        Assert.Equal(new[] { "reqExitBattle()", "reqExitBattle()" }, Sent().Skip(sent).Select(r => r.Substring(r.IndexOf('.') + 1)));
+        Assert.False(SceneManager.GetSceneByName("BattleLand").isLoaded);
+        Assert.Equal("Canvas/IF_PlayerInfo/Text_PlayerName: alice", Game.Show("Canvas/IF_PlayerInfo/Text_PlayerName"));
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    // Surrender asks the server once to leave and stops alice's rounds; the server's results end the battle by
+    // their reason: a lose shows the lose panel, a challenge the opponent left is won with a notice.
+    [Fact]
+    public void SurrenderAndTheServersResultsEndTheBattle()
+    {
+        Battle();
+        Perform("click MainManager/TalkScript HeroTalk Click_SendTalk 5\ntouch click MainManager/TalkScript/SurrenderWindow/Surrender/Button_Ok");
+        Assert.True(UI.inst.player().isSurrender);
+        Assert.Equal(1, Sent().Count(r => r.EndsWith("reqExitBattle()")));
+        Perform("server player onLadderBattleResult [0, 5, 1, 2, 9, 8]\nwait 3");
+        Assert.True(Shown("MainManager/OppPanel/PanelHello_Lose"));
+        Assert.False(Shown("MainManager/OppPanel/PanelHello_Win"));
+
+        Battle();
+        Perform("server player onChallengeBattleResult [1, 3, 50]\nwait 1");
+        Assert.Equal("clientapp: 对手已离开", Game.Show("clientapp"));
+        Perform("wait 2");
+        Assert.True(Shown("MainManager/OppPanel/PanelHello_Win"));
+        Assert.Equal(50, UI.inst.player().fn_GetResetCopperAward1V1());
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    // Job 5: after a disconnect in alice's round, the relogin holds the battle messages back, the space rebuilds the
+    // battle from the server's battle information: soldiers, barrack, teams, heroes' HP, AP, places, and alice's turn.
+    [Fact]
+    public void RejoiningABattleRebuildsItFromTheServersInformation()
+    {
+        Battle();
+        Perform(Rejoin);
+        PlayerScript me = Player(1), opp = Player(2);
+        Assert.False(UI.inst.isReloginSetting);
+        Assert.False(UI.inst.startRelogin);
+        Assert.Equal(new[] { 1, 2, 3, 11 }, me.SoldiersSets.Keys.OrderBy(k => k));
+        Assert.Equal(2, me.Blocks[2, 0].soldierScript.HitPoint);
+        Assert.Equal(2, opp.SoldiersSets[103].Team_Index);
+        Assert.Equal(9, me.HitPoint);
+        Assert.Equal(7, opp.HitPoint);
+        Assert.Equal(6, me.ActionPoints);
+        Assert.Equal(3, me.HeroPos1);
+        Assert.True(me.ActivePlayer);
+        Assert.Empty(opp.WD_BehaviorSequence);
         Assert.Empty(EngineLoop.exceptions);
     }
 }
