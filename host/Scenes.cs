@@ -3,6 +3,7 @@
 // from the scripts' own serialized fields and lookups, through the Unity stand-in's placeholders, except what the
 // Inspector would set there for the screens the jobs reach: row prefabs' icons and buttons, list sizes, wiring of a
 // control to its script, panels that start hidden.
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -138,6 +139,8 @@ public static class Scenes
         Abilities(ability.Panel_MoraleAttack, 7, 8);
         Abilities(ability.Panel_SuperStamina, 9);
         Abilities(ability.Panel_FarMove, 11);
+        // the HP-fragment bar is a frame of its own inside the map panel (fn_SetModePartShow hides the Fragment's parent)
+        canvas.transform.Find("Panel_RandomMap").GetComponent<RandomMap>().Fragment.transform.SetParent(canvas.transform.Find("Panel_RandomMap/FragmentFrame"), false);
     }
 
     // A list that its scene fills from a text asset (List_LoadCopy), the scroll's content (its items' parent) first.
@@ -181,13 +184,39 @@ public static class Scenes
         d.dropMode = drop;
     }
 
+    // A player's children are the blocks it creates: what its fields hold sits elsewhere in the scene.
+    static void Player(string name)
+    {
+        Transform player = Root(name, typeof(PlayerScript)).transform, view = new GameObject(name + "_View").transform;
+        foreach (Transform t in player.Cast<Transform>().ToList()) t.SetParent(view, false);
+    }
+
+    // The soldier prefabs are assets, not scene objects (kept under an inactive root): prefab i is of soldier type i
+    // (fn_CreateNewSoldier takes SoldiersLibrary[typeID - 1]; fn_OpenSoldierInfo: typeID = soldierType + 1), and its
+    // soldiers run (a team's attack moves by RunSpeed until it is done).
+    static void Prefabs(Transform[] soldiers)
+    {
+        Transform assets = new GameObject("Prefabs").transform;
+        assets.gameObject.SetActive(false);
+        for (int i = 0; i < soldiers.Length && i <= (int)SoldierScript.SoldierType.BAO; i++)
+        {
+            soldiers[i].SetParent(assets, false);
+            SoldierScript soldier = soldiers[i].gameObject.AddComponent<SoldierScript>();
+            soldier.soldierType = (SoldierScript.SoldierType)i;
+            soldier.RunSpeed = 3f;
+        }
+    }
+
     static void BuildBattleLand()
     {
         Camera("Main Camera");
         Root("EventSystem", typeof(EventSystem));
-        Root("MainManager", typeof(MainManager), typeof(BattleStatistics), typeof(IllusoryBattle));
-        Root("Player1", typeof(PlayerScript));
-        Root("Player2", typeof(PlayerScript));
+        GameObject main = Root("MainManager", typeof(MainManager), typeof(BattleStatistics), typeof(TutorialBattle), typeof(IllusoryBattle));
+        Prefabs(main.GetComponent<MainManager>().SoldiersLibrary);
+        // the tutorial's "heng" voices (TutorialBattle picks one of the first four for the player's talk)
+        main.GetComponent<MainManager>().Sounds_HengList.AddRange(new[] { new AudioClip(), new AudioClip(), new AudioClip(), new AudioClip() });
+        Player("Player1");
+        Player("Player2");
         Root("BG_BGM", typeof(BG_BGM));
         // The report's level-up toast and its six remarks.
         Root("LevelUpQuestTips", typeof(LevelUpQuestTips));

@@ -2,8 +2,9 @@
 // of the game's rules and answers nothing by itself. Logging in an account creates its Avatar with the defined
 // properties the scripts read (first values from Avatar.def.json beside this file), runs __init__ and enters it
 // into the world. Every baseCall and cellCall is recorded and printed. What the server would send (a method call,
-// a property change through set_<name>(old), a space, another entity entering or leaving) is delivered when the
-// host or a test says; a method's FIXED_DICT/ARRAY arguments take the field types "<class>.methods" gives there.
+// a property change through set_<name>(old), a space, another entity entering or leaving, a relogin after the
+// connection dropped) is delivered when the host or a test says; a method's FIXED_DICT/ARRAY arguments take the
+// field types "<class>.methods" gives there.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -137,13 +138,21 @@ namespace KBEngine
             EnterWorld(e);
             return e;
         }
+        // The player's entity stays when it leaves a space's world (it enters the next one again); another is destroyed.
         public static void Leave(Entity e)
         {
             UnityEngine.Debug.Log("[server] leave " + e.className + "(" + e.id + ")");
             Guard(e.onLeaveWorld);
             Event.fireOut("onLeaveWorld", e);
+            if (e.isPlayer()) return;
             KBEngineApp.app.entities.Remove(e.id);
             Guard(e.onDestroy);
+        }
+        public static void EnterAgain(Entity player)
+        {
+            UnityEngine.Debug.Log("[server] enter " + player.className + "(" + player.id + ") again");
+            Guard(player.onEnterWorld);
+            Event.fireOut("onEnterWorld", player);
         }
 
         // The server sets a defined property: the value takes the property's type, then set_<name>(old) is called.
@@ -170,6 +179,13 @@ namespace KBEngine
             object[] typed = args.Select((a, i) => Convert(spec != null && i < spec.Length ? Typed(spec[i], a) : a, ps[i].ParameterType)).ToArray();
             UnityEngine.Debug.Log("[server] -> " + e.className + "(" + e.id + ")." + method + "(" + string.Join(", ", typed.Select(Show)) + ")");
             Invoke(e, m, typed);
+        }
+
+        // The connection dropped and the plugin logged in again to the baseapp: the entities are kept.
+        public static void Relogin()
+        {
+            UnityEngine.Debug.Log("[server] relogin " + KBEngineApp.app.username);
+            Event.fireOut("onReloginBaseappSuccessfully");
         }
 
         // The space the player is put in: the plugin tells the game its geometry mapping.

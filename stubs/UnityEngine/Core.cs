@@ -107,6 +107,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal string scene;
+        internal bool instance;     // made by Instantiate: a prefab's copy
         bool active = true;
         public string tag = "Untagged";
         public int layer;
@@ -157,7 +158,7 @@ namespace UnityEngine
         }
         public Component GetComponent(Type type)
         {
-            return Existing(type) ?? (Placeholders.CanAdd(type) ? AddComponent(type) : null);
+            return Existing(type) ?? (Placeholders.CanAdd(type) ? Placeholders.Art(AddComponent(type)) : null);
         }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public Component GetComponent(string type)

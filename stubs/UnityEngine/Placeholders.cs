@@ -1,15 +1,19 @@
 // Stand-in for the game's missing scenes and prefabs, written for this project. Unity would deserialize a scene
 // into the scripts' fields; here, when a component is added:
 //  - a serialized field (public or [SerializeField], not [HideInInspector]) of an engine object type that is null
-//    gets a blank placeholder named after the field (a child object carrying the component type it asks for, or a
-//    blank asset); a field of a game script type links to the live instance of that script, else a new placeholder
-//    (a game type built on an engine component, such as a Text, always gets its own placeholder),
-//    except on an object already kept across scenes (DontDestroyOnLoad): a scene cannot reference another scene's
-//    objects, so such a field stays null until the game's code assigns it;
+//    gets a blank placeholder named after the field (an object beside the owner's other placeholders, at first a
+//    child, carrying the component type it asks for, or a blank asset); a field of a game script type links to a
+//    live instance of that script other than the owner (not to a placeholder made for the same field of another
+//    instance), else a new placeholder (a game type built on an engine component, such as a Text, always gets
+//    its own placeholder), except on an object already kept across scenes (DontDestroyOnLoad): a scene
+//    cannot reference another scene's objects, so such a field stays null until the game's code assigns it; while a
+//    scene is built, these links wait until all its objects are there, and its scripts wake after that; on a
+//    prefab's copy (made by Instantiate) such a field stays null, as a prefab cannot reference a scene's objects;
 //  - arrays declared with a size get placeholders in their empty slots; null serialized arrays, lists and strings
 //    come out empty, as Unity deserializes them;
 //  - Transform.Find of a missing path and GetChild past the last child create the missing children,
-//    GameObject.Find of a missing name creates that root, GetComponent of a missing component adds one.
+//    GameObject.Find of a missing name creates that root, GetComponent of a missing component adds one (an Image
+//    so added carries a blank sprite).
 // Instantiate copies an object with its children and its components' serialized fields, as Unity does.
 using System;
 using System.Collections;
@@ -28,6 +32,13 @@ namespace UnityEngine
             var go = new GameObject(name);
             go.transform.SetParent(parent, false);
             return go.transform;
+        }
+
+        // A scene's image that the stand-in adds (GetComponent of a missing Image) carries blank art, as its sprite is missing.
+        internal static Component Art(Component c)
+        {
+            if (c is UI.Image image && image.sprite == null) image.sprite = new Sprite();
+            return c;
         }
 
         internal static bool CanAdd(Type type)
@@ -66,7 +77,7 @@ namespace UnityEngine
                 bool wired = !f.IsDefined(typeof(HideInInspector), false);
                 if (typeof(Object).IsAssignableFrom(ft))
                 {
-                    if (wired && (Object)value == null) f.SetValue(c, Make(ft, f.Name, c));
+                    if (wired && (Object)value == null && !(IsScript(ft) && (EngineLoop.deferring || InInstance(c.transform)))) f.SetValue(c, Make(ft, f.Name, c, f));
                 }
                 else if (ft.IsArray)
                 {
@@ -74,7 +85,7 @@ namespace UnityEngine
                     if (array == null) { f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
                     if (!wired || !typeof(Object).IsAssignableFrom(ft.GetElementType())) continue;
                     for (int i = 0; i < array.Length; i++)
-                        if ((Object)array.GetValue(i) == null) array.SetValue(Make(ft.GetElementType(), f.Name + i, c), i);
+                        if ((Object)array.GetValue(i) == null) array.SetValue(Make(ft.GetElementType(), f.Name + i, c, f), i);
                 }
                 else if (value == null && ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
                     f.SetValue(c, Activator.CreateInstance(ft));
@@ -92,19 +103,51 @@ namespace UnityEngine
             return type;
         }
 
-        static Object Make(Type type, string name, Component owner)
+        static bool InInstance(Transform t)
         {
-            if (type == typeof(GameObject)) return NewChild(owner.transform, name).gameObject;
-            if (typeof(Transform).IsAssignableFrom(type)) return NewChild(owner.transform, name);
+            for (; t != null; t = t.parent) if (t.gameObject.instance) return true;
+            return false;
+        }
+        static bool IsScript(Type type) { return typeof(Component).IsAssignableFrom(type) && type.Assembly != engine; }
+
+        // While a scene is built, the links to game scripts wait until all its objects are there, as Unity
+        // loads a whole scene before it links and wakes it.
+        internal static void FillLinks(Component c)
+        {
+            if (c.destroyed || c.GetType().Assembly == engine) return;
+            foreach (FieldInfo f in SerializedFields(c.GetType()))
+                if (IsScript(f.FieldType) && !f.IsDefined(typeof(HideInInspector), false) && (Object)f.GetValue(c) == null)
+                    f.SetValue(c, Make(f.FieldType, f.Name, c, f));
+        }
+
+        // A placeholder sits with the owner's other placeholders. A game script's placeholder is kept by the field
+        // it was made for: another instance of the same script gets its own for that field, never itself.
+        static readonly Dictionary<Component, Transform> firstMade = new Dictionary<Component, Transform>();
+        static readonly Dictionary<Component, FieldInfo> madeFor = new Dictionary<Component, FieldInfo>();
+        static Transform Placeholder(Component owner, string name)
+        {
+            Transform parent = firstMade.TryGetValue(owner, out Transform first) && !first.gameObject.destroyed ? first.parent : owner.transform;
+            Transform made = NewChild(parent, name);
+            if (!firstMade.ContainsKey(owner)) firstMade[owner] = made;
+            return made;
+        }
+
+        static Object Make(Type type, string name, Component owner, FieldInfo field)
+        {
+            if (type == typeof(GameObject)) return Placeholder(owner, name).gameObject;
+            if (typeof(Transform).IsAssignableFrom(type)) return Placeholder(owner, name);
             if (typeof(Component).IsAssignableFrom(type))
             {
                 if (!CanAdd(type)) return null;
                 if (type.Assembly != engine && EngineBase(type) == typeof(MonoBehaviour))
                 {
-                    Object live = EngineLoop.AllObjects().SelectMany(g => g.components).FirstOrDefault(x => type.IsInstanceOfType(x) && !x.destroyed);
+                    Object live = EngineLoop.AllObjects().SelectMany(g => g.components).FirstOrDefault(x => type.IsInstanceOfType(x) && !x.destroyed
+                        && x != owner && !(madeFor.TryGetValue(x, out FieldInfo f) && f == field));
                     if (live != null || owner.transform.root.gameObject.scene == EngineLoop.DontDestroyScene) return live;
                 }
-                return NewChild(owner.transform, name).gameObject.AddComponent(type);
+                Component made = Placeholder(owner, name).gameObject.AddComponent(type);
+                madeFor[made] = field;
+                return made;
             }
             if (type.IsAbstract || type == typeof(Object)) return null;
             var asset = (Object)Activator.CreateInstance(type);
@@ -139,7 +182,7 @@ namespace UnityEngine
 
         static GameObject CopyTree(GameObject source, Dictionary<object, object> map)
         {
-            var go = new GameObject(source.name) { tag = source.tag, layer = source.layer };
+            var go = new GameObject(source.name) { tag = source.tag, layer = source.layer, instance = true };
             if (!source.activeSelf) go.SetActive(false);
             map[source] = go;
             var from = (RectTransform)source.transform;
