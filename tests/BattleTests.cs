@@ -179,6 +179,28 @@ public class BattleTests
         server player respBattleInfo [{"space":{"spaceType":1,"roundNum":1,"actionAvatarID":ALICE,"redRound":10,"dec":1,"mapID":1,"musicID":1},"player1":{"avatarID":ALICE,"remainTime":40,"actionPoint":6,"soldiersInfoList":{"values":[{"id":1,"typeID":1,"posID":0,"hp":3},{"id":2,"typeID":2,"posID":1,"hp":3},{"id":3,"typeID":1,"posID":2,"hp":2}]},"barrackInfoList":{"values":[{"id":11,"typeID":1,"posID":1,"hp":3}]},"enrageList":[],"teamsInfoList":{"values":[]},"reserveList":[1,2],"equipInfo":{"equipID":0,"baozhuValue":0},"heroInfo":{"heroID":1,"heroHp":9,"heroPos":3,"heroPower":2,"heroForce":0,"heroSkill":{"buffList":[],"idList":[]}}},"player2":{"avatarID":OPP,"remainTime":0,"actionPoint":0,"soldiersInfoList":{"values":[{"id":101,"typeID":1,"posID":0,"hp":3},{"id":102,"typeID":1,"posID":1,"hp":3},{"id":103,"typeID":1,"posID":2,"hp":3}]},"barrackInfoList":{"values":[]},"enrageList":[],"teamsInfoList":{"values":[{"teamID":2,"waitingTimes":1,"members":[101,102,103]}]},"reserveList":[1,2],"equipInfo":{"equipID":0,"baozhuValue":0},"heroInfo":{"heroID":2,"heroHp":7,"heroPos":2,"heroPower":0,"heroForce":0,"heroSkill":{"buffList":[],"idList":[]}}}}, 0]
         wait 2
         """;
+    // Alice lets the burner run out; bob's round is played by the server's AI, which marks its last move done.
+    const string Timeouts = """
+        wait 61
+        server player roundEnd
+        wait 2
+        # bob is played by the server's AI
+        set OPP AIStatus 1
+        server OPP resetBarrack [{"values":[{"id":111,"typeID":1,"posID":1,"hp":3}]}]
+        server OPP roundStart [2, 60, 0]
+        server OPP onUpdateHp [-1, 10, 10]
+        server OPP onUpdatePower [-1, 0, 0]
+        server OPP onUpdateAp [-1, 5]
+        server OPP changeTeamWaitTimes [-1, {"values":[]}]
+        server OPP onAlignmentInfo [-1, {"values":[{"id":101,"hp":3},{"id":102,"hp":3},{"id":103,"hp":3}]}, {"members":[{"id":101,"teamID":2},{"id":102,"teamID":2},{"id":103,"teamID":2}], "waitingTimes":[{"teamID":2,"waitingTimes":1}]}, {"values":[]}]
+        wait 3
+        server OPP onSoldierMove [2, 111, 1, 6]
+        server OPP onUpdateAp [2, 4]
+        server OPP onAlignmentInfo [2, {"values":[{"id":101,"hp":3},{"id":102,"hp":3},{"id":103,"hp":3},{"id":111,"hp":3}]}, {"members":[{"id":101,"teamID":2},{"id":102,"teamID":2},{"id":103,"teamID":2},{"id":111,"teamID":0}], "waitingTimes":[{"teamID":2,"waitingTimes":1}]}, {"values":[]}]
+        wait 4
+        set OPP AIStatus 2
+        wait 3
+        """;
 
     static void Perform(string lines)
     {
@@ -279,7 +301,7 @@ public class BattleTests
         Assert.Empty(EngineLoop.exceptions);
     }
 
-    // Surrender asks the server once to leave and stops alice's rounds; the server's results end the battle by
+    // Surrender asks the server once to leave; the server's results end the battle by
     // their reason: a lose shows the lose panel, a challenge the opponent left is won with a notice.
     [Fact]
     public void SurrenderAndTheServersResultsEndTheBattle()
@@ -320,6 +342,19 @@ public class BattleTests
         Assert.Equal(3, me.HeroPos1);
         Assert.True(me.ActivePlayer);
         Assert.Empty(opp.WD_BehaviorSequence);
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    // A round ends without the end button: alice's when the burner runs out, an AI's when the server marks its last
+    // move done; then the client asks the server to end it for that Avatar.
+    [Fact]
+    public void TheBurnerOrTheAIsLastMoveEndsTheRound()
+    {
+        Battle();
+        Perform(Timeouts);
+        int alice = UI.inst.player().id, bob = KBEngineApp.app.entities.Keys.Max();
+        Assert.Equal(new[] { "cellCall Avatar(" + alice + ").reqRoundEnd()", "cellCall Avatar(" + bob + ").reqRoundEnd()" }, Sent().Where(r => r.EndsWith("reqRoundEnd()")));
+        Assert.False(MainManager.self.EndButton.interactable);
         Assert.Empty(EngineLoop.exceptions);
     }
 }

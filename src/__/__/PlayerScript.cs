@@ -582,7 +582,10 @@ public partial class PlayerScript : MonoBehaviour
         while (UI.inst.isReloginSetting)
             yield return null;
         if (HitPoint <= 0)
+        {
+            isLoopBehavior = false;
             yield break;
+        }
 
         int oID = 0;
         bool UseSequenceWait = true;
