@@ -119,14 +119,16 @@ public class BattleTests
         """;
     // Bob's round after alice's, as the server replays it: his barrack soldier, a broken move, his hero, his row
     // team's attack on alice's hero with the results, a failed skill, the end.
-    const string OppRound = """
-        # bob's round
+    // The start of bob's round: his barrack, the round, his first values.
+    const string BobsRoundStart = """
         server OPP resetBarrack [{"values":[{"id":111,"typeID":1,"posID":1,"hp":3}]}]
         server OPP roundStart [2, 60, 0]
         server OPP onUpdateHp [-1, 8, 10]
         server OPP onUpdatePower [-1, 0, 1]
         server OPP onUpdateAp [-1, 5]
         server OPP changeTeamWaitTimes [-1, {"values":[]}]
+        """;
+    const string OppRound = BobsRoundStart + "\n" + """
         server OPP onAlignmentInfo [-1, {"values":[{"id":102,"hp":3},{"id":103,"hp":3}]}, {"members":[{"id":102,"teamID":0},{"id":103,"teamID":0}], "waitingTimes":[]}, {"values":[]}]
         wait 3
         # bob drags his barrack soldier to (0,0): a row team
@@ -186,12 +188,7 @@ public class BattleTests
         wait 2
         # bob is played by the server's AI
         set OPP AIStatus 1
-        server OPP resetBarrack [{"values":[{"id":111,"typeID":1,"posID":1,"hp":3}]}]
-        server OPP roundStart [2, 60, 0]
-        server OPP onUpdateHp [-1, 10, 10]
-        server OPP onUpdatePower [-1, 0, 0]
-        server OPP onUpdateAp [-1, 5]
-        server OPP changeTeamWaitTimes [-1, {"values":[]}]
+        """ + "\n" + BobsRoundStart + "\n" + """
         server OPP onAlignmentInfo [-1, {"values":[{"id":101,"hp":3},{"id":102,"hp":3},{"id":103,"hp":3}]}, {"members":[{"id":101,"teamID":2},{"id":102,"teamID":2},{"id":103,"teamID":2}], "waitingTimes":[{"teamID":2,"waitingTimes":1}]}, {"values":[]}]
         wait 3
         server OPP onSoldierMove [2, 111, 1, 6]
