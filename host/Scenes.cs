@@ -72,7 +72,10 @@ public static class Scenes
     {
         Camera();
         Root("EventSystem", typeof(EventSystem));
-        Prefabs(Root("MainManager", typeof(MainManager), typeof(BattleStatistics), typeof(TutorialBattle)).GetComponent<MainManager>().SoldiersLibrary);
+        MainManager main = Root("MainManager", typeof(MainManager), typeof(BattleStatistics), typeof(TutorialBattle)).GetComponent<MainManager>();
+        Prefabs(main.SoldiersLibrary);
+        // The end panel holds the statistics: BattleStatistics finds the exit button beside StatPanel, MainManager in EndPanel.
+        main.GetComponent<BattleStatistics>().StatPanel.SetParent(main.EndPanel.transform, false);
         Player("Player1");
         Player("Player2");
         Root("BG_BGM", typeof(BG_BGM));

@@ -289,7 +289,7 @@ public class BattleTests
         Assert.Same(Player(1), MainManager.self.WinPlayer);
         Assert.True(Shown("MainManager/EndPanel"));
         Assert.True(Shown("MainManager/OppPanel/PanelHello_Win"));
-        Assert.Equal("MainManager/StatPanel/Panel_Exp/Text_LV: 等级 1", Game.Show("MainManager/StatPanel/Panel_Exp"));
+        Assert.Equal("MainManager/EndPanel/StatPanel/Panel_Exp/Text_LV: 等级 1", Game.Show("MainManager/EndPanel/StatPanel/Panel_Exp"));
         int sent = Sent().Length;
         Perform("touch click MainManager/EndPanel/ButtonExit\nwait 2");
         Assert.Equal(new[] { "reqExitBattle()", "reqExitBattle()" }, Sent().Skip(sent).Select(r => r.Substring(r.IndexOf('.') + 1)));
