@@ -40,10 +40,11 @@ public class BattleTests
         server player onAlignmentInfo [-1, {"values":[{"id":1,"hp":3},{"id":2,"hp":3},{"id":3,"hp":3}]}, {"members":[{"id":1,"teamID":0},{"id":2,"teamID":0},{"id":3,"teamID":0}], "waitingTimes":[]}, {"values":[]}]
         wait 2
         """;
-    // Alice's round: barrack soldiers onto the field, a swap, the hero, a team's move and attack, a call for help,
-    // the spare barrack, a pick without AP, the end button; each with the server's answers.
+    // Alice's round: barrack soldiers onto the field, a swap, the hero, a team's move and attack, a call for help;
+    // each with the server's answers.
     const string Round = """
-        server player resetBarrack [{"values":[{"id":11,"typeID":1,"posID":1,"hp":3},{"id":12,"typeID":3,"posID":2,"hp":3},{"id":13,"typeID":1,"posID":3,"hp":3}]}]
+        set player reserveSpare 2
+        server player resetBarrack [{"values":[{"id":11,"typeID":1,"posID":1,"hp":3},{"id":13,"typeID":1,"posID":3,"hp":3}]}]
         frames 2
         # drag barrack soldier 11 (DAO) behind soldier 1
         touch down Player1_View/Barrack/BlockRef0
@@ -101,11 +102,14 @@ public class BattleTests
         server player onAlignmentInfo [13, {"values":[{"id":2,"hp":3},{"id":3,"hp":3},{"id":11,"hp":3},{"id":13,"hp":3},{"id":21,"hp":3}]}, {"members":[{"id":2,"teamID":0},{"id":3,"teamID":0},{"id":11,"teamID":0},{"id":13,"teamID":0},{"id":21,"teamID":0}], "waitingTimes":[]}, {"values":[]}]
         set player callForHelpUsed 1
         wait 3
+        """;
+    // Alice's barrack is empty: she takes her spare soldiers, then picks a soldier without AP.
+    const string Spare = """
         # the spare barrack
         click Player1 PlayerScript Click_UseBarrackSpare
         server player respUseBarrackSpare [0, 1]
         server player resetBarrack [{"values":[{"id":31,"typeID":4,"posID":1,"hp":3}]}]
-        set player reserveSpareUsed 0
+        set player reserveSpareUsed 1
         wait 1
         # a harmless mistake: no AP left, pick a soldier
         touch down Player1/BlockRef01
@@ -243,6 +247,9 @@ public class BattleTests
     {
         Battle();
         Perform(Round);
+        Assert.True(Program.Find("Player1_View/Button_BarrackSpare").activeSelf);
+        Perform(Spare);
+        Assert.False(Program.Find("Player1_View/Button_BarrackSpare").activeSelf);
         Assert.Equal("clientapp: 机动力不足", Game.Show("clientapp"));
         Perform(EndButton);
         int id = UI.inst.player().id;
@@ -264,6 +271,7 @@ public class BattleTests
     {
         Battle();
         Perform(Round);
+        Perform(Spare);
         Perform(EndButton);
         int sent = Server.requests.Count;
         Perform(OppRound);

@@ -263,7 +263,7 @@ public partial class PlayerScript : MonoBehaviour {
 			return;
 		
 		bool activeBackup = AVATAR.List_Hero.Count>0 && AVATAR.GetHeroInfoDict (AVATAR.CurHeroID_Base) [AVATAR.GetAbilityName_ByType (3)] > 0;
-		bool isUseble = (int)AVATAR.getDefinedProperty ("reserveSpareUsed") == 1;
+		bool isUseble = (int)AVATAR.getDefinedProperty ("reserveSpareUsed") == 0;
 		bool hasBackSoldier = (int)AVATAR.getDefinedProperty ("reserveSpare") > 0;
 		Debug.Log (Player.name+"  fn_ActiveBarrackSpareBtn:" + OnOff + "  isActiveBack:"+activeBackup+"  "+AVATAR.getDefinedProperty ("reserveSpareUsed") + "  isUseble:"+isUseble+"  "+AVATAR.getDefinedProperty ("reserveSpareUsed") + "  hasBackSoldier:"+hasBackSoldier);
 		Button_BarrackSpare.SetActive (OnOff && isUseble && activeBackup && hasBackSoldier && fn_GetBarrackSoldiersCount ()==0);
