@@ -215,6 +215,8 @@ public static class Scenes
         Prefabs(main.GetComponent<MainManager>().SoldiersLibrary);
         // the tutorial's "heng" voices (TutorialBattle picks one of the first four for the player's talk)
         main.GetComponent<MainManager>().Sounds_HengList.AddRange(new[] { new AudioClip(), new AudioClip(), new AudioClip(), new AudioClip() });
+        // The end panel holds the statistics: BattleStatistics finds the exit button beside StatPanel, MainManager in EndPanel.
+        main.GetComponent<BattleStatistics>().StatPanel.SetParent(main.GetComponent<MainManager>().EndPanel.transform, false);
         Player("Player1");
         Player("Player2");
         Root("BG_BGM", typeof(BG_BGM));

@@ -40,10 +40,11 @@ public class BattleTests
         server player onAlignmentInfo [-1, {"values":[{"id":1,"hp":3},{"id":2,"hp":3},{"id":3,"hp":3}]}, {"members":[{"id":1,"teamID":0},{"id":2,"teamID":0},{"id":3,"teamID":0}], "waitingTimes":[]}, {"values":[]}]
         wait 2
         """;
-    // Alice's round: barrack soldiers onto the field, a swap, the hero, a team's move and attack, a call for help,
-    // the spare barrack, a pick without AP, the end button; each with the server's answers.
+    // Alice's round: barrack soldiers onto the field, a swap, the hero, a team's move and attack, a call for help;
+    // each with the server's answers.
     const string Round = """
-        server player resetBarrack [{"values":[{"id":11,"typeID":1,"posID":1,"hp":3},{"id":12,"typeID":3,"posID":2,"hp":3},{"id":13,"typeID":1,"posID":3,"hp":3}]}]
+        set player reserveSpare 2
+        server player resetBarrack [{"values":[{"id":11,"typeID":1,"posID":1,"hp":3},{"id":13,"typeID":1,"posID":3,"hp":3}]}]
         frames 2
         # drag barrack soldier 11 (DAO) behind soldier 1
         touch down Player1_View/Barrack/BlockRef0
@@ -101,11 +102,14 @@ public class BattleTests
         server player onAlignmentInfo [13, {"values":[{"id":2,"hp":3},{"id":3,"hp":3},{"id":11,"hp":3},{"id":13,"hp":3},{"id":21,"hp":3}]}, {"members":[{"id":2,"teamID":0},{"id":3,"teamID":0},{"id":11,"teamID":0},{"id":13,"teamID":0},{"id":21,"teamID":0}], "waitingTimes":[]}, {"values":[]}]
         set player callForHelpUsed 1
         wait 3
+        """;
+    // Alice's barrack is empty: she takes her spare soldiers, then picks a soldier without AP.
+    const string Spare = """
         # the spare barrack
         click Player1 PlayerScript Click_UseBarrackSpare
         server player respUseBarrackSpare [0, 1]
         server player resetBarrack [{"values":[{"id":31,"typeID":4,"posID":1,"hp":3}]}]
-        set player reserveSpareUsed 0
+        set player reserveSpareUsed 1
         wait 1
         # a harmless mistake: no AP left, pick a soldier
         touch down Player1/BlockRef01
@@ -119,14 +123,16 @@ public class BattleTests
         """;
     // Bob's round after alice's, as the server replays it: his barrack soldier, a broken move, his hero, his row
     // team's attack on alice's hero with the results, a failed skill, the end.
-    const string OppRound = """
-        # bob's round
+    // The start of bob's round: his barrack, the round, his first values.
+    const string BobsRoundStart = """
         server OPP resetBarrack [{"values":[{"id":111,"typeID":1,"posID":1,"hp":3}]}]
         server OPP roundStart [2, 60, 0]
         server OPP onUpdateHp [-1, 8, 10]
         server OPP onUpdatePower [-1, 0, 1]
         server OPP onUpdateAp [-1, 5]
         server OPP changeTeamWaitTimes [-1, {"values":[]}]
+        """;
+    const string OppRound = BobsRoundStart + "\n" + """
         server OPP onAlignmentInfo [-1, {"values":[{"id":102,"hp":3},{"id":103,"hp":3}]}, {"members":[{"id":102,"teamID":0},{"id":103,"teamID":0}], "waitingTimes":[]}, {"values":[]}]
         wait 3
         # bob drags his barrack soldier to (0,0): a row team
@@ -179,6 +185,23 @@ public class BattleTests
         server player respBattleInfo [{"space":{"spaceType":1,"roundNum":1,"actionAvatarID":ALICE,"redRound":10,"dec":1,"mapID":1,"musicID":1},"player1":{"avatarID":ALICE,"remainTime":40,"actionPoint":6,"soldiersInfoList":{"values":[{"id":1,"typeID":1,"posID":0,"hp":3},{"id":2,"typeID":2,"posID":1,"hp":3},{"id":3,"typeID":1,"posID":2,"hp":2}]},"barrackInfoList":{"values":[{"id":11,"typeID":1,"posID":1,"hp":3}]},"enrageList":[],"teamsInfoList":{"values":[]},"reserveList":[1,2],"equipInfo":{"equipID":0,"baozhuValue":0},"heroInfo":{"heroID":1,"heroHp":9,"heroPos":3,"heroPower":2,"heroForce":0,"heroSkill":{"buffList":[],"idList":[]}}},"player2":{"avatarID":OPP,"remainTime":0,"actionPoint":0,"soldiersInfoList":{"values":[{"id":101,"typeID":1,"posID":0,"hp":3},{"id":102,"typeID":1,"posID":1,"hp":3},{"id":103,"typeID":1,"posID":2,"hp":3}]},"barrackInfoList":{"values":[]},"enrageList":[],"teamsInfoList":{"values":[{"teamID":2,"waitingTimes":1,"members":[101,102,103]}]},"reserveList":[1,2],"equipInfo":{"equipID":0,"baozhuValue":0},"heroInfo":{"heroID":2,"heroHp":7,"heroPos":2,"heroPower":0,"heroForce":0,"heroSkill":{"buffList":[],"idList":[]}}}}, 0]
         wait 2
         """;
+    // Alice lets the burner run out; bob's round is played by the server's AI, which marks its last move done.
+    const string Timeouts = """
+        wait 61
+        server player roundEnd
+        wait 2
+        # bob is played by the server's AI
+        set OPP AIStatus 1
+        """ + "\n" + BobsRoundStart + "\n" + """
+        server OPP onAlignmentInfo [-1, {"values":[{"id":101,"hp":3},{"id":102,"hp":3},{"id":103,"hp":3}]}, {"members":[{"id":101,"teamID":2},{"id":102,"teamID":2},{"id":103,"teamID":2}], "waitingTimes":[{"teamID":2,"waitingTimes":1}]}, {"values":[]}]
+        wait 3
+        server OPP onSoldierMove [2, 111, 1, 6]
+        server OPP onUpdateAp [2, 4]
+        server OPP onAlignmentInfo [2, {"values":[{"id":101,"hp":3},{"id":102,"hp":3},{"id":103,"hp":3},{"id":111,"hp":3}]}, {"members":[{"id":101,"teamID":2},{"id":102,"teamID":2},{"id":103,"teamID":2},{"id":111,"teamID":0}], "waitingTimes":[{"teamID":2,"waitingTimes":1}]}, {"values":[]}]
+        wait 4
+        set OPP AIStatus 2
+        wait 3
+        """;
 
     static void Perform(string lines)
     {
@@ -224,6 +247,9 @@ public class BattleTests
     {
         Battle();
         Perform(Round);
+        Assert.True(Program.Find("Player1_View/Button_BarrackSpare").activeSelf);
+        Perform(Spare);
+        Assert.False(Program.Find("Player1_View/Button_BarrackSpare").activeSelf);
         Assert.Equal("clientapp: 机动力不足", Game.Show("clientapp"));
         Perform(EndButton);
         int id = UI.inst.player().id;
@@ -245,6 +271,7 @@ public class BattleTests
     {
         Battle();
         Perform(Round);
+        Perform(Spare);
         Perform(EndButton);
         int sent = Server.requests.Count;
         Perform(OppRound);
@@ -270,7 +297,7 @@ public class BattleTests
         Assert.Same(Player(1), MainManager.self.WinPlayer);
         Assert.True(Shown("MainManager/EndPanel"));
         Assert.True(Shown("MainManager/OppPanel/PanelHello_Win"));
-        Assert.Equal("MainManager/StatPanel/Panel_Exp/Text_LV: 等级 1", Game.Show("MainManager/StatPanel/Panel_Exp"));
+        Assert.Equal("MainManager/EndPanel/StatPanel/Panel_Exp/Text_LV: 等级 1", Game.Show("MainManager/EndPanel/StatPanel/Panel_Exp"));
         int sent = Sent().Length;
         Perform("touch click MainManager/EndPanel/ButtonExit\nwait 2");
         Assert.Equal(new[] { "reqExitBattle()", "reqExitBattle()" }, Sent().Skip(sent).Select(r => r.Substring(r.IndexOf('.') + 1)));
@@ -279,7 +306,7 @@ public class BattleTests
         Assert.Empty(EngineLoop.exceptions);
     }
 
-    // Surrender asks the server once to leave and stops alice's rounds; the server's results end the battle by
+    // Surrender asks the server once to leave; the server's results end the battle by
     // their reason: a lose shows the lose panel, a challenge the opponent left is won with a notice.
     [Fact]
     public void SurrenderAndTheServersResultsEndTheBattle()
@@ -320,6 +347,19 @@ public class BattleTests
         Assert.Equal(3, me.HeroPos1);
         Assert.True(me.ActivePlayer);
         Assert.Empty(opp.WD_BehaviorSequence);
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    // A round ends without the end button: alice's when the burner runs out, an AI's when the server marks its last
+    // move done; then the client asks the server to end it for that Avatar.
+    [Fact]
+    public void TheBurnerOrTheAIsLastMoveEndsTheRound()
+    {
+        Battle();
+        Perform(Timeouts);
+        int alice = UI.inst.player().id, bob = KBEngineApp.app.entities.Keys.Max();
+        Assert.Equal(new[] { "cellCall Avatar(" + alice + ").reqRoundEnd()", "cellCall Avatar(" + bob + ").reqRoundEnd()" }, Sent().Where(r => r.EndsWith("reqRoundEnd()")));
+        Assert.False(MainManager.self.EndButton.interactable);
         Assert.Empty(EngineLoop.exceptions);
     }
 }
