@@ -71,7 +71,7 @@ public static class Scenes
         canvas.transform.Find("A_MainCity").gameObject.AddComponent<PeopleMain>();
         canvas.transform.Find("LevelUpQuestTips").gameObject.AddComponent<LevelUpQuestTips>();
         canvas.transform.Find("O_Setting/ScrollStaff").gameObject.AddComponent<ScrollStaff>();
-        RandomMap.self.Panel_Frame_Tips = (RectTransform)canvas.transform.Find("RandomMapBottom/Panel_Frame_Tips");
+        canvas.transform.Find("Panel_RandomMap").GetComponent<RandomMap>().Panel_Frame_Tips = (RectTransform)canvas.transform.Find("RandomMapBottom/Panel_Frame_Tips");
         canvas.transform.Find("C_Court").gameObject.AddComponent<C_CourtMain>().ZhengWu_Black.gameObject.SetActive(false);
         canvas.transform.Find("C_Court/ZhengWu_Black").gameObject.AddComponent<ZhengWu_Main>();
         canvas.transform.Find("C_Court/ZhengWu_Black/Frame_LingShang").gameObject.AddComponent<ZhengWu1_SetParament>();
@@ -105,7 +105,7 @@ public static class Scenes
         Buy(equipRow, 3);
         Buy(List(config.List_Equips.Find("List_Waiting").GetComponent<StayEquip_SetParament>(), out config.Scrooll_EquipWait), 3);
         DismissHero dismiss = config.gameObject.AddComponent<DismissHero>();
-        List(dismiss.dis_SetPara, out _);
+        List(dismiss.dis_SetPara = config.transform.Find("dis_SetPara").gameObject.AddComponent<Dismiss_SetParament>(), out _);
         // The manor books: each scroll's list (the books' page starts hidden).
         ZJ_ShareScript books = canvas.GetComponent<UI_ShowMode>().E_Guide.GetComponent<ZJ_ShareScript>();
         books.gameObject.SetActive(false);
@@ -125,7 +125,7 @@ public static class Scenes
         shopRow.transform.Find("Text_Name"); // its first child: the item's name (Eq_SetParamt.cs:33)
         Buy(shopRow, 3);
         Buy(List(shop.List_Charge.gameObject.AddComponent<Charge_SetParament>(), out _), 3);
-        TransCopper exchange = canvas.GetComponent<UI_ShowMode>().TransCopperScript;
+        TransCopper exchange = canvas.GetComponent<UI_ShowMode>().TransCopperScript = canvas.transform.Find("TransCopperScript").gameObject.AddComponent<TransCopper>();
         exchange.slider.onValueChanged.AddListener(value => exchange.Drag_Slider());
         exchange.gameObject.SetActive(false);
         // The ability tree: its panels' buttons and the abilities set on them (the panel starts hidden).
