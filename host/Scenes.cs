@@ -92,6 +92,7 @@ public static class Scenes
         config.gameObject.SetActive(false);
         config.transform.Find("PickIcon").gameObject.SetActive(false);
         GameObject heroRow = List(config.List_Heros_Main.GetComponent<Hero_SetParament>(), out config.Scrooll_Hero);
+        heroRow.AddComponent<Item_Parament>(); // its page is linked in the prefab: a copy keeps the link
         Icon(heroRow, "Sprite_BG/Sprite_Icon", Icon_Drag.DragMode.DRAG_HERO, Icon_Drag.DropMode.NONE);
         for (int slot = 0; slot < 5; slot++) Icon(heroRow, "Soldiers_Bottom/Slot" + slot, Icon_Drag.DragMode.DRAG_SOLDIERREMOVE, Icon_Drag.DropMode.DROP_SOLDIER);
         Icon(heroRow, "Equip/Equip_Icon", Icon_Drag.DragMode.DRAG_EQUIPREMOVE, Icon_Drag.DropMode.DROP_EQUIP);

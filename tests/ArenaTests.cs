@@ -156,7 +156,7 @@ public class ArenaTests
         Program.Perform("server player respGetChallengeRankingData [[{\"name\": \"carol\", \"winCount\": 9, \"loseCount\": 1, \"division\": 4, \"point\": 30}]]");
         Assert.Contains("Button_Name/Text_Name: carol", Game.Show("Canvas/J_Match/RankListPanel"));
 
-        Assert.Contains("Child0: IDS_MATCH_Win +150IDS_MATCH_AwardCopper", BackAfterBattle("server player onChallengeBattleResult [1, 2, 150]"));
+        Assert.Contains("Child0: 胜利 +150IDS_MATCH_AwardCopper", BackAfterBattle("server player onChallengeBattleResult [1, 2, 150]"));
         Assert.Empty(EngineLoop.exceptions);
     }
 
@@ -191,7 +191,7 @@ public class ArenaTests
         Program.Perform("click Canvas/J_Match/ClgListPanel/Scrooll_ItemParent/Ref_ItemCell_0 Button_ParaIDs Click_Req1V1Challenge");
         Program.Perform("server player respBattleWatch [10002, 3]");
         Assert.EndsWith("reqBattleWatch(10002)", Requests());
-        Assert.Equal("clientapp: IDS_DNYINFO_PlayerBusy", Game.Show("clientapp"));
+        Assert.Equal("clientapp: 对方正忙。", Game.Show("clientapp"));
         Assert.Empty(EngineLoop.exceptions);
     }
 
@@ -232,12 +232,12 @@ public class ArenaTests
         Assert.True(main.EndPanel.activeSelf);
         string report = Game.Show("MainManager");
         Assert.Contains("TopPanel/HeroBG/Text_St: 9\nMainManager/TopPanel/HeroBG/Text_Hp: 18", report);
-        Assert.Contains("StatPanel/Panel_Exp/Text_LV: IDS_HEROINFO_Level 4", report);
-        Assert.Contains("Text_Level: IDS_LEVELUP_Prefix", Game.Show("LevelUpQuestTips"));
-        Transform remarks = Program.Find("MainManager/StatPanel/Remarks").transform;
+        Assert.Contains("StatPanel/Panel_Exp/Text_LV: 等级 4", report);
+        Assert.Contains("Text_Level: 秦始皇 等级 4", Game.Show("LevelUpQuestTips"));
+        Transform remarks = Program.Find("MainManager/EndPanel/StatPanel/Remarks").transform;
         Assert.Equal(new[] { false, false, true, false, false, true }, Enumerable.Range(0, 6).Select(i => remarks.GetChild(i).gameObject.activeSelf));
         Assert.True(Active("MainManager/OppPanel/PanelHello_Win"));
-        Assert.True(Active("MainManager/ButtonExit"));
+        Assert.True(Active("MainManager/EndPanel/ButtonExit"));
 
         Program.Perform("click MainManager BattleStatistics Click_ReqBattleAffterTalk 3");
         Program.Perform("click MainManager BattleStatistics Click_ReqAddFriend");
@@ -258,8 +258,8 @@ public class ArenaTests
         Program.Perform("wait 8");
         Assert.True(Active("MainManager/OppPanel/PanelHello_Lose"));
         Assert.False(Active("MainManager/OppPanel/PanelHello_Win"));
-        Assert.Contains("StatPanel/Panel_Exp/Text_LV: IDS_HEROINFO_Level 3", Game.Show("MainManager"));
-        Assert.All(Program.Find("MainManager/StatPanel/Remarks").transform.Cast<Transform>(), r => Assert.False(r.gameObject.activeSelf));
+        Assert.Contains("StatPanel/Panel_Exp/Text_LV: 等级 3", Game.Show("MainManager"));
+        Assert.All(Program.Find("MainManager/EndPanel/StatPanel/Remarks").transform.Cast<Transform>(), r => Assert.False(r.gameObject.activeSelf));
         Assert.Empty(EngineLoop.exceptions);
     }
 }
