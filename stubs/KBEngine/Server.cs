@@ -220,6 +220,8 @@ namespace KBEngine
         public static void Reset()
         {
             requests.Clear();
+            accounts.Clear();
+            nextEntityId = 1000;
             Event.Clear();
             KBEngineApp.app = null;
         }
