@@ -82,6 +82,11 @@ public class CourtHomeTests
         Assert.Contains(Quest + "/Button_LingQu/Text: 未完成", Game.Show(Quest));
         Assert.False(Program.Find(Quest + "/Button_LingQu").GetComponent<Button>().interactable);
         Assert.False(On("Canvas/C_Court/Icon_ButCorn_ZW"));
+
+        // the search quest goes from 1 to 2: its progress pops up (a quest not listed before does not)
+        Do("server player onQuestInfoList [[{\"questID\":2,\"questSchedule\":2},{\"questID\":3,\"questSchedule\":1}]]", "wait 0.5");
+        Assert.Contains("Panel_QuestUpdate/Text_Introduce: 寻访5次", Game.Show("Canvas/LevelUpQuestTips"));
+        Assert.Empty(player.QuestTipsList);
     }
 
     [Fact]

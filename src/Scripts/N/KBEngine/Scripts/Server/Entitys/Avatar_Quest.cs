@@ -11,9 +11,10 @@ namespace KBEngine
 	public partial class Avatar
 	{
 		#region 每日任务
-		// 登录、换日或任务进度变化时下发整张任务表
+		// 登录、换日或任务进度变化时下发整张任务表；进度增加的任务加入任务提示
 		public void onQuestInfoList(List<object> QUEST_LIST)
 		{
+			List<Dictionary<string, int>> oldQuests = new List<Dictionary<string, int>>(List_Quests);
 			List_Quests.Clear();
 			foreach (Dictionary<string, object> item in QUEST_LIST)
 			{
@@ -21,6 +22,10 @@ namespace KBEngine
 				itemInfo.Add("questID", (int)item["questID"]);
 				itemInfo.Add("questSchedule", (int)item["questSchedule"]);
 				List_Quests.Add(itemInfo);
+				// 任务进度增加：弹出任务进度提示
+				Dictionary<string, int> oldQuest = oldQuests.Find(q => q["questID"] == itemInfo["questID"]);
+				if (oldQuest != null && oldQuest["questSchedule"] < itemInfo["questSchedule"])
+					fn_AddShowTipsInfo(itemInfo["questID"], oldQuest["questSchedule"], itemInfo["questSchedule"]);
 			}
 			Debug.Log("onQuestInfoList:" + List_Quests.Count);
 
