@@ -228,7 +228,7 @@ public class HeroesTests
     {
         OpenHeroPage();
         Program.Perform("click Canvas UI_ShowMode Click_SwitchUIScene 8");
-        Assert.Equal("Canvas/E_Guide/LableArray0/Child1: 2 / 5", Game.Show("Canvas/E_Guide/LableArray0"));
+        Assert.Equal("Canvas/E_Guide/LableArray0/Child1: 2 / 70", Game.Show("Canvas/E_Guide/LableArray0"));
         string heroes = Game.Show("Canvas/E_Guide/ScroollArray0");
         Assert.Contains("Ref_ItemCell_1/Text_Introduce/Text_Name: 胡亥", heroes);
         Assert.Contains("Ref_ItemCell_3/Text_Title: IDS_BOOKTABLE_Unknown", heroes);
