@@ -12,7 +12,8 @@ public class SkillsTests
     static void Perform(string lines)
     {
         foreach (string line in lines.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")))
-            Program.Perform(line.Replace("OPP", KBEngineApp.app.entities.Values.Where(e => !e.isPlayer()).Select(e => e.id).DefaultIfEmpty().Last().ToString()));
+            Program.Perform(line.Replace("OPP", KBEngineApp.app.entities.Values.Where(e => !e.isPlayer()).Select(e => e.id).DefaultIfEmpty().Last().ToString())
+                .Replace("ALICE", KBEngineApp.app.entity_id.ToString()));
     }
     static PlayerScript Player(int n) { return n == 1 ? MainManager.self.Player1 : MainManager.self.Player2; }
     static string[] Sent() { return Server.requests.Where(r => r.kind == "cellCall").Select(r => r.ToString().Substring(r.ToString().IndexOf('.') + 1)).ToArray(); }
@@ -71,6 +72,36 @@ public class SkillsTests
         Assert.Equal(SoldierScript.SoldierType.JIAN, me.SoldiersSets[41].soldierType);
         Assert.Equal(5, me.ActionPoints);
         Assert.True(me.ActivePlayer);
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    // Each hero id reaches its own class, set up from its HeroSkillList row: here through a rejoin's battle
+    // information (heroInfo.heroID of each side): the class the row names, linked to its player and blocks, the only
+    // live skill on the player, the skill's cost on the button, the power bar or the cool-down. Hero id 0 (no hero) has
+    // no class: the old one is cleared and destroyed, nothing replaces it, and the battle goes on.
+    [Fact]
+    public void EachHeroIdGetsItsSkillClassSetUpFromItsRow()
+    {
+        Battle(1);
+        for (int id = 1; id <= 70; id++)
+        {
+            Perform(Lines("Rejoin").Replace("\"heroID\":2,", "\"heroID\":" + (71 - id) + ",").Replace("\"heroID\":1,\"heroHp\":9", "\"heroID\":" + id + ",\"heroHp\":9"));
+            foreach (PlayerScript p in new[] { Player(1), Player(2) })
+            {
+                int hero = p == Player(1) ? id : 71 - id;
+                LitJson.JsonData row = JSonLoader.self.HeroSkillList[hero.ToString()];
+                Assert.Equal(row["className"].ToString(), p.SkillScript.GetType().Name.Substring(2));
+                Assert.Same(p, p.SkillScript.playerScript);
+                Assert.Same(p.oppScript.Blocks, p.SkillScript.oppBlocks);
+                Assert.Single(p.GetComponents<HeroClass.Skill_Base>(), s => s);
+                Assert.Equal((int)row["power"] > 0, p.fn_IsPowerSkill());
+            }
+            Assert.Contains("SkillButtonScript/Child1/Child0: " + JSonLoader.self.HeroSkillList[id.ToString()]["actionCost"], Game.Show("Player1_View/SkillButtonScript"));
+        }
+        Perform(Lines("Rejoin").Replace("\"heroID\":2,", "\"heroID\":0,") + "\nwait 2");
+        Assert.True(Player(2).SkillScript == null);
+        Assert.DoesNotContain(Player(2).GetComponents<HeroClass.Skill_Base>(), s => s);
+        Assert.True(Player(1).ActivePlayer);
         Assert.Empty(EngineLoop.exceptions);
     }
 }
