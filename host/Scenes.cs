@@ -215,6 +215,8 @@ public static class Scenes
         Prefabs(main.GetComponent<MainManager>().SoldiersLibrary);
         // the tutorial's "heng" voices (TutorialBattle picks one of the first four for the player's talk)
         main.GetComponent<MainManager>().Sounds_HengList.AddRange(new[] { new AudioClip(), new AudioClip(), new AudioClip(), new AudioClip() });
+        // the buff icons: the heroes' and soldiers' buff ids go up to 25 (Mi Yue's 24, Zhuang Zi's soldier icon 25)
+        main.GetComponent<MainManager>().BufferIcon = Enumerable.Range(0, 26).Select(i => new Sprite()).ToArray();
         // The end panel holds the statistics: BattleStatistics finds the exit button beside StatPanel, MainManager in EndPanel.
         main.GetComponent<BattleStatistics>().StatPanel.SetParent(main.GetComponent<MainManager>().EndPanel.transform, false);
         Player("Player1");

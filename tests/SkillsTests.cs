@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -26,17 +27,20 @@ public class SkillsTests
         Perform(Lines("Started"));
     }
 
-    // The server's results of alice's action OID: AP, the heroes' HP, power, force, her soldiers, both fronts.
+    // The server's results of alice's action OID: AP, the heroes' HP, power, force, her soldiers (an id, or id:team),
+    // both fronts.
     static string Results(int oID, int oppHp, string soldiers)
     {
-        string ids = string.Join(",", soldiers.Split(',').Select(s => "{\"id\":" + s + ",\"hp\":3}"));
-        string members = string.Join(",", soldiers.Split(',').Select(s => "{\"id\":" + s + ",\"teamID\":0}"));
+        var all = soldiers.Split(',').Select(s => s.Split(':')).Select(s => (id: s[0], team: s.Length > 1 ? s[1] : "0")).ToList();
+        string ids = string.Join(",", all.Select(s => "{\"id\":" + s.id + ",\"hp\":3}"));
+        string members = string.Join(",", all.Select(s => "{\"id\":" + s.id + ",\"teamID\":" + s.team + "}"));
+        string waits = string.Join(",", all.Select(s => s.team).Where(t => t != "0").Distinct().Select(t => "{\"teamID\":" + t + ",\"waitingTimes\":0}"));
         return $$"""
             server player onUpdateAp [{{oID}}, 5]
             server player onUpdateHp [{{oID}}, 10, {{oppHp}}]
             server player onUpdatePower [{{oID}}, 0, 0]
             server player onUpdateForce [{{oID}}, 0, 0]
-            server player onAlignmentInfo [{{oID}}, {"values":[{{ids}}]}, {"members":[{{members}}], "waitingTimes":[]}, {"values":[]}]
+            server player onAlignmentInfo [{{oID}}, {"values":[{{ids}}]}, {"members":[{{members}}], "waitingTimes":[{{waits}}]}, {"values":[]}]
             server OPP oppFroutMoveResult [{{oID}}, {"values":[]}, {"values":[]}]
             server player oppFroutMoveResult [{{oID}}, {"values":[]}, {"values":[]}]
             """;
@@ -101,6 +105,60 @@ public class SkillsTests
         Perform(Lines("Rejoin").Replace("\"heroID\":2,", "\"heroID\":0,") + "\nwait 2");
         Assert.True(Player(2).SkillScript == null);
         Assert.DoesNotContain(Player(2).GetComponents<HeroClass.Skill_Base>(), s => s);
+        Assert.True(Player(1).ActivePlayer);
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    // Alice's field for a skill's effect, rebuilt from the server's battle information (the rejoin) with hero HERO:
+    // front row 1 (DAO), 2 (QIANG), 3 (DAO, 2 HP); column team 1 of DAO 1, 4, 5 at (0,0), (0,1), (0,2); barrack 11
+    // (DAO); bob: row team 2 of DAO 101, 102, 103 at (0,0), (1,0), (2,0), his hero at 2; alice's round, 6 AP.
+    static void Field(int hero)
+    {
+        Battle(hero);
+        string rejoin = Lines("Rejoin").Replace("\"heroID\":1,\"heroHp\":9", "\"heroID\":" + hero + ",\"heroHp\":9")
+            .Replace("{\"id\":3,\"typeID\":1,\"posID\":2,\"hp\":2}]}", "{\"id\":3,\"typeID\":1,\"posID\":2,\"hp\":2},{\"id\":4,\"typeID\":1,\"posID\":6,\"hp\":3},{\"id\":5,\"typeID\":1,\"posID\":12,\"hp\":3}]}");
+        const string noTeam = "\"teamsInfoList\":{\"values\":[]}";
+        int team = rejoin.IndexOf(noTeam);
+        Perform(rejoin.Remove(team, noTeam.Length).Insert(team, "\"teamsInfoList\":{\"values\":[{\"teamID\":1,\"waitingTimes\":0,\"members\":[1,4,5]}]}"));
+    }
+
+    // What the server answers to a hero's skill (hero, soldiers, hp, idList, alice's soldiers after it), and what
+    // alice's or bob's side shows after it.
+    static readonly List<(int hero, string soldiers, string hp, string ids, string after, Action<PlayerScript, PlayerScript> check)> Answers = new()
+    {
+        // A: Zhao She, a new barrack; Ping Yuan Jun and Song Xiang Gong, soldiers from behind; Xiang Yan takes soldier 2 off.
+        (35, "{\"id\":21,\"typeID\":2,\"posID\":1,\"hp\":3},{\"id\":22,\"typeID\":3,\"posID\":2,\"hp\":3}", "", "", "1:1,2,3,4:1,5:1",
+            (me, opp) => Assert.Equal(22, me.Barrack.GetChild(1).GetComponent<BlockScript>().soldierScript.sID)),
+        (15, "{\"id\":21,\"typeID\":2,\"posID\":3,\"hp\":3}", "", "", "1:1,2,3,4:1,5:1,21", (me, opp) => Assert.Same(me.SoldiersSets[21], me.Blocks[3, 0].soldierScript)),
+        (7, "{\"id\":21,\"typeID\":2,\"posID\":4,\"hp\":3}", "", "", "1:1,2,3,4:1,5:1,21", (me, opp) => Assert.Same(me.SoldiersSets[21], me.Blocks[4, 0].soldierScript)),
+        // Mi Yue's buff on her hero.
+        (70, "", "", "", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(1, me.BufferCount)),
+        (39, "", "", "2", "1:1,3,4:1,5:1", (me, opp) => Assert.False(me.SoldiersSets.ContainsKey(2))),
+        // B: Qi Huan Gong breaks team 1 (its soldiers' HP), Wu Zi Xu swaps two soldiers, Sun Bin two blocks, Pang Juan two of bob's;
+        // Gui Gu Zi swaps a soldier with bob's; Wei Ran moves soldiers; Sun Wu moves team 1 and others; Wu Qi moves bob's team.
+        (4, "", "{\"id\":1,\"hp\":2},{\"id\":4,\"hp\":2},{\"id\":5,\"hp\":0}", "1", "1,2,3,4", (me, opp) => Assert.Equal(0, me.SoldiersSets[4].Team_Index)),
+        (23, "", "", "2,3", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Same(me.SoldiersSets[2], me.Blocks[2, 0].soldierScript)),
+        (33, "", "", "1,3", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Same(me.SoldiersSets[2], me.Blocks[3, 0].soldierScript)),
+        (34, "", "", "0,3", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Same(opp.SoldiersSets[101], opp.Blocks[3, 0].soldierScript)),
+        (62, "", "", "2,102", "1:1,3,4:1,5:1,102", (me, opp) => Assert.Same(opp, opp.SoldiersSets[2].playerScript)),
+        (29, "{\"id\":2,\"posID\":3},{\"id\":3,\"posID\":4}", "", "", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Same(me.SoldiersSets[3], me.Blocks[4, 0].soldierScript)),
+        (31, "{\"id\":2,\"posID\":3}", "", "1,1,2,0", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Same(me.SoldiersSets[4], me.Blocks[1, 1].soldierScript)),
+        (32, "", "", "2,6", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Same(opp.SoldiersSets[102], opp.Blocks[1, 1].soldierScript)),
+    };
+
+    public static IEnumerable<object[]> Heroes() { return Answers.Select(a => new object[] { a.hero }); }
+
+    // A hero's skill played out on the blocks, soldiers and heroes the server's answer names, then the results synced.
+    [Theory]
+    [MemberData(nameof(Heroes))]
+    public void ASkillsEffectFollowsTheServersAnswer(int hero)
+    {
+        var a = Answers.First(x => x.hero == hero);
+        Field(hero);
+        Perform($$"""
+            server player respSkill [1, 1, {"values":[{{a.soldiers}}]}, {"values":[{{a.hp}}]}, [{{a.ids}}], {"values":[]}, [-1, -1], [-1, -1]]
+            """ + "\n" + Results(1, 7, a.after) + "\nwait 6");
+        a.check(Player(1), Player(2));
         Assert.True(Player(1).ActivePlayer);
         Assert.Empty(EngineLoop.exceptions);
     }
