@@ -144,6 +144,29 @@ public class SkillsTests
         (29, "{\"id\":2,\"posID\":3},{\"id\":3,\"posID\":4}", "", "", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Same(me.SoldiersSets[3], me.Blocks[4, 0].soldierScript)),
         (31, "{\"id\":2,\"posID\":3}", "", "1,1,2,0", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Same(me.SoldiersSets[4], me.Blocks[1, 1].soldierScript)),
         (32, "", "", "2,6", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Same(opp.SoldiersSets[102], opp.Blocks[1, 1].soldierScript)),
+        // C: Qin Mu Gong and Yue Yi heal team 1 and set its wait; Xin Ling Jun's buff on his hero; Lian Po pays with his own HP;
+        // Meng Tian sets bob's team's wait; Mo Zi's peace on soldiers of both sides; Zhuang Zi's heart on the hero.
+        (8, "", "{\"id\":1,\"hp\":4},{\"id\":4,\"hp\":4},{\"id\":5,\"hp\":4}", "2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(2, me.SoldiersSets[4].Team_ReadyTime)),
+        (40, "", "{\"id\":1,\"hp\":4},{\"id\":4,\"hp\":4},{\"id\":5,\"hp\":4}", "1", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(1, me.SoldiersSets[5].Team_ReadyTime)),
+        (13, "", "", "", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(1, me.BufferCount)),
+        (43, "", "", "", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(10, me.HitPoint)),
+        (49, "", "", "2,3", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(3, opp.SoldiersSets[103].Team_ReadyTime)),
+        (55, "{\"id\":2},{\"id\":101}", "", "2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(1, opp.SoldiersSets[101].BufferCount)),
+        (60, "", "", "0,2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.True(me.skl_GetSetHeroXC)),
+        // D: Wu Ling Wang's bows for team 1; Gou Jian's wait on soldier 2; Shang Yang's HP on both sides; Meng Ao's and
+        // Meng Wu's power up and down; Bo Le's horses; Lu Ban's wood; Kong Zi's kindness, Meng Zi's bond on bob's team;
+        // Lao Zi hides team 1; Meng Jiang Nv silences bob's soldiers.
+        (10, "", "", "1", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(1, me.SoldiersSets[1].BufferCount)),
+        (12, "", "", "2,2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(2, me.SoldiersSets[2].skl_GetSet_WXCD)),
+        (21, "", "{\"id\":2,\"hp\":1},{\"id\":102,\"hp\":1}", "", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(1, opp.SoldiersSets[102].HitPoint)),
+        (47, "", "{\"id\":2,\"hp\":5}", "", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(1, me.SoldiersSets[2].BufferCount)),
+        (48, "", "{\"id\":102,\"hp\":2}", "", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(1, opp.SoldiersSets[102].BufferCount)),
+        (52, "", "", "1,1", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(3, me.SoldiersSets[5].Ma_JumpGap)),
+        (53, "", "", "1,1", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(1, me.SoldiersSets[4].BufferCount)),
+        (56, "", "", "2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.True(opp.SoldiersSets[101].bf_Using_RenDe)),
+        (57, "", "", "2,2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(2, opp.SoldiersSets[103].skl_GetSetYiJieTeam)),
+        (59, "", "", "1,2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(1, me.SoldiersSets[1].BufferCount)),
+        (67, "", "", "101,102", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(SoldierScript.SoldierType.NORMAL, opp.SoldiersSets[102].soldierType)),
     };
 
     public static IEnumerable<object[]> Heroes() { return Answers.Select(a => new object[] { a.hero }); }
