@@ -167,6 +167,31 @@ public class SkillsTests
         (57, "", "", "2,2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(2, opp.SoldiersSets[103].skl_GetSetYiJieTeam)),
         (59, "", "", "1,2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(1, me.SoldiersSets[1].BufferCount)),
         (67, "", "", "101,102", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(SoldierScript.SoldierType.NORMAL, opp.SoldiersSets[102].soldierType)),
+        // E: new soldiers for old ones: Chu Zhuang Wang's roar on team 1; Guan Zhong, Zhang Yi, Gong Sun Yan, Han Fei change
+        // soldier 2, Zhao Kuo soldiers 2 and 3, Dong Shi soldier 2 after soldier 3; Su Qin puts new ones where the server
+        // says; Li Si changes bob's soldier 102.
+        (6, "", "", "1,2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(1, me.SoldiersSets[4].BufferCount)),
+        (22, "{\"id\":42,\"typeID\":4,\"posID\":1,\"hp\":3}", "", "2", "1:1,42,3,4:1,5:1", (me, opp) => Assert.Same(me.SoldiersSets[42], me.Blocks[1, 0].soldierScript)),
+        (25, "{\"id\":42,\"typeID\":4,\"posID\":1,\"hp\":3}", "", "2", "1:1,42,3,4:1,5:1", (me, opp) => Assert.Same(me.SoldiersSets[42], me.Blocks[1, 0].soldierScript)),
+        (27, "{\"id\":42,\"typeID\":4,\"posID\":1,\"hp\":3}", "", "2", "1:1,42,3,4:1,5:1", (me, opp) => Assert.Same(me.SoldiersSets[42], me.Blocks[1, 0].soldierScript)),
+        (61, "{\"id\":42,\"typeID\":4,\"posID\":1,\"hp\":3}", "", "2", "1:1,42,3,4:1,5:1", (me, opp) => Assert.Same(me.SoldiersSets[42], me.Blocks[1, 0].soldierScript)),
+        (36, "{\"id\":42,\"typeID\":4,\"posID\":1,\"hp\":3},{\"id\":43,\"typeID\":4,\"posID\":2,\"hp\":3}", "", "2,3", "1:1,42,43,4:1,5:1", (me, opp) => Assert.Same(me.SoldiersSets[43], me.Blocks[2, 0].soldierScript)),
+        (66, "{\"id\":42,\"typeID\":1,\"posID\":1,\"hp\":3}", "", "2,3", "1:1,42,3,4:1,5:1", (me, opp) => Assert.False(me.SoldiersSets.ContainsKey(2))),
+        (26, "{\"id\":42,\"typeID\":2,\"posID\":3,\"hp\":3}", "", "2", "1:1,42,3,4:1,5:1", (me, opp) => Assert.Same(me.SoldiersSets[42], me.Blocks[3, 0].soldierScript)),
+        (19, "{\"id\":142,\"typeID\":2,\"posID\":1,\"hp\":3}", "", "102,1,0", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(SoldierScript.SoldierType.QIANG, opp.SoldiersSets[142].soldierType)),
+        // F: Qin Shi Huang's light hits soldiers of both sides; Wei Yi Gong's crane carries soldier 2 into bob's hero;
+        // Xian Zhen makes bob's team attack alice's hero; Bai Qi's slaughter.
+        (1, "", "{\"id\":2,\"hp\":1},{\"id\":101,\"hp\":0}", "", "1:1,2,3,4:1,5:1", (me, opp) => Assert.False(opp.SoldiersSets.ContainsKey(101))),
+        (9, "", "", "2,3,3", "1:1,3,4:1,5:1", (me, opp) => Assert.False(me.SoldiersSets.ContainsKey(2))),
+        (38, "", "{\"id\":101,\"hp\":2}", "2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.False(opp.SoldiersSets.ContainsKey(101))),
+        (41, "", "", "3", "1:1,2,3,4:1,5:1", (me, opp) => Assert.True(me.UsingRenTu)),
+    };
+
+    // The fights a skill's answer carries (ATTACK_SOLDIERS_LIST), as onStartAttack's.
+    static readonly Dictionary<int, string> Fights = new()
+    {
+        [9] = "{\"mySoldierID\":2,\"oppSoldierID\":0,\"myHpDec\":3,\"oppHpDec\":1,\"extend\":0,\"posY\":6}",
+        [38] = "{\"mySoldierID\":101,\"oppSoldierID\":0,\"myHpDec\":3,\"oppHpDec\":1,\"extend\":0,\"posY\":6},{\"mySoldierID\":102,\"oppSoldierID\":0,\"myHpDec\":3,\"oppHpDec\":1,\"extend\":0,\"posY\":6}",
     };
 
     public static IEnumerable<object[]> Heroes() { return Answers.Select(a => new object[] { a.hero }); }
@@ -179,7 +204,7 @@ public class SkillsTests
         var a = Answers.First(x => x.hero == hero);
         Field(hero);
         Perform($$"""
-            server player respSkill [1, 1, {"values":[{{a.soldiers}}]}, {"values":[{{a.hp}}]}, [{{a.ids}}], {"values":[]}, [-1, -1], [-1, -1]]
+            server player respSkill [1, 1, {"values":[{{a.soldiers}}]}, {"values":[{{a.hp}}]}, [{{a.ids}}], {"values":[{{Fights.GetValueOrDefault(hero)}}]}, [-1, -1], [-1, -1]]
             """ + "\n" + Results(1, 7, a.after) + "\nwait 6");
         a.check(Player(1), Player(2));
         Assert.True(Player(1).ActivePlayer);
