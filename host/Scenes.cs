@@ -193,8 +193,9 @@ public static class Scenes
 
     // The soldier prefabs are assets, not scene objects (kept under an inactive root): prefab i is of soldier type i
     // (fn_CreateNewSoldier takes SoldiersLibrary[typeID - 1]; fn_OpenSoldierInfo: typeID = soldierType + 1), and its
-    // soldiers run (a team's attack moves by RunSpeed until it is done).
-    static void Prefabs(Transform[] soldiers)
+    // soldiers run (a team's attack moves by RunSpeed until it is done). The flag (Chen Zhen's skill plants it) is a
+    // soldier prefab of type FLAG.
+    static void Prefabs(Transform[] soldiers, Transform flag)
     {
         Transform assets = new GameObject("Prefabs").transform;
         assets.gameObject.SetActive(false);
@@ -205,6 +206,8 @@ public static class Scenes
             soldier.soldierType = (SoldierScript.SoldierType)i;
             soldier.RunSpeed = 3f;
         }
+        flag.SetParent(assets, false);
+        flag.gameObject.AddComponent<SoldierScript>().soldierType = SoldierScript.SoldierType.FLAG;
     }
 
     static void BuildBattleLand()
@@ -212,11 +215,13 @@ public static class Scenes
         Camera("Main Camera");
         Root("EventSystem", typeof(EventSystem));
         GameObject main = Root("MainManager", typeof(MainManager), typeof(BattleStatistics), typeof(TutorialBattle), typeof(IllusoryBattle));
-        Prefabs(main.GetComponent<MainManager>().SoldiersLibrary);
+        Prefabs(main.GetComponent<MainManager>().SoldiersLibrary, main.GetComponent<MainManager>().Flag);
         // the tutorial's "heng" voices (TutorialBattle picks one of the first four for the player's talk)
         main.GetComponent<MainManager>().Sounds_HengList.AddRange(new[] { new AudioClip(), new AudioClip(), new AudioClip(), new AudioClip() });
         // the buff icons: the heroes' and soldiers' buff ids go up to 25 (Mi Yue's 24, Zhuang Zi's soldier icon 25)
         main.GetComponent<MainManager>().BufferIcon = Enumerable.Range(0, 26).Select(i => new Sprite()).ToArray();
+        // the HP bottoms: HP, AP, and the flag's (SoldierScript.fn_SetSoldierText takes 2 for a FLAG)
+        main.GetComponent<MainManager>().HpBottoms = new Texture[] { new Texture(), new Texture(), new Texture() };
         // The end panel holds the statistics: BattleStatistics finds the exit button beside StatPanel, MainManager in EndPanel.
         main.GetComponent<BattleStatistics>().StatPanel.SetParent(main.GetComponent<MainManager>().EndPanel.transform, false);
         Player("Player1");

@@ -185,6 +185,27 @@ public class SkillsTests
         (9, "", "", "2,3,3", "1:1,3,4:1,5:1", (me, opp) => Assert.False(me.SoldiersSets.ContainsKey(2))),
         (38, "", "{\"id\":101,\"hp\":2}", "2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.False(opp.SoldiersSets.ContainsKey(101))),
         (41, "", "", "3", "1:1,2,3,4:1,5:1", (me, opp) => Assert.True(me.UsingRenTu)),
+        // Zhou You Wang's beacon: a new column team 3.
+        (3, "{\"id\":44,\"typeID\":1,\"posID\":3,\"hp\":3},{\"id\":45,\"typeID\":1,\"posID\":9,\"hp\":3},{\"id\":46,\"typeID\":1,\"posID\":15,\"hp\":3}", "", "3", "1:1,2,3,4:1,5:1,44:3,45:3,46:3", (me, opp) => Assert.Equal(3, me.SoldiersSets[46].Team_Index)),
+        // G: Hu Hai's and Qu Yuan's HP on alice's soldiers, Chun Shen Jun's on team 1 and others; Li Mu's care for team 1;
+        // Bian Que's medicine; Li Ji moves soldier 2.
+        (2, "", "{\"id\":2,\"hp\":1}", "", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(1, me.SoldiersSets[2].HitPoint)),
+        (64, "", "{\"id\":3,\"hp\":3}", "", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(3, me.SoldiersSets[3].HitPoint)),
+        (16, "", "{\"id\":1,\"hp\":3},{\"id\":4,\"hp\":3},{\"id\":5,\"hp\":3},{\"id\":2,\"hp\":1}", "1", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal((1, 1), (me.SoldiersSets[4].BufferCount, me.SoldiersSets[2].HitPoint))),
+        (42, "", "", "1,1,2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(1, me.SoldiersSets[5].BufferCount)),
+        (54, "", "{\"id\":2,\"hp\":3}", "2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(1, me.SoldiersSets[2].BufferCount)),
+        (68, "{\"id\":2,\"posID\":4}", "", "", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Same(me.SoldiersSets[2], me.Blocks[4, 0].soldierScript)),
+        // H: Jin Wen Gong moves alice's hero, Wang Jian bob's, Xun Zi both; Chen Zhen's flag on bob's field; Wang Li seals
+        // bob's skill, Wang Ben binds his hero; Meng Yi, Xi Shi and Xia Ji on bob's soldiers.
+        (5, "", "", "1", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(4, me.HeroPos1)),
+        (44, "", "", "1", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(3, opp.HeroPos1)),
+        (58, "", "", "-1,1", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal((4, 1), (me.HeroPos1, opp.HeroPos1))),
+        (28, "", "", "1,9,2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(SoldierScript.SoldierType.FLAG, opp.slfBlocks[9].soldierScript.soldierType)),
+        (46, "", "", "2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(1, opp.BufferCount)),
+        (45, "", "", "2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(1, opp.BufferCount)),
+        (50, "", "", "2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(1, opp.SoldiersSets[103].BufferCount)),
+        (65, "", "", "101,102", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(1, opp.SoldiersSets[102].BufferCount)),
+        (69, "", "", "102,2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(1, opp.SoldiersSets[102].BufferCount)),
     };
 
     // The fights a skill's answer carries (ATTACK_SOLDIERS_LIST), as onStartAttack's.
@@ -206,8 +227,8 @@ public class SkillsTests
         Perform($$"""
             server player respSkill [1, 1, {"values":[{{a.soldiers}}]}, {"values":[{{a.hp}}]}, [{{a.ids}}], {"values":[{{Fights.GetValueOrDefault(hero)}}]}, [-1, -1], [-1, -1]]
             """ + "\n" + Results(1, 7, a.after) + "\nwait 6");
+        Assert.Empty(EngineLoop.exceptions);
         a.check(Player(1), Player(2));
         Assert.True(Player(1).ActivePlayer);
-        Assert.Empty(EngineLoop.exceptions);
     }
 }
