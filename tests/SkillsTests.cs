@@ -111,15 +111,18 @@ public class SkillsTests
 
     // Alice's field for a skill's effect, rebuilt from the server's battle information (the rejoin) with hero HERO:
     // front row 1 (DAO), 2 (QIANG), 3 (DAO, 2 HP); column team 1 of DAO 1, 4, 5 at (0,0), (0,1), (0,2); barrack 11
-    // (DAO); bob: row team 2 of DAO 101, 102, 103 at (0,0), (1,0), (2,0), his hero at 2; alice's round, 6 AP.
+    // (DAO); bob: row team 2 of DAO 101, 102, 103 at (0,0), (1,0), (2,0), his hero at 2, his belt hook (equipment 1);
+    // alice's round, 6 AP.
     static void Field(int hero)
     {
         Battle(hero);
         string rejoin = Lines("Rejoin").Replace("\"heroID\":1,\"heroHp\":9", "\"heroID\":" + hero + ",\"heroHp\":9")
             .Replace("{\"id\":3,\"typeID\":1,\"posID\":2,\"hp\":2}]}", "{\"id\":3,\"typeID\":1,\"posID\":2,\"hp\":2},{\"id\":4,\"typeID\":1,\"posID\":6,\"hp\":3},{\"id\":5,\"typeID\":1,\"posID\":12,\"hp\":3}]}");
+        int equip = rejoin.LastIndexOf("\"equipID\":0");
+        rejoin = rejoin.Remove(equip, 11).Insert(equip, "\"equipID\":1");
         const string noTeam = "\"teamsInfoList\":{\"values\":[]}";
         int team = rejoin.IndexOf(noTeam);
-        Perform(rejoin.Remove(team, noTeam.Length).Insert(team, "\"teamsInfoList\":{\"values\":[{\"teamID\":1,\"waitingTimes\":0,\"members\":[1,4,5]}]}"));
+        Perform("set OPP equipID 1\n" + rejoin.Remove(team, noTeam.Length).Insert(team, "\"teamsInfoList\":{\"values\":[{\"teamID\":1,\"waitingTimes\":0,\"members\":[1,4,5]}]}"));
     }
 
     // What the server answers to a hero's skill (hero, soldiers, hp, idList, alice's soldiers after it), and what
@@ -206,6 +209,18 @@ public class SkillsTests
         (50, "", "", "2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(1, opp.SoldiersSets[103].BufferCount)),
         (65, "", "", "101,102", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(1, opp.SoldiersSets[102].BufferCount)),
         (69, "", "", "102,2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(1, opp.SoldiersSets[102].BufferCount)),
+        // I: Meng Chang Jun's hole, its rounds; Lv Bu Wei takes bob's belt hook; Tian Dan's fire on bob's block 8; Zou Yan's
+        // two snares on the battle line.
+        (14, "", "", "105,2,1", "1:1,2,3,4:1,5:1", (me, opp) => Assert.False(me.SkillScript.fn_isButtonabel_Special())),
+        (20, "", "", "0,0", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(PlayerScript.PlayerEquip.琥珀带钩, me.playerEquip2)),
+        (30, "", "", "8", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(1, UnityEngine.Object.FindObjectsOfType<Transform>().Count(t => t.name == "FireChain(Clone)"))),
+        (63, "", "", "1,2,3,3,2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal((1, 1), (me.BattleLine.GetChild(1).childCount, me.BattleLine.GetChild(2).childCount))),
+        // J: Fu Chai takes bob's 102 into alice's barrack; Guo Kai takes its HP; Fan Li sends soldier 2 to bob's field as a
+        // traitor; Jing Ke's soldier 2 dies striking bob's 102 (a team's soldier at 0 HP stays, grayed).
+        (11, "", "", "102,2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Same(me.SoldiersSets[102], me.Barrack.GetChild(1).GetComponent<BlockScript>().soldierScript)),
+        (17, "", "{\"id\":102,\"hp\":0}", "", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(0, opp.SoldiersSets[102].HitPoint)),
+        (24, "", "", "1,2,9,0", "1:1,3,4:1,5:1", (me, opp) => Assert.True(opp.SoldiersSets[2].GetSet_TRAITOR)),
+        (51, "", "{\"id\":102,\"hp\":0}", "2", "1:1,3,4:1,5:1", (me, opp) => Assert.Equal((false, 0), (me.SoldiersSets.ContainsKey(2), opp.SoldiersSets[102].HitPoint))),
     };
 
     // The fights a skill's answer carries (ATTACK_SOLDIERS_LIST), as onStartAttack's.
