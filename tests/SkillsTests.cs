@@ -237,13 +237,42 @@ public class SkillsTests
     [MemberData(nameof(Heroes))]
     public void ASkillsEffectFollowsTheServersAnswer(int hero)
     {
+        UseSkill(hero);
+        var a = Answers.First(x => x.hero == hero);
+        Assert.Empty(EngineLoop.exceptions);
+        a.check(Player(1), Player(2));
+        Assert.True(Player(1).ActivePlayer);
+    }
+
+    // Alice's skill (hero HERO, operation 1) as the server answers it on the rebuilt field.
+    static void UseSkill(int hero)
+    {
         var a = Answers.First(x => x.hero == hero);
         Field(hero);
         Perform($$"""
             server player respSkill [1, 1, {"values":[{{a.soldiers}}]}, {"values":[{{a.hp}}]}, [{{a.ids}}], {"values":[{{Fights.GetValueOrDefault(hero)}}]}, [-1, -1], [-1, -1]]
             """ + "\n" + Results(1, 7, a.after) + "\nwait 6");
+    }
+
+    // The round hooks: Mi Yue's buff lasts until the end of alice's round; Xin Ling Jun's until the start of her next
+    // one (after bob's round), which also takes back its action point; Zhao She's free skill costs again then.
+    [Fact]
+    public void SkillsEndAtTheirRoundsEndOrNextStart()
+    {
+        UseSkill(70);
+        Assert.Equal(1, Player(1).BufferCount);
+        Perform(Lines("EndButton"));
+        Assert.Equal(0, Player(1).BufferCount);
+
+        foreach (int hero in new[] { 13, 35 })
+        {
+            UseSkill(hero);
+            Assert.Equal(hero == 13 ? 1 : 0, Player(1).BufferCount);
+            Perform(Lines("EndButton") + "\n" + Lines("BobsRoundStart") + "\nwait 3\nserver OPP roundEnd\nwait 2\n" + Lines("Started").Substring(Lines("Started").IndexOf("server player roundStart")));
+            Assert.Equal(0, Player(1).BufferCount);
+            Assert.Contains("SkillButtonScript/Child1/Child0: " + JSonLoader.self.HeroSkillList[hero.ToString()]["actionCost"], Game.Show("Player1_View/SkillButtonScript"));
+            Assert.True(Player(1).ActivePlayer);
+        }
         Assert.Empty(EngineLoop.exceptions);
-        a.check(Player(1), Player(2));
-        Assert.True(Player(1).ActivePlayer);
     }
 }
