@@ -19,11 +19,13 @@ public class SkillsTests
     static PlayerScript Player(int n) { return n == 1 ? MainManager.self.Player1 : MainManager.self.Player2; }
     static string[] Sent() { return Server.requests.Where(r => r.kind == "cellCall").Select(r => r.ToString().Substring(r.ToString().IndexOf('.') + 1)).ToArray(); }
 
-    // Alice, with hero HERO, starts her first round with two uses of her skill; front row: 1 (DAO), 2 (QIANG), 3 (DAO).
-    static void Battle(int hero)
+    // Alice, with hero HERO, starts her first round with two uses of her skill; front row: 1 (DAO), 2 (QIANG), 3 (DAO);
+    // bob has equipment OPPEQUIP.
+    static void Battle(int hero, int oppEquip = 0)
     {
         Game.Start("alice");
-        Perform(Lines("Matched").Replace("set player heroID 1", "set player heroID " + hero) + "\nset player heroSkillUseRemain 2");
+        Perform(Lines("Matched").Replace("set player heroID 1", "set player heroID " + hero).Replace("\"spaceType\":1}", "\"spaceType\":1,\"equipID\":" + oppEquip + "}")
+            + "\nset player heroSkillUseRemain 2");
         Perform(Lines("Started"));
     }
 
@@ -274,5 +276,58 @@ public class SkillsTests
             Assert.True(Player(1).ActivePlayer);
         }
         Assert.Empty(EngineLoop.exceptions);
+    }
+
+    // Bob's skill (Hu Hai, hero 2) in his round: his respSkill waits in his behaviour queue, the hand shows the drag
+    // between the blocks the answer names, his soldier 102 takes its new HP; alice sends nothing.
+    [Fact]
+    public void TheOpponentsSkillIsReplayedOnHisSide()
+    {
+        Battle(1);
+        Perform(Lines("EndButton") + "\n" + Lines("BobsRoundStart"));
+        int sent = Server.requests.Count;
+        Perform("""
+            server OPP onAlignmentInfo [-1, {"values":[{"id":101,"hp":3},{"id":102,"hp":3},{"id":103,"hp":3}]}, {"members":[{"id":101,"teamID":2},{"id":102,"teamID":2},{"id":103,"teamID":2}], "waitingTimes":[{"teamID":2,"waitingTimes":1}]}, {"values":[]}]
+            wait 3
+            server OPP respSkill [2, 1, {"values":[]}, {"values":[{"id":102,"hp":1}]}, [], {"values":[]}, [1, 1], [7, 1]]
+            server OPP onUpdateAp [2, 3]
+            server OPP onUpdateHp [2, 8, 10]
+            server OPP onUpdatePower [2, 0, 0]
+            server OPP onUpdateForce [2, 0, 0]
+            wait 8
+            """);
+        Assert.Equal(1, Player(2).SoldiersSets[102].HitPoint);
+        Assert.Equal(3, Player(2).ActionPoints);
+        Assert.Empty(Player(2).WD_BehaviorSequence);
+        Assert.Equal(sent, Server.requests.Count);
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    public static IEnumerable<object[]> ClickHeroes()
+    {
+        LitJson.JsonData rows = LitJson.JsonMapper.ToObject(Resources.Load("Datas/d_hero.py.datas").ToString());
+        return Enumerable.Range(1, 70).Where(id => (int)rows[id.ToString()]["click_drag"] == 0).Select(id => new object[] { id });
+    }
+
+    // A click skill (click_drag 0) is asked of the server by a click on its button, with what the class packs (bob has
+    // his belt hook: Lv Bu Wei takes equipment).
+    [Theory]
+    [MemberData(nameof(ClickHeroes))]
+    public void AClickSkillIsAskedOfTheServerByItsButton(int hero)
+    {
+        Battle(hero, 1);
+        Perform("touch click Player1_View/SkillButtonScript");
+        Assert.StartsWith("reqSkill(1, ", Sent().Last());
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    // A skill's own condition keeps its button off: Lv Bu Wei's when bob has no equipment; a click sends nothing.
+    [Fact]
+    public void ASkillsButtonStaysOffWhileItsConditionFails()
+    {
+        Battle(20);
+        Assert.False(Program.Find("Player1_View/SkillButtonScript").GetComponent<UnityEngine.UI.Button>().interactable);
+        Perform("touch click Player1_View/SkillButtonScript");
+        Assert.DoesNotContain(Sent(), r => r.StartsWith("reqSkill"));
     }
 }
