@@ -115,10 +115,11 @@ public class SkillsTests
     // front row 1 (DAO), 2 (QIANG), 3 (DAO, 2 HP); column team 1 of DAO 1, 4, 5 at (0,0), (0,1), (0,2); barrack 11
     // (DAO); bob: row team 2 of DAO 101, 102, 103 at (0,0), (1,0), (2,0), his hero at 2, his belt hook (equipment 1);
     // alice's round, 6 AP.
-    static void Field(int hero)
+    // With BUFFS and IDS, alice's hero carries what its skill left on the field (heroInfo.heroSkill).
+    static void Field(int hero, string buffs = "", string ids = "")
     {
         Battle(hero);
-        string rejoin = Lines("Rejoin").Replace("\"heroID\":1,\"heroHp\":9", "\"heroID\":" + hero + ",\"heroHp\":9")
+        string rejoin = Lines("Rejoin").Replace("\"buffList\":[],\"idList\":[]}}},\"player2\"", "\"buffList\":[" + buffs + "],\"idList\":[" + ids + "]}}},\"player2\"").Replace("\"heroID\":1,\"heroHp\":9", "\"heroID\":" + hero + ",\"heroHp\":9")
             .Replace("{\"id\":3,\"typeID\":1,\"posID\":2,\"hp\":2}]}", "{\"id\":3,\"typeID\":1,\"posID\":2,\"hp\":2},{\"id\":4,\"typeID\":1,\"posID\":6,\"hp\":3},{\"id\":5,\"typeID\":1,\"posID\":12,\"hp\":3}]}");
         int equip = rejoin.LastIndexOf("\"equipID\":0");
         rejoin = rejoin.Remove(equip, 11).Insert(equip, "\"equipID\":1");
@@ -329,5 +330,54 @@ public class SkillsTests
         Assert.False(Program.Find("Player1_View/SkillButtonScript").GetComponent<UnityEngine.UI.Button>().interactable);
         Perform("touch click Player1_View/SkillButtonScript");
         Assert.DoesNotContain(Sent(), r => r.StartsWith("reqSkill"));
+    }
+
+    // What a rejoin's battle information says a hero's skill left on the field (hero, buffList as [x, y] pairs, idList),
+    // and how the field shows it again.
+    static readonly List<(int hero, string buffs, string ids, Action<PlayerScript, PlayerScript> check)> Left = new()
+    {
+        (3, "", "2", (me, opp) => Assert.Equal(1, me.SoldiersSets[2].BufferCount)),
+        (6, "[1,2]", "", (me, opp) => Assert.Equal(1, me.SoldiersSets[1].BufferCount)),
+        (10, "", "1", (me, opp) => Assert.Equal(1, me.SoldiersSets[4].BufferCount)),
+        (12, "[2,2]", "", (me, opp) => Assert.Equal(2, me.SoldiersSets[2].skl_GetSet_WXCD)),
+        (13, "", "1", (me, opp) => Assert.Equal(1, me.BufferCount)),
+        (14, "", "3,2,0,110,2,0", (me, opp) => Assert.False(me.SkillScript.fn_isButtonabel_Special())),
+        (19, "[102,2]", "", (me, opp) => Assert.Equal(1, opp.SoldiersSets[102].BufferCount)),
+        (20, "", "1", (me, opp) => Assert.Equal(PlayerScript.PlayerEquip.琥珀带钩, me.playerEquip2)),
+        (24, "", "102", (me, opp) => Assert.True(opp.SoldiersSets[102].GetSet_TRAITOR)),
+        (28, "[9,2]", "", (me, opp) => Assert.Equal(SoldierScript.SoldierType.FLAG, opp.slfBlocks[9].soldierScript.soldierType)),
+        (30, "", "8", (me, opp) => Assert.Equal(1, UnityEngine.Object.FindObjectsOfType<Transform>().Count(t => t.name == "FireChain(Clone)"))),
+        (41, "", "3", (me, opp) => Assert.True(me.UsingRenTu)),
+        (42, "[1,2],[101,2]", "", (me, opp) => Assert.Equal((1, 1), (me.SoldiersSets[1].BufferCount, opp.SoldiersSets[101].BufferCount))),
+        (45, "", "2", (me, opp) => Assert.Equal(1, opp.BufferCount)),
+        (46, "", "2", (me, opp) => Assert.Equal(1, opp.BufferCount)),
+        (47, "", "2", (me, opp) => Assert.Equal(1, me.SoldiersSets[2].BufferCount)),
+        (48, "", "102", (me, opp) => Assert.Equal(1, opp.SoldiersSets[102].BufferCount)),
+        (50, "", "103", (me, opp) => Assert.Equal(1, opp.SoldiersSets[103].BufferCount)),
+        (53, "", "4", (me, opp) => Assert.Equal(1, me.SoldiersSets[4].BufferCount)),
+        (54, "[2,2]", "", (me, opp) => Assert.Equal(1, me.SoldiersSets[2].BufferCount)),
+        (55, "[2,0],[101,0]", "2", (me, opp) => Assert.Equal((1, 1), (me.SoldiersSets[2].BufferCount, opp.SoldiersSets[101].BufferCount))),
+        (56, "", "101", (me, opp) => Assert.True(opp.SoldiersSets[101].bf_Using_RenDe)),
+        (59, "[1,2]", "", (me, opp) => Assert.Equal(1, me.SoldiersSets[1].BufferCount)),
+        (60, "[0,2]", "", (me, opp) => Assert.True(me.skl_GetSetHeroXC)),
+        (63, "", "1,1,3,2,0,2,3,2", (me, opp) => Assert.Equal((1, 1), (me.BattleLine.GetChild(1).childCount, me.BattleLine.GetChild(2).childCount))),
+        (65, "[102,1]", "", (me, opp) => Assert.Equal(1, opp.SoldiersSets[102].BufferCount)),
+        (67, "", "102", (me, opp) => Assert.Equal(SoldierScript.SoldierType.NORMAL, opp.SoldiersSets[102].soldierType)),
+        (69, "[102,2]", "", (me, opp) => Assert.Equal(1, opp.SoldiersSets[102].BufferCount)),
+        (70, "", "2", (me, opp) => Assert.Equal((1, BlockScript.DisplayState.LOCK), (me.BufferCount, opp.Barrack.GetChild(1).GetComponent<BlockScript>().displayState))),
+    };
+
+    public static IEnumerable<object[]> Rejoining() { return Left.Select(a => new object[] { a.hero }); }
+
+    // The relogin hook: a rejoin rebuilds what the hero's skill left (buffs, flags, fires, snares, seals, taken
+    // equipment) from the battle information.
+    [Theory]
+    [MemberData(nameof(Rejoining))]
+    public void ARejoinRestoresWhatASkillLeft(int hero)
+    {
+        var a = Left.First(x => x.hero == hero);
+        Field(hero, a.buffs, a.ids);
+        Assert.Empty(EngineLoop.exceptions);
+        a.check(Player(1), Player(2));
     }
 }

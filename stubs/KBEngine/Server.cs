@@ -60,6 +60,7 @@ namespace KBEngine
                 case "UINT8": return v.GetByte();
                 case "UNICODE": return v.GetString();
                 case "ARRAY": return v.EnumerateArray().Select(Plain).ToList();
+                case "VECTOR2": return new UnityEngine.Vector2(v[0].GetSingle(), v[1].GetSingle());
                 default: throw new InvalidDataException("unknown property type " + type);
             }
         }
