@@ -380,4 +380,46 @@ public class SkillsTests
         Assert.Empty(EngineLoop.exceptions);
         a.check(Player(1), Player(2));
     }
+
+    // The server's later word on a skill (skillID 2 or 3: fn_SkillOut_More), on the field a rejoin left it (hero,
+    // skillID, soldiers, hp, idList), and what the field shows after it: mostly a buff that ends.
+    static readonly List<(int hero, int skill, string soldiers, string hp, string ids, Action<PlayerScript, PlayerScript> check)> Later = new()
+    {
+        (3, 2, "", "", "4", (me, opp) => Assert.False(me.SoldiersSets.ContainsKey(4))),
+        (6, 2, "{\"id\":51,\"typeID\":2,\"posID\":0,\"hp\":3},{\"id\":54,\"typeID\":2,\"posID\":6,\"hp\":3},{\"id\":55,\"typeID\":2,\"posID\":12,\"hp\":3}", "", "1,0",
+            (me, opp) => Assert.Equal((false, 1), (me.SoldiersSets.ContainsKey(4), me.SoldiersSets[55].Team_Index))),
+        (12, 3, "", "", "2", (me, opp) => Assert.Equal((0, 0), (me.SoldiersSets[2].skl_GetSet_WXCD, me.SoldiersSets[2].BufferCount))),
+        (28, 2, "", "", "9", (me, opp) => Assert.True(opp.slfBlocks[9].soldierScript == null)),
+        (30, 3, "", "", "0,8", (me, opp) => Assert.Equal(0, UnityEngine.Object.FindObjectsOfType<Transform>().Count(t => t.name == "FireChain(Clone)"))),
+        (41, 3, "", "", "2", (me, opp) => Assert.Equal(2, me.LastPower)),
+        (42, 2, "", "{\"id\":1,\"hp\":2}", "1", (me, opp) => Assert.Equal(2, me.SoldiersSets[1].HitPoint)),
+        (45, 2, "", "", "", (me, opp) => Assert.Equal(0, opp.BufferCount)),
+        (46, 2, "", "", "", (me, opp) => Assert.Equal(0, opp.BufferCount)),
+        (47, 2, "", "{\"id\":2,\"hp\":3}", "", (me, opp) => Assert.Equal(0, me.SoldiersSets[2].BufferCount)),
+        (48, 2, "", "{\"id\":102,\"hp\":3}", "", (me, opp) => Assert.Equal(0, opp.SoldiersSets[102].BufferCount)),
+        (56, 2, "", "", "2", (me, opp) => Assert.Equal((false, 0), (opp.SoldiersSets[101].bf_Using_RenDe, opp.SoldiersSets[101].BufferCount))),
+        (59, 3, "", "", "1", (me, opp) => Assert.Equal(0, me.SoldiersSets[1].BufferCount)),
+        (60, 2, "", "", "0,1", (me, opp) => Assert.Equal((false, 0), (me.skl_GetSetHeroXC, me.BufferCount))),
+        (65, 2, "", "", "102", (me, opp) => Assert.Equal(0, opp.SoldiersSets[102].BufferCount)),
+        (69, 2, "", "", "102", (me, opp) => Assert.Equal(0, opp.SoldiersSets[102].BufferCount)),
+        (70, 3, "", "", "", (me, opp) => Assert.Equal((0, BlockScript.DisplayState.NORMAL), (me.BufferCount, opp.Barrack.GetChild(1).GetComponent<BlockScript>().displayState))),
+    };
+
+    public static IEnumerable<object[]> Ending() { return Later.Select(a => new object[] { a.hero }); }
+
+    // skillID > 1 goes to fn_SkillOut_More: the flag falls, the fire goes out, the seal, the bind, the charm, the hidden
+    // team, the locked barrack end; Zhou You Wang's beacon soldiers leave, Chu Zhuang Wang's team is rebuilt.
+    [Theory]
+    [MemberData(nameof(Ending))]
+    public void ASkillsLaterWordEndsWhatItLeft(int hero)
+    {
+        var a = Later.First(x => x.hero == hero);
+        var left = Left.FirstOrDefault(x => x.hero == hero);
+        Field(hero, left.buffs ?? "", left.ids ?? "");
+        Perform($$"""
+            server player respSkill [1, {{a.skill}}, {"values":[{{a.soldiers}}]}, {"values":[{{a.hp}}]}, [{{a.ids}}], {"values":[]}, [-1, -1], [-1, -1]]
+            """ + "\n" + Results(1, 7, "1:1,2,3,4:1,5:1") + "\nwait 4");
+        Assert.Empty(EngineLoop.exceptions);
+        a.check(Player(1), Player(2));
+    }
 }
