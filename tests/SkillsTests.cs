@@ -422,4 +422,35 @@ public class SkillsTests
         Assert.Empty(EngineLoop.exceptions);
         a.check(Player(1), Player(2));
     }
+
+    // The after-attack hook: Bian Que's medicine on soldier 4 of team 1; in the team's attack (soldier 1 kills 101 and
+    // dies on bob's hero) the server says the medicine saves soldier 4 at 2 HP (skillID 2: kept until the attack is
+    // over); after the attack the hook sets its HP (the medicine's buff stays, its rounds gone: used).
+    [Fact]
+    public void AMedicineTakesEffectAfterTheAttack()
+    {
+        Field(54);
+        Perform("""
+            server player respSkill [901, 1, {"values":[]}, {"values":[{"id":4,"hp":3}]}, [2], {"values":[]}, [-1, -1], [-1, -1]]
+            """ + "\n" + Results(901, 7, "1:1,2,3,4:1,5:1") + "\nwait 6");
+        Assert.Equal(1, Player(1).SoldiersSets[4].BufferCount);
+        Perform("touch down Player1/BlockRef00\ntouch drag Player2/BlockRef05 0 0\ntouch up Player2/BlockRef05");
+        string attack = Sent().Last();
+        Assert.StartsWith("reqStartAttack(", attack);
+        int oID = int.Parse(attack.Substring(15, attack.IndexOf(',') - 15));
+        Perform($$"""
+            server player respSkill [{{oID}}, 2, {"values":[]}, {"values":[{"id":4,"hp":2}]}, [], {"values":[]}, [-1, -1], [-1, -1]]
+            server player onStartAttack [{{oID}}, 1, 0, 5, {"values":[{"mySoldierID":1,"oppSoldierID":101,"myHpDec":0,"oppHpDec":3,"extend":0,"posY":0},{"mySoldierID":1,"oppSoldierID":0,"myHpDec":3,"oppHpDec":2,"extend":0,"posY":6}]}]
+            server player onUpdateHp [{{oID}}, 9, 7]
+            server OPP oppFroutMoveResult [{{oID}}, {"values":[]}, {"values":[]}]
+            server player onUpdatePower [{{oID}}, 1, 0]
+            server player onUpdateForce [{{oID}}, 0, 0]
+            """ + "\n" + Results(oID, 7, "2,3,4,5").Split('\n')[4] + $$"""
+
+            server player onUpdateAp [{{oID}}, 4]
+            wait 8
+            """);
+        Assert.Empty(EngineLoop.exceptions);
+        Assert.Equal((2, 1), (Player(1).SoldiersSets[4].HitPoint, Player(1).SoldiersSets[4].BufferCount));
+    }
 }
