@@ -453,4 +453,31 @@ public class SkillsTests
         Assert.Empty(EngineLoop.exceptions);
         Assert.Equal((2, 1), (Player(1).SoldiersSets[4].HitPoint, Player(1).SoldiersSets[4].BufferCount));
     }
+
+    public static IEnumerable<object[]> PickHeroes()
+    {
+        LitJson.JsonData rows = LitJson.JsonMapper.ToObject(Resources.Load("Datas/d_hero.py.datas").ToString());
+        // Fan Li (24) is left out: his public CurSkillSoldier, empty in Unity on a component added at run time, is
+        // linked by the stand-in to a live soldier, so his mode's first highlight reads a soldier he never took.
+        return Enumerable.Range(1, 70).Where(id => (int)rows[id.ToString()]["click_drag"] != 0 && id != 24).Select(id => new object[] { id });
+    }
+
+    // A pick skill's mode: the button turns it on (fn_SkillMode_Reset shows the targets), a finger goes down on soldier
+    // 2 and up on bob's soldier 101 (PickDown, Drag, isSkillUseable); if that sent nothing, the button turns it off.
+    [Theory]
+    [MemberData(nameof(PickHeroes))]
+    public void APickSkillsModeTakesAFingerAndTheButtonTurnsItOff(int hero)
+    {
+        Battle(hero, 1);
+        Perform("""
+            touch down Player1_View/SkillButtonScript
+            touch up Player1_View/SkillButtonScript
+            touch down Player1/BlockRef01
+            touch drag Player2/BlockRef00 0 0
+            touch up Player2/BlockRef00
+            """);
+        if (!Sent().Last().StartsWith("reqSkill"))
+            Perform("touch down Player1_View/SkillButtonScript\ntouch up Player1_View/SkillButtonScript");
+        Assert.Empty(EngineLoop.exceptions);
+    }
 }
