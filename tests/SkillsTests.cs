@@ -457,9 +457,7 @@ public class SkillsTests
     public static IEnumerable<object[]> PickHeroes()
     {
         LitJson.JsonData rows = LitJson.JsonMapper.ToObject(Resources.Load("Datas/d_hero.py.datas").ToString());
-        // Fan Li (24) is left out: his public CurSkillSoldier, empty in Unity on a component added at run time, is
-        // linked by the stand-in to a live soldier, so his mode's first highlight reads a soldier he never took.
-        return Enumerable.Range(1, 70).Where(id => (int)rows[id.ToString()]["click_drag"] != 0 && id != 24).Select(id => new object[] { id });
+        return Enumerable.Range(1, 70).Where(id => (int)rows[id.ToString()]["click_drag"] != 0).Select(id => new object[] { id });
     }
 
     // A pick skill's mode: the button turns it on (fn_SkillMode_Reset shows the targets), a finger goes down on soldier

@@ -120,7 +120,7 @@ namespace UnityEngine
             scene = EngineLoop.SceneForNewObjects;
             EngineLoop.roots.Add(this);
             components_Add(new RectTransform());
-            foreach (Type t in components) AddComponent(t);
+            foreach (Type t in components) Add(t, true);
         }
         void components_Add(Component c) { c.gameObject = this; components.Add(c); }
 
@@ -141,12 +141,15 @@ namespace UnityEngine
             if (was != activeInHierarchy) Lifecycle.ActiveChanged(this, !was);
         }
 
-        public Component AddComponent(Type type)
+        public Component AddComponent(Type type) { return Add(type, EngineLoop.deferring); }
+        // A scene's component (built, a placeholder, or missing and added by GetComponent) gets the scene's placeholders;
+        // one the game adds while it runs gets no object references, as Unity deserializes nothing into it.
+        internal Component Add(Type type, bool scene)
         {
             if (typeof(Transform).IsAssignableFrom(type)) return transform;
             var c = (Component)Activator.CreateInstance(type);
             components_Add(c);
-            Placeholders.FillFields(c);
+            Placeholders.FillFields(c, scene);
             Lifecycle.Added(c);
             return c;
         }
@@ -158,7 +161,7 @@ namespace UnityEngine
         }
         public Component GetComponent(Type type)
         {
-            return Existing(type) ?? (Placeholders.CanAdd(type) ? Placeholders.Art(AddComponent(type)) : null);
+            return Existing(type) ?? (Placeholders.CanAdd(type) ? Placeholders.Art(Add(type, true)) : null);
         }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public Component GetComponent(string type)

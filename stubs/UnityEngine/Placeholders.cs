@@ -14,6 +14,7 @@
 //  - Transform.Find of a missing path and GetChild past the last child create the missing children,
 //    GameObject.Find of a missing name creates that root, GetComponent of a missing component adds one (an Image
 //    so added carries a blank sprite).
+// A component the game adds while it runs (AddComponent outside a scene's build) gets none of these placeholders.
 // Instantiate copies an object with its children and its components' serialized fields, as Unity does.
 using System;
 using System.Collections;
@@ -66,7 +67,7 @@ namespace UnityEngine
                 || t.IsDefined(typeof(SerializableAttribute), false) || t.Assembly == engine;
         }
 
-        internal static void FillFields(Component c)
+        internal static void FillFields(Component c, bool scene)
         {
             Type type = c.GetType();
             if (type.Assembly == engine) return;
@@ -77,13 +78,13 @@ namespace UnityEngine
                 bool wired = !f.IsDefined(typeof(HideInInspector), false);
                 if (typeof(Object).IsAssignableFrom(ft))
                 {
-                    if (wired && (Object)value == null && !(IsScript(ft) && (EngineLoop.deferring || InInstance(c.transform)))) f.SetValue(c, Make(ft, f.Name, c, f));
+                    if (wired && scene && (Object)value == null && !(IsScript(ft) && (EngineLoop.deferring || InInstance(c.transform)))) f.SetValue(c, Make(ft, f.Name, c, f));
                 }
                 else if (ft.IsArray)
                 {
                     var array = (Array)value;
                     if (array == null) { f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
-                    if (!wired || !typeof(Object).IsAssignableFrom(ft.GetElementType())) continue;
+                    if (!wired || !scene || !typeof(Object).IsAssignableFrom(ft.GetElementType())) continue;
                     for (int i = 0; i < array.Length; i++)
                         if ((Object)array.GetValue(i) == null) array.SetValue(Make(ft.GetElementType(), f.Name + i, c, f), i);
                 }
@@ -145,7 +146,7 @@ namespace UnityEngine
                         && x != owner && !(madeFor.TryGetValue(x, out FieldInfo f) && f == field));
                     if (live != null || owner.transform.root.gameObject.scene == EngineLoop.DontDestroyScene) return live;
                 }
-                Component made = Placeholder(owner, name).gameObject.AddComponent(type);
+                Component made = Placeholder(owner, name).gameObject.Add(type, true);
                 madeFor[made] = field;
                 return made;
             }
