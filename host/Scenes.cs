@@ -184,11 +184,13 @@ public static class Scenes
         d.dropMode = drop;
     }
 
-    // A player's children are the blocks it creates: what its fields hold sits elsewhere in the scene.
+    // A player's children are the blocks it creates: what its fields hold sits elsewhere in the scene. Its team link
+    // prefab is LineRendererPF (the game looks for a team's link as "LineRendererPF(Clone)").
     static void Player(string name)
     {
         Transform player = Root(name, typeof(PlayerScript)).transform, view = new GameObject(name + "_View").transform;
         foreach (Transform t in player.Cast<Transform>().ToList()) t.SetParent(view, false);
+        player.GetComponent<PlayerScript>().GroupLink.name = "LineRendererPF";
     }
 
     // The soldier prefabs are assets, not scene objects (kept under an inactive root): prefab i is of soldier type i

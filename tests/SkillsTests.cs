@@ -149,6 +149,8 @@ public class SkillsTests
         (62, "", "", "2,102", "1:1,3,4:1,5:1,102", (me, opp) => Assert.Same(opp, opp.SoldiersSets[2].playerScript)),
         (29, "{\"id\":2,\"posID\":3},{\"id\":3,\"posID\":4}", "", "", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Same(me.SoldiersSets[3], me.Blocks[4, 0].soldierScript)),
         (31, "{\"id\":2,\"posID\":3}", "", "1,1,2,0", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Same(me.SoldiersSets[4], me.Blocks[1, 1].soldierScript)),
+        // Si Ma Cuo makes soldier 2 one of team 1 (a copy of its soldiers).
+        (37, "", "{\"id\":1,\"hp\":3},{\"id\":4,\"hp\":3},{\"id\":5,\"hp\":3},{\"id\":2,\"hp\":3}", "1", "1:1,2:1,3,4:1,5:1", (me, opp) => Assert.Equal((SoldierScript.SoldierType.DAO, 1), (me.SoldiersSets[2].soldierType, me.SoldiersSets[2].Team_Index))),
         (32, "", "", "2,6", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Same(opp.SoldiersSets[102], opp.Blocks[1, 1].soldierScript)),
         // C: Qin Mu Gong and Yue Yi heal team 1 and set its wait; Xin Ling Jun's buff on his hero; Lian Po pays with his own HP;
         // Meng Tian sets bob's team's wait; Mo Zi's peace on soldiers of both sides; Zhuang Zi's heart on the hero.

@@ -361,6 +361,7 @@ namespace UnityEngine
             foreach (string part in path.Split('/'))
             {
                 Transform next = t.children.FirstOrDefault(c => c.name == part);
+                if (next == null && part.EndsWith("(Clone)")) return null;
                 t = next ?? Placeholders.NewChild(t, part);
             }
             return t;

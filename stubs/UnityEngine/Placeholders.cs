@@ -11,7 +11,8 @@
 //    prefab's copy (made by Instantiate) such a field stays null, as a prefab cannot reference a scene's objects;
 //  - arrays declared with a size get placeholders in their empty slots; null serialized arrays, lists and strings
 //    come out empty, as Unity deserializes them;
-//  - Transform.Find of a missing path and GetChild past the last child create the missing children,
+//  - Transform.Find of a missing path and GetChild past the last child create the missing children (but a missing
+//    "X(Clone)", which only Instantiate makes at run time, is not there: Find returns null),
 //    GameObject.Find of a missing name creates that root, GetComponent of a missing component adds one (an Image
 //    so added carries a blank sprite).
 // A component the game adds while it runs (AddComponent outside a scene's build) gets none of these placeholders.
