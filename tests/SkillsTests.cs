@@ -162,7 +162,8 @@ public class SkillsTests
         (55, "{\"id\":2},{\"id\":101}", "", "2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(1, opp.SoldiersSets[101].BufferCount)),
         (60, "", "", "0,2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.True(me.skl_GetSetHeroXC)),
         // D: Wu Ling Wang's bows for team 1; Gou Jian's wait on soldier 2; Shang Yang's HP on both sides; Meng Ao's and
-        // Meng Wu's power up and down; Bo Le's horses; Lu Ban's wood; Kong Zi's kindness, Meng Zi's bond on bob's team;
+        // Meng Wu's power up and down; Bo Le's horses; Lu Ban's wood; Kong Zi's kindness on bob's team; Meng Zi's bond of
+        // alice's team 1 with her team 3;
         // Lao Zi hides team 1; Meng Jiang Nv silences bob's soldiers.
         (10, "", "", "1", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(1, me.SoldiersSets[1].BufferCount)),
         (12, "", "", "2,2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(2, me.SoldiersSets[2].skl_GetSet_WXCD)),
@@ -172,7 +173,7 @@ public class SkillsTests
         (52, "", "", "1,1", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(3, me.SoldiersSets[5].Ma_JumpGap)),
         (53, "", "", "1,1", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(1, me.SoldiersSets[4].BufferCount)),
         (56, "", "", "2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.True(opp.SoldiersSets[101].bf_Using_RenDe)),
-        (57, "", "", "2,2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(2, opp.SoldiersSets[103].skl_GetSetYiJieTeam)),
+        (57, "", "", "1,3", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(3, me.SoldiersSets[5].skl_GetSetYiJieTeam)),
         (59, "", "", "1,2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(1, me.SoldiersSets[1].BufferCount)),
         (67, "", "", "101,102", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(SoldierScript.SoldierType.NORMAL, opp.SoldiersSets[102].soldierType)),
         // E: new soldiers for old ones: Chu Zhuang Wang's roar on team 1; Guan Zhong, Zhang Yi, Gong Sun Yan, Han Fei change
@@ -383,8 +384,9 @@ public class SkillsTests
         a.check(Player(1), Player(2));
     }
 
-    // The server's later word on a skill (skillID 2 or 3: fn_SkillOut_More), on the field a rejoin left it (hero,
-    // skillID, soldiers, hp, idList), and what the field shows after it: mostly a buff that ends.
+    // The server's later word on a skill (hero, skillID 2 or 3, soldiers, hp, idList: fn_SkillOut_More), on the field
+    // a rejoin left it, or after the skill itself where the hero has no relogin hook, and what the field shows after
+    // it: mostly a buff that ends.
     static readonly List<(int hero, int skill, string soldiers, string hp, string ids, Action<PlayerScript, PlayerScript> check)> Later = new()
     {
         (3, 2, "", "", "4", (me, opp) => Assert.False(me.SoldiersSets.ContainsKey(4))),
@@ -401,6 +403,7 @@ public class SkillsTests
         (48, 2, "", "{\"id\":102,\"hp\":3}", "", (me, opp) => Assert.Equal(0, opp.SoldiersSets[102].BufferCount)),
         (56, 2, "", "", "2", (me, opp) => Assert.Equal((false, 0), (opp.SoldiersSets[101].bf_Using_RenDe, opp.SoldiersSets[101].BufferCount))),
         (59, 3, "", "", "1", (me, opp) => Assert.Equal(0, me.SoldiersSets[1].BufferCount)),
+        (57, 2, "", "", "1,0", (me, opp) => Assert.Equal(0, me.SoldiersSets[5].skl_GetSetYiJieTeam)),
         (60, 2, "", "", "0,1", (me, opp) => Assert.Equal((false, 0), (me.skl_GetSetHeroXC, me.BufferCount))),
         (65, 2, "", "", "102", (me, opp) => Assert.Equal(0, opp.SoldiersSets[102].BufferCount)),
         (69, 2, "", "", "102", (me, opp) => Assert.Equal(0, opp.SoldiersSets[102].BufferCount)),
@@ -417,10 +420,13 @@ public class SkillsTests
     {
         var a = Later.First(x => x.hero == hero);
         var left = Left.FirstOrDefault(x => x.hero == hero);
-        Field(hero, left.buffs ?? "", left.ids ?? "");
+        if (left.hero == hero)
+            Field(hero, left.buffs, left.ids);
+        else
+            UseSkill(hero);
         Perform($$"""
-            server player respSkill [1, {{a.skill}}, {"values":[{{a.soldiers}}]}, {"values":[{{a.hp}}]}, [{{a.ids}}], {"values":[]}, [-1, -1], [-1, -1]]
-            """ + "\n" + Results(1, 7, "1:1,2,3,4:1,5:1") + "\nwait 4");
+            server player respSkill [2, {{a.skill}}, {"values":[{{a.soldiers}}]}, {"values":[{{a.hp}}]}, [{{a.ids}}], {"values":[]}, [-1, -1], [-1, -1]]
+            """ + "\n" + Results(2, 7, "1:1,2,3,4:1,5:1") + "\nwait 4");
         Assert.Empty(EngineLoop.exceptions);
         a.check(Player(1), Player(2));
     }

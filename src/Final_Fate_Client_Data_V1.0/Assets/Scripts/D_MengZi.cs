@@ -113,8 +113,8 @@ public class D_MengZi : HeroClass.Skill_Base
 		int TeamID1 = (int)idList [0];
 		int TeamID2 = (int)idList [1];
 
-		List<SoldierScript> SoldiersListA = playerScript.oppScript.fn_GetTeamSoldiers (TeamID1);
-		List<SoldierScript> SoldiersListB = playerScript.oppScript.fn_GetTeamSoldiers (TeamID2);
+		List<SoldierScript> SoldiersListA = playerScript.fn_GetTeamSoldiers (TeamID1);
+		List<SoldierScript> SoldiersListB = playerScript.fn_GetTeamSoldiers (TeamID2);
 
 		foreach (SoldierScript soldier in SoldiersListA) {
 			soldier.skl_GetSetYiJieTeam = TeamID2;
