@@ -325,14 +325,28 @@ public class SkillsTests
         Assert.Empty(EngineLoop.exceptions);
     }
 
-    // A skill's own condition keeps its button off: Lv Bu Wei's when bob has no equipment; a click sends nothing.
+    static bool SkillButtonOn() { return Program.Find("Player1_View/SkillButtonScript").GetComponent<UnityEngine.UI.Button>().interactable; }
+
+    // The skill's button at the start of alice's round: Qi Huan Gong's power bar (power 8) is on only when full (here
+    // after a rejoin with 8 power); Qin Shi Huang's cool-down (2 rounds from the server) keeps it off; Lv Bu Wei's own
+    // condition keeps it off while bob has no equipment, and a click then sends nothing.
     [Fact]
-    public void ASkillsButtonStaysOffWhileItsConditionFails()
+    public void ASkillsButtonFollowsItsPowerItsCoolDownAndItsCondition()
     {
+        Battle(4);
+        Assert.False(SkillButtonOn());
+        Perform(Lines("Rejoin").Replace("\"heroID\":1,\"heroHp\":9,\"heroPos\":3,\"heroPower\":2", "\"heroID\":4,\"heroHp\":9,\"heroPos\":3,\"heroPower\":8"));
+        Assert.True(SkillButtonOn());
+
+        Game.Start("alice");
+        Perform(Lines("Matched") + "\nset player heroSkillUseRemain 2\nset player skillCoolDown 2\n" + Lines("Started"));
+        Assert.False(SkillButtonOn());
+
         Battle(20);
-        Assert.False(Program.Find("Player1_View/SkillButtonScript").GetComponent<UnityEngine.UI.Button>().interactable);
+        Assert.False(SkillButtonOn());
         Perform("touch click Player1_View/SkillButtonScript");
         Assert.DoesNotContain(Sent(), r => r.StartsWith("reqSkill"));
+        Assert.Empty(EngineLoop.exceptions);
     }
 
     // What a rejoin's battle information says a hero's skill left on the field (hero, buffList as [x, y] pairs, idList),
