@@ -78,6 +78,7 @@ public class SkillsTests
         Assert.Equal(SoldierScript.SoldierType.JIAN, me.SoldiersSets[41].soldierType);
         Assert.Equal(5, me.ActionPoints);
         Assert.True(me.ActivePlayer);
+        Assert.True(SkillButtonOn());
         Assert.Empty(EngineLoop.exceptions);
     }
 
