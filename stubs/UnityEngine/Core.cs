@@ -248,6 +248,8 @@ namespace UnityEngine
     public class Component : Object
     {
         public GameObject gameObject { get; internal set; }
+        internal Transform firstPlaceholder;    // where the placeholders made for this component's fields sit
+        internal FieldInfo placeholderFor;      // the field this component was made as a placeholder for
         public Transform transform { get { return gameObject.transform; } }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }

@@ -124,13 +124,11 @@ namespace UnityEngine
 
         // A placeholder sits with the owner's other placeholders. A game script's placeholder is kept by the field
         // it was made for: another instance of the same script gets its own for that field, never itself.
-        static readonly Dictionary<Component, Transform> firstMade = new Dictionary<Component, Transform>();
-        static readonly Dictionary<Component, FieldInfo> madeFor = new Dictionary<Component, FieldInfo>();
         static Transform Placeholder(Component owner, string name)
         {
-            Transform parent = firstMade.TryGetValue(owner, out Transform first) && !first.gameObject.destroyed ? first.parent : owner.transform;
-            Transform made = NewChild(parent, name);
-            if (!firstMade.ContainsKey(owner)) firstMade[owner] = made;
+            Transform first = owner.firstPlaceholder;
+            Transform made = NewChild(!ReferenceEquals(first, null) && !first.gameObject.destroyed ? first.parent : owner.transform, name);
+            if (ReferenceEquals(first, null)) owner.firstPlaceholder = made;
             return made;
         }
 
@@ -144,11 +142,11 @@ namespace UnityEngine
                 if (type.Assembly != engine && EngineBase(type) == typeof(MonoBehaviour))
                 {
                     Object live = EngineLoop.AllObjects().SelectMany(g => g.components).FirstOrDefault(x => type.IsInstanceOfType(x) && !x.destroyed
-                        && x != owner && !(madeFor.TryGetValue(x, out FieldInfo f) && f == field));
+                        && x != owner && x.placeholderFor != field);
                     if (live != null || owner.transform.root.gameObject.scene == EngineLoop.DontDestroyScene) return live;
                 }
                 Component made = Placeholder(owner, name).gameObject.Add(type, true);
-                madeFor[made] = field;
+                made.placeholderFor = field;
                 return made;
             }
             if (type.IsAbstract || type == typeof(Object)) return null;
