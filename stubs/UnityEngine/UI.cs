@@ -154,9 +154,10 @@ namespace UnityEngine.EventSystems
             pointer.delta = delta;
             if (dragged == null)
             {
-                dragged = Handler<IDragHandler>(pointer.rawPointerPress ?? target);
+                GameObject pressed = pointer.rawPointerPress ?? target;
+                dragged = Handler<IDragHandler>(pressed);
                 pointer.dragging = true;
-                Send<IBeginDragHandler>(Handler<IBeginDragHandler>(pointer.rawPointerPress ?? target), h => h.OnBeginDrag(pointer));
+                Send<IBeginDragHandler>(Handler<IBeginDragHandler>(pressed), h => h.OnBeginDrag(pointer));
             }
             pointer.pointerDrag = dragged;
             Send<IDragHandler>(dragged, h => h.OnDrag(pointer));
