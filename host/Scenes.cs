@@ -122,7 +122,9 @@ public static class Scenes
         buy.Toggle_UsePoetry.onValueChanged.AddListener(on => buy.Click_ToggleChange_UsePoetry());
         G_MainShop shop = canvas.GetComponent<UI_ShowMode>().G_Shop.AddComponent<G_MainShop>();
         shop.List_Charge.gameObject.SetActive(false);
-        GameObject shopRow = List(shop.List_Shop.gameObject.AddComponent<Eq_SetParament>(), out _);
+        Eq_SetParament shopList = shop.List_Shop.gameObject.AddComponent<Eq_SetParament>();
+        GameObject shopRow = List(shopList, out _);
+        shopList.ListHeight_Count = 5; // the shop's list is taller: five rows
         shopRow.transform.Find("Text_Name"); // its first child: the item's name (Eq_SetParamt.cs:33)
         Buy(shopRow, 3);
         Buy(List(shop.List_Charge.gameObject.AddComponent<Charge_SetParament>(), out _), 3);

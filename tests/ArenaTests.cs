@@ -127,7 +127,7 @@ public class ArenaTests
         Program.Perform("click Canvas/J_Match MatchScript Click_SwitchPanel 2");
         Program.Perform("click Canvas/J_Match OneVsOneMain Click_CreateChallenge");
         Program.Perform("server player respNewChallenge [0]");
-        Program.Perform("server player respOpenChallengeDataList [[" + Entry(10001, "alice", 0) + ", " + Entry(10002, "bob", 1) + "]]");
+        Program.Perform("server player respOpenChallengeDataList [[" + Entry(10002, "bob", 1) + ", " + Entry(10001, "alice", 0) + "]]");
         Assert.True(Active("Canvas/J_Match/Button_Cancel"));
         Assert.Contains("Button_Cancel/Text_Num: -20", Game.Show("Canvas/J_Match/Button_Cancel"));
         Program.Perform("click Canvas/J_Match OneVsOneMain Click_RemovelChallenge");
@@ -241,7 +241,7 @@ public class ArenaTests
 
         Program.Perform("click MainManager BattleStatistics Click_ReqBattleAffterTalk 3");
         Program.Perform("click MainManager BattleStatistics Click_ReqAddFriend");
-        Assert.Contains("reqBattleTalk(3)", Requests());
+        Assert.Single(Server.requests, r => r.method == "reqBattleTalk");
         Assert.EndsWith("reqAddFriend(0, \"bob\")", Requests());
         Assert.False(Program.Find("MainManager/OppPanel/Panel_OppPlayer/Button_Req").GetComponent<Button>().interactable);
         Program.Perform("click MainManager MainManager fn_ExitBattle");

@@ -235,7 +235,9 @@ public class CourtHomeTests
         Enter(1);
         Do("click Canvas/D_Home Finding Click_Finding 3", "wait 1", "touch click Canvas/D_Home/BoxScript", "touch click Canvas/D_Home/BoxScript", "wait 0.5");
         Assert.DoesNotContain("reqVisit", Requests());
-        for (int i = 0; i < 6; i++) Do("touch click Canvas/D_Home/BoxScript", "wait 0.5");
+        Do("touch click Canvas/D_Home/BoxScript", "wait 0.5", "server player respVisitEquip [1,{\"equipID\":3,\"canUse\":1,\"lastDate\":-1,\"useRec1\":0,\"useRec2\":0,\"useCurr\":0,\"num\":1},3,2]", "wait 2");
+        Assert.Equal("Canvas/D_Home/ContentBottom/Text_Content: 寻得神兵血石带钩", Game.Show("Canvas/D_Home/ContentBottom"));
+        for (int i = 0; i < 5; i++) Do("touch click Canvas/D_Home/BoxScript", "wait 0.5");
         Assert.Equal(5, Server.requests.Count(r => r.ToString().Contains("reqVisitEquip(0, 0)")));
         Assert.Equal("Canvas/D_Home/Text_MoreFind/Child0: (5/5)", Game.Show("Canvas/D_Home/Text_MoreFind"));
     }

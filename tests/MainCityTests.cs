@@ -173,6 +173,11 @@ public class MainCityTests
         Assert.Equal(8, me.guide);
         Assert.True(Asked("reqSetTutorialID", 8));
         Assert.Equal("Canvas/TextFrame_Tips/Text_Content: 点击返回。", Game.Show("Canvas/TextFrame_Tips"));
+
+        // step 8's purchase of equipment 31 leads to step 9, which sets it
+        Program.Perform("server player respRecruitEquip [31,99999,0,0]");
+        Assert.Equal(9, me.guide);
+        Assert.Equal("Canvas/TextFrame_Tips/Text_Content: 点击主将头像，进入主将配置。", Game.Show("Canvas/TextFrame_Tips"));
         Assert.Empty(EngineLoop.exceptions);
     }
 

@@ -82,18 +82,18 @@ public class ShopTests
         Open(2);
         string shop = Game.Show("Canvas/G_Shop/List_Shop");
         Assert.Contains("Ref_ItemCell_0/Text_Name: 琥珀带钩", shop);
-        Assert.Contains("Ref_ItemCell_3/Img_Strength/Text_Num: 2", shop);
-        Assert.Contains("Ref_ItemCell_4/Text_DayStr/Child0: 0", shop);
+        Assert.Contains("Ref_ItemCell_4/Img_Strength/Text_Num: 2", shop);
+        Assert.Contains("Ref_ItemCell_5/Text_DayStr/Child0: 0", shop);
 
-        Program.Perform("touch click " + Shop + "Ref_ItemCell_4/BuyButton_Both");
+        Program.Perform("touch click " + Shop + "Ref_ItemCell_5/BuyButton_Both");
         Assert.Equal(0, BuyManager.self.BuyItemID);
         Program.Perform("set player abilityBookBuyTimesRemain 2");
-        Assert.Contains("Ref_ItemCell_4/Text_DayStr/Child0: 2", Game.Show("Canvas/G_Shop/List_Shop"));
-        Program.Perform("touch click " + Shop + "Ref_ItemCell_4/BuyButton_Both");
+        Assert.Contains("Ref_ItemCell_5/Text_DayStr/Child0: 2", Game.Show("Canvas/G_Shop/List_Shop"));
+        Program.Perform("touch click " + Shop + "Ref_ItemCell_5/BuyButton_Both");
         Program.Perform("click BuyManager BuyManager click_BuyOK 1");
         Assert.Equal("reqRecruitEquip(33,1)", Last());
         Program.Perform("server player respRecruitEquip [33,0,1,0]");
-        Assert.Contains("Ref_ItemCell_4/Img_Strength/Text_Num: 1", Game.Show("Canvas/G_Shop/List_Shop"));
+        Assert.Contains("Ref_ItemCell_5/Img_Strength/Text_Num: 1", Game.Show("Canvas/G_Shop/List_Shop"));
     }
 
     [Fact]
@@ -107,6 +107,10 @@ public class ShopTests
         Assert.Equal("reqUseItem(32)", Last());
         Assert.False(Program.Find("BuyManager/Frame_UseItem").activeSelf);
         Program.Perform("server player respUseItem [32,0]");
+        Program.Perform("server player onUpdateEquipInfo [{\"equipID\":32,\"canUse\":0,\"lastDate\":0,\"useRec1\":0,\"useRec2\":0,\"useCurr\":0,\"num\":1}]");
+        string list = Game.Show("Canvas/B_HeroSetting/List_Equips_Main");
+        Assert.Single(list.Split('\n'), l => l.EndsWith("Text_Name: 人参"));
+        Assert.Contains("Ref_ItemCell_0/Img_Strength/Text_Num: 1", list);
         Program.Perform("server player respUseItem [32,1]");
         Assert.Equal("IDS_OPENFRAME_NoItem", Program.Find("Canvas/RandomMapBottom/Panel_Frame_Tips/Frame/BottomFrame/ContentBoard/Text_Content").GetComponent<Text>().text);
     }

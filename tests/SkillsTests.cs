@@ -249,6 +249,7 @@ public class SkillsTests
         Assert.Empty(EngineLoop.exceptions);
         a.check(Player(1), Player(2));
         Assert.True(Player(1).ActivePlayer);
+        Assert.Equal(((PlayerScript.PlayerHero)hero).ToString(), Program.Find("MainManager/TitleScript/TitelInfoShow_me/Img_HeroName/Text_HeroName").GetComponent<UnityEngine.UI.Text>().text);
     }
 
     // Alice's skill (hero HERO, operation 1) as the server answers it on the rebuilt field.

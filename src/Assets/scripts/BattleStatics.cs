@@ -210,10 +210,6 @@ public class BattleStatistics : MonoBehaviour
         TalkScript.fn_ShowTalk_Me(tID);
 
         Debug.Log("Click_ReqBattleAffterTalk:  opp:" + World.self.opp + "  playerB:" + UI.inst.playerB());
-        if (World.self.opp != null)
-        {
-            UI.inst.player().reqBattleTalk(tID);
-        }
 
         Button[] btns = CurPanelHello.GetComponentsInChildren<Button>();
         foreach (Button b in btns)

@@ -609,6 +609,14 @@ namespace KBEngine
                     }
                 }
             }
+            else if (fn_GetListInfo_Equip(equipID) != null)   //已在装备表中的道具
+            {
+                List_Equip[fn_GetListPosID_Equip(equipID)] = NewInfo;
+                if (Equip_SetParament.self)
+                {
+                    Equip_SetParament.self.fn_UpdateItem(equipID);
+                }
+            }
                
             else   //不在装备表中，属于新装备
             {

@@ -725,8 +725,9 @@ namespace KBEngine
         public void fn_RemoveSelfChallengeList()
         {
             Debug.Log("取消并移除自己的挑战列表");
-            ChallengeList_Info.Remove(ChallengeList_ID[0]["id"]);
-            ChallengeList_ID.RemoveAt(0);
+            int pos = ChallengeList_ID.FindIndex(d => ChallengeList_Info[d["id"]].DBID_1P == GetAvatarDBID());
+            ChallengeList_Info.Remove(ChallengeList_ID[pos]["id"]);
+            ChallengeList_ID.RemoveAt(pos);
 
             if (Challenge_SetParament.self)
             {
