@@ -28,8 +28,13 @@ public static class Scenes
     // The first scene: the persistent session objects the game reaches before any screen.
     static void BuildStart()
     {
-        Root("clientapp", typeof(clientapp), typeof(World), typeof(UI), typeof(JSonLoader), typeof(NameListLoder),
+        GameObject app = Root("clientapp", typeof(clientapp), typeof(World), typeof(UI), typeof(JSonLoader), typeof(NameListLoder),
             typeof(DnyamicInfoManager), typeof(DFACheck), typeof(TutorialLevel));
+        // UIManager outlives the main UI (its IE_EnterUIScene unloads BattleLand and loads MainUI, and the main UI
+        // comes back on its CurSceneMode): it is kept with the session objects.
+        GeneralResources art = Root("UIManager", typeof(UI_Manager), typeof(GeneralResources)).GetComponent<GeneralResources>();
+        art.transform.SetParent(app.transform, false);
+        System.Array.Resize(ref art.EquipIcon, 36); // the Inspector's size: ids up to 35, and EquipIcon[35] (UI_CopyItemSC.cs:56)
     }
 
     static GameObject Camera(string name, params System.Type[] scripts)
@@ -43,8 +48,6 @@ public static class Scenes
     static void BuildMainUI()
     {
         Root("EventSystem", typeof(EventSystem));
-        GeneralResources art = Root("UIManager", typeof(UI_Manager), typeof(GeneralResources)).GetComponent<GeneralResources>();
-        System.Array.Resize(ref art.EquipIcon, 36); // the Inspector's size: ids up to 35, and EquipIcon[35] (UI_CopyItemSC.cs:56)
         BuyManager buy = Root("BuyManager", typeof(BuyManager)).GetComponent<BuyManager>();
         // UI_ShowMode sits on the main camera with MainSound (Icon_Drag.cs:49, ClickScroollGuide.cs:14).
         GameObject canvas = Camera("Canvas", typeof(MainSound), typeof(UI_ShowMode));

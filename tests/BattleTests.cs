@@ -303,6 +303,8 @@ public class BattleTests
         Assert.Equal(new[] { "reqExitBattle()", "reqExitBattle()" }, Sent().Skip(sent).Select(r => r.Substring(r.IndexOf('.') + 1)));
         Assert.False(SceneManager.GetSceneByName("BattleLand").isLoaded);
         Assert.Equal("Canvas/IF_PlayerInfo/Text_PlayerName: alice", Game.Show("Canvas/IF_PlayerInfo/Text_PlayerName"));
+        Assert.Equal(UI_ShowMode.SwitchedScene.A_MainCity, UI_ShowMode.self.CurScene);
+        Assert.True(Shown("Canvas/IF_Parent"));
         Assert.Empty(EngineLoop.exceptions);
     }
 
