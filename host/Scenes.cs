@@ -15,7 +15,7 @@ public static class Scenes
     {
         EngineLoop.RegisterScene("Start", BuildStart);
         EngineLoop.RegisterScene("MainUI", BuildMainUI);
-        EngineLoop.RegisterScene("BattleLand", BuildBattleLand);
+        EngineLoop.RegisterScene("BattleLand", BuildBattleLand, "MainManager", "Player1", "Player2");
     }
 
     static GameObject Root(string name, params System.Type[] scripts)

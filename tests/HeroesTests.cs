@@ -173,6 +173,7 @@ public class HeroesTests
         Program.Perform("wait 1");
         Program.Perform("click " + Page + "List_Heros_Main/Scrooll_Parent/Ref_ItemCell_0 Item_Parament Click_OpenHeroInfo");
         Assert.False(Program.Find("Canvas/K_HeroData").activeInHierarchy);
+        Assert.Empty(EngineLoop.exceptions);
     }
 
     [Fact]

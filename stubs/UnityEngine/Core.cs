@@ -216,6 +216,7 @@ namespace UnityEngine
             {
                 GameObject any = EngineLoop.AllObjects().FirstOrDefault(g => g.name == first);
                 if (any != null) return rest == null ? (any.activeInHierarchy ? any : null) : FindBelow(any, rest);
+                if (EngineLoop.RootOfUnloadedScene(first)) return null;
                 root = new GameObject(first);
             }
             return FindBelow(root, rest);

@@ -29,7 +29,10 @@ namespace UnityEngine
 
         internal static string SceneForNewObjects { get { return building ?? activeScene; } }
 
-        public static void RegisterScene(string name, Action builder) { builders[name] = builder; }
+        static readonly Dictionary<string, string[]> sceneRoots = new Dictionary<string, string[]>();
+        // roots: the scene's roots that the code finds by name, which GameObject.Find doesn't make while the scene isn't loaded.
+        public static void RegisterScene(string name, Action builder, params string[] roots) { builders[name] = builder; sceneRoots[name] = roots; }
+        internal static bool RootOfUnloadedScene(string root) { return sceneRoots.Any(s => !loadedScenes.Contains(s.Key) && s.Value.Contains(root)); }
 
         public static IEnumerable<GameObject> AllRoots() { return roots.Where(g => !g.destroyed).ToList(); }
         public static IEnumerable<GameObject> AllObjects()

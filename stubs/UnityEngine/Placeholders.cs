@@ -13,7 +13,8 @@
 //    come out empty, as Unity deserializes them;
 //  - Transform.Find of a missing path and GetChild past the last child create the missing children (but a missing
 //    "X(Clone)", which only Instantiate makes at run time, is not there: Find returns null),
-//    GameObject.Find of a missing name creates that root, GetComponent of a missing component adds one (an Image
+//    GameObject.Find of a missing name creates that root (not a root of a scene that isn't loaded, which the host
+//    names when it registers the scene's builder: Unity's null), GetComponent of a missing component adds one (an Image
 //    so added carries a blank sprite).
 // A component the game adds while it runs (AddComponent outside a scene's build) gets none of these placeholders.
 // Instantiate copies an object with its children and its components' serialized fields, as Unity does.
