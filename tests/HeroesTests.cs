@@ -61,6 +61,10 @@ public class HeroesTests
         Assert.Contains("Ref_ItemCell_1/Sprite_BG/Sprite_StaHp/Text_Name: 胡亥", Game.Show(Page + "List_Heros_Main"));
         Assert.Contains("List_Waiting/Scrooll_Parent/Ref_ItemCell_0/Text_Name: 周幽王", Game.Show(Page + "List_Heros"));
 
+        int sent = Server.requests.Count;
+        Drag("List_Heros_Main/Scrooll_Parent/Ref_ItemCell_0/Sprite_BG/Sprite_Icon", "List_Heros_Main/HeroPortrait_Parent/Hero_Portrait");
+        Assert.Equal(sent, Server.requests.Count);
+        Assert.Equal("clientapp: IDS_DNYINFO_EarlySetHero", Game.Show("clientapp"));
         Drag("List_Heros_Main/Scrooll_Parent/Ref_ItemCell_1/Sprite_BG/Sprite_Icon", "List_Heros_Main/HeroPortrait_Parent/Hero_Portrait");
         Assert.Equal("reqChangeHero(2)", Last());
         Program.Perform("server player respChangeHero [2,0]");

@@ -15,7 +15,7 @@
 //    "X(Clone)", which only Instantiate makes at run time, is not there: Find returns null),
 //    GameObject.Find of a missing name creates that root (not a root of a scene that isn't loaded, which the host
 //    names when it registers the scene's builder: Unity's null), GetComponent of a missing component adds one (an Image
-//    so added carries a blank sprite).
+//    so added carries a blank sprite; a game script that a parent holds is not added: Unity's null).
 // A component the game adds while it runs (AddComponent outside a scene's build) gets none of these placeholders.
 // Instantiate copies an object with its children and its components' serialized fields, as Unity does.
 using System;
@@ -48,6 +48,15 @@ namespace UnityEngine
         {
             return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(Component)
                 && type != typeof(Behaviour) && type != typeof(MonoBehaviour);
+        }
+
+        // A game script that a parent holds is its row's, as the prefab has it: the object lacks it, and the code tells
+        // the two apart (the row's script on the parent or the grandparent) by Unity's null.
+        internal static bool HeldAbove(GameObject go, Type type)
+        {
+            for (Transform t = go.transform.parent; t != null && type.Assembly != engine; t = t.parent)
+                if (t.gameObject.Existing(type) != null) return true;
+            return false;
         }
 
         internal static IEnumerable<FieldInfo> SerializedFields(Type type)
