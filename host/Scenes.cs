@@ -79,7 +79,9 @@ public static class Scenes
         canvas.transform.Find("C_Court/ZhengWu_Black").gameObject.AddComponent<ZhengWu_Main>();
         canvas.transform.Find("C_Court/ZhengWu_Black/Frame_LingShang").gameObject.AddComponent<ZhengWu1_SetParament>();
         canvas.transform.Find("C_Court/ZhengWu_Black/Frame_ZhengWu").gameObject.AddComponent<ZhengWu2_SetParament>();
-        canvas.transform.Find("C_Court/C3_ShanCai").gameObject.AddComponent<C3_ShanCai>();
+        C3_ShanCai handout = canvas.transform.Find("C_Court/C3_ShanCai").gameObject.AddComponent<C3_ShanCai>();
+        handout.Slider_Money.onValueChanged.AddListener(value => handout.Drag_Slider_Money());
+        handout.Slider_Count.onValueChanged.AddListener(value => handout.Drag_Slider_Count());
         List(canvas, "C_Court/Court_List", typeof(Court_SetParament), "List_Court");
         List(canvas, "P_KeXiangJu/KXJ_List", typeof(KXJ_SetParament), "List_KXJ");
         List(canvas, "P_KeXiangJu/ZK_List", typeof(ZK_SetParament), "List_ZK");

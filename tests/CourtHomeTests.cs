@@ -151,6 +151,8 @@ public class CourtHomeTests
         Do("click " + c3 + " C3_ShanCai fn_AddMoney 1", "click " + c3 + " C3_ShanCai fn_AddCount 50");
         Assert.Contains("Text_CurMoney: 200", Game.Show(c3));
         Assert.Contains("Text_CurCount: 20", Game.Show(c3));
+        Do("click " + c3 + " C3_ShanCai fn_AddMoney -100");
+        Assert.Contains("Text_CurCount: 10", Game.Show(c3));
         Program.Find(c3 + "/Slider_Money").GetComponent<Slider>().value = 5000;
         Do("click " + c3 + " C3_ShanCai Drag_Slider_Money");
         Assert.Contains("Text_MaxCount: 100", Game.Show(c3));

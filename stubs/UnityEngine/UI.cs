@@ -1,6 +1,7 @@
 // Stand-in for Unity's UI, event system and image effects, written for this project: the UI components hold what
-// is set on them (nothing is drawn), UnityEvents call their listeners, and the event system delivers the pointer
-// events the host sends (down, up, click, drag) to the handlers on the touched object, as Unity's input module does.
+// is set on them (nothing is drawn; a slider keeps its value within its bounds), UnityEvents call their listeners,
+// and the event system delivers the pointer events the host sends (down, up, click, drag) to the handlers on the
+// touched object, as Unity's input module does.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -283,11 +284,12 @@ namespace UnityEngine.UI
     {
         public class SliderEvent : UnityEvent<float> { }
         public SliderEvent onValueChanged = new SliderEvent();
-        public float minValue;
-        public float maxValue = 1f;
         public bool wholeNumbers;
         public RectTransform fillRect;
-        float current;
+        float current, min, max = 1f;
+        // as Unity's: new bounds clamp the value, which calls onValueChanged if it changes
+        public float minValue { get { return min; } set { min = value; this.value = current; } }
+        public float maxValue { get { return max; } set { max = value; this.value = current; } }
         public float value
         {
             get { return current; }
