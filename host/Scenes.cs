@@ -15,7 +15,7 @@ public static class Scenes
     {
         EngineLoop.RegisterScene("Start", BuildStart);
         EngineLoop.RegisterScene("MainUI", BuildMainUI);
-        EngineLoop.RegisterScene("BattleLand", BuildBattleLand);
+        EngineLoop.RegisterScene("BattleLand", BuildBattleLand, "MainManager", "Player1", "Player2");
     }
 
     static GameObject Root(string name, params System.Type[] scripts)
@@ -28,8 +28,13 @@ public static class Scenes
     // The first scene: the persistent session objects the game reaches before any screen.
     static void BuildStart()
     {
-        Root("clientapp", typeof(clientapp), typeof(World), typeof(UI), typeof(JSonLoader), typeof(NameListLoder),
+        GameObject app = Root("clientapp", typeof(clientapp), typeof(World), typeof(UI), typeof(JSonLoader), typeof(NameListLoder),
             typeof(DnyamicInfoManager), typeof(DFACheck), typeof(TutorialLevel));
+        // UIManager outlives the main UI (its IE_EnterUIScene unloads BattleLand and loads MainUI, and the main UI
+        // comes back on its CurSceneMode): it is kept with the session objects.
+        GeneralResources art = Root("UIManager", typeof(UI_Manager), typeof(GeneralResources)).GetComponent<GeneralResources>();
+        art.transform.SetParent(app.transform, false);
+        System.Array.Resize(ref art.EquipIcon, 36); // the Inspector's size: ids up to 35, and EquipIcon[35] (UI_CopyItemSC.cs:56)
     }
 
     static GameObject Camera(string name, params System.Type[] scripts)
@@ -43,8 +48,6 @@ public static class Scenes
     static void BuildMainUI()
     {
         Root("EventSystem", typeof(EventSystem));
-        GeneralResources art = Root("UIManager", typeof(UI_Manager), typeof(GeneralResources)).GetComponent<GeneralResources>();
-        System.Array.Resize(ref art.EquipIcon, 36); // the Inspector's size: ids up to 35, and EquipIcon[35] (UI_CopyItemSC.cs:56)
         BuyManager buy = Root("BuyManager", typeof(BuyManager)).GetComponent<BuyManager>();
         // UI_ShowMode sits on the main camera with MainSound (Icon_Drag.cs:49, ClickScroollGuide.cs:14).
         GameObject canvas = Camera("Canvas", typeof(MainSound), typeof(UI_ShowMode));
@@ -76,7 +79,9 @@ public static class Scenes
         canvas.transform.Find("C_Court/ZhengWu_Black").gameObject.AddComponent<ZhengWu_Main>();
         canvas.transform.Find("C_Court/ZhengWu_Black/Frame_LingShang").gameObject.AddComponent<ZhengWu1_SetParament>();
         canvas.transform.Find("C_Court/ZhengWu_Black/Frame_ZhengWu").gameObject.AddComponent<ZhengWu2_SetParament>();
-        canvas.transform.Find("C_Court/C3_ShanCai").gameObject.AddComponent<C3_ShanCai>();
+        C3_ShanCai handout = canvas.transform.Find("C_Court/C3_ShanCai").gameObject.AddComponent<C3_ShanCai>();
+        handout.Slider_Money.onValueChanged.AddListener(value => handout.Drag_Slider_Money());
+        handout.Slider_Count.onValueChanged.AddListener(value => handout.Drag_Slider_Count());
         List(canvas, "C_Court/Court_List", typeof(Court_SetParament), "List_Court");
         List(canvas, "P_KeXiangJu/KXJ_List", typeof(KXJ_SetParament), "List_KXJ");
         List(canvas, "P_KeXiangJu/ZK_List", typeof(ZK_SetParament), "List_ZK");
