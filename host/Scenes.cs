@@ -48,6 +48,10 @@ public static class Scenes
         BuyManager buy = Root("BuyManager", typeof(BuyManager)).GetComponent<BuyManager>();
         // UI_ShowMode sits on the main camera with MainSound (Icon_Drag.cs:49, ClickScroollGuide.cs:14).
         GameObject canvas = Camera("Canvas", typeof(MainSound), typeof(UI_ShowMode));
+        // The buy window sits on its backdrop, which BuyManager shows and hides (Frame_Buy.parent) and the guide
+        // checks (UI_ShowMode.Frame_Buy); it starts hidden.
+        buy.Frame_Buy.SetParent(buy.transform.Find("Black_Buy"), false);
+        (canvas.GetComponent<UI_ShowMode>().Frame_Buy = buy.Frame_Buy.parent.gameObject).SetActive(false);
         canvas.transform.Find("Panel_RandomMap").gameObject.AddComponent<RandomMap>();
         // The friend and 1v1 challenge frames and the rows' small menu start closed; the menu holds its ten buttons
         // (its modes switch ButtonArray[0..9]); the friends' slide-out list's backdrop carries FriendPanel_Move.
@@ -55,6 +59,10 @@ public static class Scenes
         canvas.transform.Find("J_Match").gameObject.AddComponent<OneVsOneMain>().EnterPanel.gameObject.SetActive(false);
         // The match screen: its five rank balls, the 1v1 lists on their panels, and the match award popups.
         canvas.transform.Find("J_Match").gameObject.AddComponent<MatchScript>().Rank5Icon_Group.GetChild(4);
+        canvas.transform.Find("J_Match/List_HY/List_Scrooll").gameObject.AddComponent<MatchListFrd_SetParament>();
+        canvas.transform.Find("J_Match/List_DF/List_Scrooll").gameObject.AddComponent<MatchListTop_SetParament>();
+        canvas.transform.Find("F_Friends/FriendList_Script").gameObject.AddComponent<Friends_SetParament>();
+        canvas.transform.Find("F_Friends/AddFriendList_Script").gameObject.AddComponent<AddFriends_SetParament>();
         canvas.transform.Find("J_Match").GetComponent<OneVsOneMain>().ClgListPanel.AddComponent<Challenge_SetParament>();
         canvas.transform.Find("J_Match").GetComponent<OneVsOneMain>().RankListPanel.AddComponent<ChallengeRank_SetParament>();
         canvas.AddComponent<AwardShow>();
@@ -72,6 +80,7 @@ public static class Scenes
         canvas.transform.Find("LevelUpQuestTips").gameObject.AddComponent<LevelUpQuestTips>();
         canvas.transform.Find("O_Setting/ScrollStaff").gameObject.AddComponent<ScrollStaff>();
         canvas.transform.Find("Panel_RandomMap").GetComponent<RandomMap>().Panel_Frame_Tips = (RectTransform)canvas.transform.Find("RandomMapBottom/Panel_Frame_Tips");
+        canvas.transform.Find("Panel_RandomMap").GetComponent<RandomMap>().Panel_Frame_Help = (RectTransform)canvas.transform.Find("RandomMapBottom/Panel_Frame_Help");
         canvas.transform.Find("C_Court").gameObject.AddComponent<C_CourtMain>().ZhengWu_Black.gameObject.SetActive(false);
         canvas.transform.Find("C_Court/ZhengWu_Black").gameObject.AddComponent<ZhengWu_Main>();
         canvas.transform.Find("C_Court/ZhengWu_Black/Frame_LingShang").gameObject.AddComponent<ZhengWu1_SetParament>();
@@ -91,6 +100,9 @@ public static class Scenes
         HeroConfig config = canvas.GetComponent<UI_ShowMode>().B_HeroSetting.GetComponent<HeroConfig>();
         config.gameObject.SetActive(false);
         config.transform.Find("PickIcon").gameObject.SetActive(false);
+        config.List_Heros_Main.SetParent(config.List_Heros, false); // each tab holds its main list (HeroConfig.cs:345 puts it back there)
+        config.List_Soldiers_Main.SetParent(config.List_Soldiers, false);
+        config.List_Equips_Main.SetParent(config.List_Equips, false);
         GameObject heroRow = List(config.List_Heros_Main.GetComponent<Hero_SetParament>(), out config.Scrooll_Hero);
         heroRow.AddComponent<Item_Parament>(); // its page is linked in the prefab: a copy keeps the link
         Icon(heroRow, "Sprite_BG/Sprite_Icon", Icon_Drag.DragMode.DRAG_HERO, Icon_Drag.DropMode.NONE);
@@ -132,6 +144,7 @@ public static class Scenes
         // The ability tree: its panels' buttons and the abilities set on them (the panel starts hidden).
         HeroAbility ability = canvas.GetComponent<UI_ShowMode>().Black_Ability.GetComponent<HeroAbility>();
         ability.gameObject.SetActive(false);
+        ability.Black_AddAbility.SetActive(false);
         Abilities(ability.Panel_Equip, 1, 2);
         Abilities(ability.Panel_Soldier, 3);
         Abilities(ability.Panel_BackSoldier, 4);
@@ -142,6 +155,15 @@ public static class Scenes
         Abilities(ability.Panel_FarMove, 11);
         // the HP-fragment bar is a frame of its own inside the map panel (fn_SetModePartShow hides the Fragment's parent)
         canvas.transform.Find("Panel_RandomMap").GetComponent<RandomMap>().Fragment.transform.SetParent(canvas.transform.Find("Panel_RandomMap/FragmentFrame"), false);
+        // Every recycled list (not those loaded whole from a text asset) shows four rows, and its scroll view calls its
+        // fn_ScroollPos when its content moves (onValueChanged).
+        foreach (CopyItem.Root_SetParament list in canvas.GetComponentsInChildren<CopyItem.Root_SetParament>(true).Where(l => l.GetComponents<List_LoadCopy>().Length == 0))
+        {
+            list.ListHeight_Count = 4;
+            ScrollRect scroll = list.GetComponent<ScrollRect>();
+            scroll.content = list.Scrooll_ItemParent;
+            scroll.onValueChanged.AddListener(position => list.fn_ScroollPos());
+        }
     }
 
     // A list that its scene fills from a text asset (List_LoadCopy), the scroll's content (its items' parent) first.
@@ -152,13 +174,12 @@ public static class Scenes
         list.AddComponent<List_LoadCopy>().List_Base = Resources.Load<TextAsset>("Datas/" + data);
     }
 
-    // A scrolled list: its content object "Scrooll_Parent" is its first child; four rows are shown. Gives its row prefab.
+    // A scrolled list: its content object "Scrooll_Parent" is its first child. Gives its row prefab.
     static GameObject List(CopyItem.Root_SetParament list, out RectTransform content)
     {
         content = list.Scrooll_ItemParent;
         content.name = "Scrooll_Parent";
         content.SetAsFirstSibling();
-        list.ListHeight_Count = 4;
         return list.Ref_ItemCell;
     }
 

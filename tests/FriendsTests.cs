@@ -75,6 +75,7 @@ public class FriendsTests : System.IDisposable
         Assert.Equal("", Program.Find("Canvas/F_Friends/inputAddName").GetComponent<InputField>().text);
         Program.Perform("server player respAddFriend [20004, \"dave\", 0]");
         Assert.Equal("Canvas/F_Friends/Text_FrientNum: 3/30", Game.Show("Canvas/F_Friends/Text_FrientNum"));
+        Assert.Contains("Ref_ItemCell_2/F_Friend/Text_Name: dave", Game.Show("Canvas/F_Friends/FriendList_Script"));
         Assert.Equal(new[] { "bob", "carol", "dave" }, alice.FriendList_Info.Values.Select(f => f.name));
 
         Menu("Click_reqAddFriend_byID");

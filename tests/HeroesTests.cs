@@ -58,14 +58,14 @@ public class HeroesTests
     public void TheRosterListsTheHeroesAndDraggingOneOntoThePortraitMakesItTheCurrentHero()
     {
         OpenHeroPage();
-        Assert.Contains("Ref_ItemCell_1/Sprite_BG/Sprite_StaHp/Text_Name: 胡亥", Game.Show(Page + "List_Heros_Main"));
+        Assert.Contains("Ref_ItemCell_1/Sprite_BG/Sprite_StaHp/Text_Name: 胡亥", Game.Show(Page + "List_Heros/List_Heros_Main"));
         Assert.Contains("List_Waiting/Scrooll_Parent/Ref_ItemCell_0/Text_Name: 周幽王", Game.Show(Page + "List_Heros"));
 
-        Drag("List_Heros_Main/Scrooll_Parent/Ref_ItemCell_1/Sprite_BG/Sprite_Icon", "List_Heros_Main/HeroPortrait_Parent/Hero_Portrait");
+        Drag("List_Heros/List_Heros_Main/Scrooll_Parent/Ref_ItemCell_1/Sprite_BG/Sprite_Icon", "List_Heros/List_Heros_Main/HeroPortrait_Parent/Hero_Portrait");
         Assert.Equal("reqChangeHero(2)", Last());
         Program.Perform("server player respChangeHero [2,0]");
         Assert.Equal(2, UI.inst.player().CurHeroID_Base);
-        Assert.Contains("Text_Hero_HP: 25", Game.Show(Page + "List_Heros_Main/HeroPortrait_Parent"));
+        Assert.Contains("Text_Hero_HP: 25", Game.Show(Page + "List_Heros/List_Heros_Main/HeroPortrait_Parent"));
         Assert.DoesNotContain(EngineLoop.exceptions, e => e.StackTrace.Contains("Icon_Drag") || e.StackTrace.Contains("Hero_SetParament"));
     }
 
@@ -75,13 +75,13 @@ public class HeroesTests
         Avatar me = OpenHeroPage();
         Program.Perform("server player respChangeHero [2,3]");
         Assert.Equal(1, me.CurHeroID_Base);
-        Assert.Contains("Text_Hero_HP: 30", Game.Show(Page + "List_Heros_Main/HeroPortrait_Parent"));
+        Assert.Contains("Text_Hero_HP: 30", Game.Show(Page + "List_Heros/List_Heros_Main/HeroPortrait_Parent"));
 
         // an update of another owned hero redraws its row, not the current hero's portrait
         string hero2 = "{\"HeroID\":2,\"EquipID\":0,\"SoldierID1\":1,\"SoldierID2\":0,\"SoldierID3\":0,\"SoldierID4\":0,\"SoldierID5\":0,\"Stamina\":6,\"HeroHp\":28,\"Level\":2,\"Exp\":10,\"lastDate\":-1,\"recruitPriceType\":0,\"recruitPrice\":0,\"recruitDate\":0,\"Abilities\":[],\"AbilityPoint\":1}";
         Program.Perform("server player onUpdateHeroInfo [" + hero2 + "]");
-        Assert.Contains("Ref_ItemCell_1/Sprite_BG/Sprite_StaHp/Text_HP: 28", Game.Show(Page + "List_Heros_Main"));
-        Assert.Contains("Text_Hero_HP: 30", Game.Show(Page + "List_Heros_Main/HeroPortrait_Parent"));
+        Assert.Contains("Ref_ItemCell_1/Sprite_BG/Sprite_StaHp/Text_HP: 28", Game.Show(Page + "List_Heros/List_Heros_Main"));
+        Assert.Contains("Text_Hero_HP: 30", Game.Show(Page + "List_Heros/List_Heros_Main/HeroPortrait_Parent"));
         Assert.Equal(5, me.Stamina);
 
         // a waiting hero's update and removal
@@ -97,7 +97,7 @@ public class HeroesTests
     public void SoldiersAreDraggedIntoAHerosSlotsAndOff()
     {
         Avatar me = OpenHeroPage();
-        Program.Perform("click " + Page + "List_Heros_Main/Scrooll_Parent/Ref_ItemCell_0/Soldiers_Bottom HeroConfig Click_OpenExtend True");
+        Program.Perform("click " + Page + "List_Heros/List_Heros_Main/Scrooll_Parent/Ref_ItemCell_0/Soldiers_Bottom HeroConfig Click_OpenExtend True");
         Program.Perform("wait 2");
         string soldiers = "List_Extend/List_Soldiers_Main/Scrooll_Parent/", slots = "Scrooll_Hero/Ref_ItemCell_0/Soldiers_Bottom/";
         // another hero's update leaves the pulled-out row alone
@@ -128,7 +128,7 @@ public class HeroesTests
     public void EquipmentIsDraggedOntoAHeroAndOffAndTheRowShowsIt()
     {
         Avatar me = OpenHeroPage();
-        Program.Perform("click " + Page + "List_Heros_Main/Scrooll_Parent/Ref_ItemCell_0/Equip/Equip_Icon HeroConfig Click_OpenExtend False");
+        Program.Perform("click " + Page + "List_Heros/List_Heros_Main/Scrooll_Parent/Ref_ItemCell_0/Equip/Equip_Icon HeroConfig Click_OpenExtend False");
         Program.Perform("wait 2");
         Drag("List_Extend/List_Equips_Main/Scrooll_Parent/Ref_ItemCell_0/Equip/Sprite_Icon", "Scrooll_Hero/Ref_ItemCell_0/Equip/Equip_Icon", 0);
         Assert.Equal("reqSetEquip(1,2)", Last());
@@ -152,26 +152,27 @@ public class HeroesTests
         Program.Perform("server player onUpdateEquipInfo [{\"equipID\":4,\"canUse\":0,\"lastDate\":99000,\"useRec1\":0,\"useRec2\":0,\"useCurr\":0,\"num\":0}]");
         Assert.Equal(99000 - LocalTime.GetDateNum(), me.fn_GetListInfo_EquipStill(4)["lastDate"]);
         Program.Perform("server player onUpdateEquipInfo [{\"equipID\":1,\"canUse\":1,\"lastDate\":0,\"useRec1\":0,\"useRec2\":0,\"useCurr\":0,\"num\":0}]");
-        Assert.Contains("Ref_ItemCell_1/Text_Name: 琥珀带钩", Game.Show(Page + "List_Equips_Main"));
+        Assert.Contains("Ref_ItemCell_1/Text_Name: 琥珀带钩", Game.Show(Page + "List_Equips/List_Equips_Main"));
+        Assert.DoesNotContain("List_Heros_Main", Game.Show("Canvas/B_HeroSetting"));
 
         Program.Perform("server player onUpdateBarrackInfo [{\"typeID\":3,\"canUse\":0,\"lastDate\":0}]");
         Program.Perform("click Canvas/B_HeroSetting HeroConfig fn_ClickCurrentLabel 2");
         Assert.Contains("Ref_ItemCell_1/Text_Name: 剑兵", Game.Show(Page + "List_Soldiers/List_Waiting"));
 
         Program.Perform("click Canvas/B_HeroSetting HeroConfig fn_ClickCurrentLabel 1");
-        Program.Perform("touch down " + Page + "List_Heros_Main/Scrooll_Parent/Ref_ItemCell_1/Level_Bottom");
-        Program.Perform("click " + Page + "List_Heros_Main/Scrooll_Parent/Ref_ItemCell_1 Item_Parament Click_OpenHeroInfo");
+        Program.Perform("touch down " + Page + "List_Heros/List_Heros_Main/Scrooll_Parent/Ref_ItemCell_1/Level_Bottom");
+        Program.Perform("click " + Page + "List_Heros/List_Heros_Main/Scrooll_Parent/Ref_ItemCell_1 Item_Parament Click_OpenHeroInfo");
         Assert.Contains("Canvas/K_HeroData/Text_Name: 胡亥", Game.Show("Canvas/K_HeroData"));
         Program.Perform("click Canvas UI_ShowMode fn_GoBack");
-        Program.Perform("touch down " + Page + "List_Soldiers_Main/Scrooll_Parent/Ref_ItemCell_0/Text_Name");
-        Program.Perform("click " + Page + "List_Soldiers_Main/Scrooll_Parent/Ref_ItemCell_0 Item_Parament Click_OpenSoldierInfo");
+        Program.Perform("touch down " + Page + "List_Soldiers/List_Soldiers_Main/Scrooll_Parent/Ref_ItemCell_0/Text_Name");
+        Program.Perform("click " + Page + "List_Soldiers/List_Soldiers_Main/Scrooll_Parent/Ref_ItemCell_0 Item_Parament Click_OpenSoldierInfo");
         Assert.Contains("Canvas/L_SoldierData/Text_Class: 刀兵", Game.Show("Canvas/L_SoldierData"));
 
         // a slow press is not a tap
         Program.Perform("click Canvas UI_ShowMode fn_GoBack");
-        Program.Perform("touch down " + Page + "List_Heros_Main/Scrooll_Parent/Ref_ItemCell_0/Level_Bottom");
+        Program.Perform("touch down " + Page + "List_Heros/List_Heros_Main/Scrooll_Parent/Ref_ItemCell_0/Level_Bottom");
         Program.Perform("wait 1");
-        Program.Perform("click " + Page + "List_Heros_Main/Scrooll_Parent/Ref_ItemCell_0 Item_Parament Click_OpenHeroInfo");
+        Program.Perform("click " + Page + "List_Heros/List_Heros_Main/Scrooll_Parent/Ref_ItemCell_0 Item_Parament Click_OpenHeroInfo");
         Assert.False(Program.Find("Canvas/K_HeroData").activeInHierarchy);
     }
 
@@ -179,7 +180,7 @@ public class HeroesTests
     public void AnAbilityWithEnoughPointsIsConfirmedAndRequested()
     {
         Avatar me = OpenHeroPage();
-        Program.Perform("click " + Page + "List_Heros_Main/Scrooll_Parent/Ref_ItemCell_0/Abilitys Item_Parament Click_OpenHeroAbility");
+        Program.Perform("click " + Page + "List_Heros/List_Heros_Main/Scrooll_Parent/Ref_ItemCell_0/Abilitys Item_Parament Click_OpenHeroAbility");
         Assert.Contains("Canvas/Black_Ability/Text_AbilityPoint: 2", Game.Show("Canvas/Black_Ability"));
         Program.Perform("touch click Canvas/Black_Ability/Panel_Equip/Ability2");
         Assert.True(Program.Find("Canvas/Black_Ability/Black_AddAbility").activeSelf);

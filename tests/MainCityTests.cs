@@ -167,12 +167,23 @@ public class MainCityTests
         Program.Perform("wait 2");
         Assert.Equal("Canvas/TextFrame_Tips/Text_Content: 在府邸中寻访武将。", Game.Show("Canvas/TextFrame_Tips"));
 
+        // step 2 on the hero page (the buy window closed), step 4 once the abilities open (their confirm closed)
+        Program.Perform("server player onHeroInfoList [{\"values\":[" + string.Join(",", new[] { "3,\"lastDate\":99999", "1,\"lastDate\":-1" }.Select(h => "{\"HeroID\":" + h + ",\"EquipID\":0,\"SoldierID1\":0,\"SoldierID2\":0,\"SoldierID3\":0,\"SoldierID4\":0,\"SoldierID5\":0,\"Stamina\":3,\"HeroHp\":20,\"Level\":1,\"Exp\":0,\"recruitPriceType\":0,\"recruitPrice\":0,\"recruitDate\":0,\"Abilities\":[],\"AbilityPoint\":1}")) + "]}]");
+        me.reqSetTutorialID(2);
+        Program.Perform("click Canvas UI_ShowMode Click_SwitchUIScene 7");
+        Assert.Equal("Canvas/TextFrame_Tips/Text_Content: 招募寻访到的武将。", Game.Show("Canvas/TextFrame_Tips"));
+        me.reqSetTutorialID(4);
+        Program.Perform("click Canvas/Black_Ability HeroAbility fn_OpenAbilityPanel 1");
+        Assert.Equal("Canvas/TextFrame_Tips/Text_Content: 点击技能，装备第一个技能。", Game.Show("Canvas/TextFrame_Tips"));
+
         // step 7 (add the cavalry) without cavalry goes on to step 8, which points at the way back from home
         me.reqSetTutorialID(7);
         UI_ShowMode.self.fn_StartNewGuide();
         Assert.Equal(8, me.guide);
         Assert.True(Asked("reqSetTutorialID", 8));
         Assert.Equal("Canvas/TextFrame_Tips/Text_Content: 点击返回。", Game.Show("Canvas/TextFrame_Tips"));
+        Program.Perform("click Canvas UI_ShowMode Click_SwitchUIScene 2");
+        Assert.Equal("Canvas/TextFrame_Tips/Text_Content: 购买宝物。", Game.Show("Canvas/TextFrame_Tips"));
         Assert.Empty(EngineLoop.exceptions);
     }
 
@@ -187,7 +198,7 @@ public class MainCityTests
         Assert.Equal("以下宝物已用完：血石带钩,碧雕玉珩,", Tip());
         Assert.Empty(UI.inst.player().AllTips);
         Program.Perform("click Canvas UI_ShowMode Click_OpenHelp_Find");
-        Assert.Equal("寻访", RandomMap.self.Panel_Frame_Help.Find("Frame/LabBottom/Text").GetComponent<Text>().text);
+        Assert.Equal("Canvas/RandomMapBottom/Panel_Frame_Help/Frame/LabBottom/Text: 寻访", Game.Show("Canvas/RandomMapBottom/Panel_Frame_Help/Frame/LabBottom"));
         Assert.False(RandomMap.self.Panel_Frame_Tips.gameObject.activeSelf);
     }
 

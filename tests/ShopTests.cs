@@ -8,8 +8,9 @@ using Xunit;
 public class ShopTests
 {
     const string Shop = "Canvas/G_Shop/List_Shop/Scrooll_Parent/";
-    const string Waiting = "[{\"values\":[{\"HeroID\":3,\"EquipID\":0,\"SoldierID1\":0,\"SoldierID2\":0,\"SoldierID3\":0,\"SoldierID4\":0,\"SoldierID5\":0,\"Stamina\":3,\"HeroHp\":20,\"Level\":1,\"Exp\":0,\"lastDate\":99999,\"recruitPriceType\":0,\"recruitPrice\":0,\"recruitDate\":0,\"Abilities\":[],\"AbilityPoint\":0}," +
-        "{\"HeroID\":1,\"EquipID\":0,\"SoldierID1\":0,\"SoldierID2\":0,\"SoldierID3\":0,\"SoldierID4\":0,\"SoldierID5\":0,\"Stamina\":5,\"HeroHp\":30,\"Level\":3,\"Exp\":0,\"lastDate\":-1,\"recruitPriceType\":0,\"recruitPrice\":0,\"recruitDate\":0,\"Abilities\":[],\"AbilityPoint\":0}]}]";
+    static readonly string Waiting = "[{\"values\":[{\"HeroID\":3,\"EquipID\":0,\"SoldierID1\":0,\"SoldierID2\":0,\"SoldierID3\":0,\"SoldierID4\":0,\"SoldierID5\":0,\"Stamina\":3,\"HeroHp\":20,\"Level\":1,\"Exp\":0,\"lastDate\":99999,\"recruitPriceType\":0,\"recruitPrice\":0,\"recruitDate\":0,\"Abilities\":[],\"AbilityPoint\":0}," +
+        "{\"HeroID\":1,\"EquipID\":0,\"SoldierID1\":0,\"SoldierID2\":0,\"SoldierID3\":0,\"SoldierID4\":0,\"SoldierID5\":0,\"Stamina\":5,\"HeroHp\":30,\"Level\":3,\"Exp\":0,\"lastDate\":-1,\"recruitPriceType\":0,\"recruitPrice\":0,\"recruitDate\":0,\"Abilities\":[],\"AbilityPoint\":0}" +
+        string.Concat(new[] { 2, 4, 5, 8, 9 }.Select(id => ",{\"HeroID\":" + id + ",\"EquipID\":0,\"SoldierID1\":0,\"SoldierID2\":0,\"SoldierID3\":0,\"SoldierID4\":0,\"SoldierID5\":0,\"Stamina\":5,\"HeroHp\":30,\"Level\":1,\"Exp\":0,\"lastDate\":-1,\"recruitPriceType\":0,\"recruitPrice\":0,\"recruitDate\":0,\"Abilities\":[],\"AbilityPoint\":0}")) + "]}]";
     const string Barracks = "[{\"values\":[{\"typeID\":1,\"canUse\":1,\"lastDate\":-1},{\"typeID\":3,\"canUse\":0,\"lastDate\":0}]}]";
     const string Equips = "[{\"values\":[{\"equipID\":32,\"canUse\":0,\"lastDate\":0,\"useRec1\":0,\"useRec2\":0,\"useCurr\":0,\"num\":2},{\"equipID\":2,\"canUse\":1,\"lastDate\":99999,\"useRec1\":0,\"useRec2\":0,\"useCurr\":0,\"num\":0}]}]";
 
@@ -30,15 +31,21 @@ public class ShopTests
         Program.Perform("server player onPoetryInfoList [[{\"type\":6,\"class\":2,\"num\":3}]]");
         Program.Perform("click Canvas/B_HeroSetting HeroConfig fn_ClickCurrentLabel 1");
         Program.Perform("touch click Canvas/B_HeroSetting/List_Heros/List_Waiting/Scrooll_Parent/Ref_ItemCell_0/BuyButton_Both");
-        Assert.Contains("Bottom_Red/Button_Gold/Text_Num: 0", Game.Show("BuyManager/Frame_Buy"));
+        Assert.Contains("Bottom_Red/Button_Gold/Text_Num: 0", Game.Show("BuyManager/Black_Buy/Frame_Buy"));
         Program.Perform("touch click BuyManager/Toggle_UsePoetry");
-        Assert.Contains("Bottom_Red/Button_Gold/Text_Num: 100", Game.Show("BuyManager/Frame_Buy"));
+        Assert.Contains("Bottom_Red/Button_Gold/Text_Num: 100", Game.Show("BuyManager/Black_Buy/Frame_Buy"));
         Program.Perform("click BuyManager BuyManager click_BuyOK 1");
         Assert.Equal("reqRecruitHero(3,1)", Last());
         Program.Perform("server player respRecruitHero [3,0," + LocalTime.GetDateNum() + ",1,100]");
-        Assert.Contains("Ref_ItemCell_1/Sprite_BG/Sprite_StaHp/Text_Name: 周幽王", Game.Show("Canvas/B_HeroSetting/List_Heros_Main"));
         Assert.Equal(100, me.fn_GetListInfo_Hero(3)["recruitPrice"]);
         Assert.Equal(3, me.fn_GetListInfo_Hero(3)["recruitDate"]);
+        // the roster of seven scrolls to him, recycling its rows as it moves: the top row is his, and a refresh finds it
+        Program.Perform("wait 1");
+        Transform top = Program.Find("Canvas/B_HeroSetting/List_Heros/List_Heros_Main/Scrooll_Parent").transform.GetChild(0);
+        Assert.Equal(3, top.GetComponent<Item_Parament>().ItemID);
+        Program.Perform("server player onUpdateHeroInfo [{\"HeroID\":3,\"EquipID\":0,\"SoldierID1\":0,\"SoldierID2\":0,\"SoldierID3\":0,\"SoldierID4\":0,\"SoldierID5\":0,\"Stamina\":3,\"HeroHp\":20,\"Level\":2,\"Exp\":0,\"lastDate\":-1,\"recruitPriceType\":1,\"recruitPrice\":100,\"recruitDate\":3,\"Abilities\":[],\"AbilityPoint\":0}]");
+        Assert.Contains(top.name + "/Sprite_BG/Sprite_StaHp/Text_Name: 周幽王", Game.Show("Canvas/B_HeroSetting/List_Heros/List_Heros_Main/Scrooll_Parent/" + top.name));
+        Assert.Contains(top.name + "/Level_Bottom/Text_LevelNum: 2", Game.Show("Canvas/B_HeroSetting/List_Heros/List_Heros_Main/Scrooll_Parent/" + top.name));
     }
 
     [Fact]
@@ -55,12 +62,12 @@ public class ShopTests
         Program.Perform("set player gold 40");
         Program.Perform("click BuyManager BuyManager click_BuyOK 1");
         Program.Perform("touch click Canvas/B_HeroSetting/List_Heros/List_Waiting/Scrooll_Parent/Ref_ItemCell_0/BuyButton_Both");
-        Assert.False(Program.Find("BuyManager").activeSelf);
+        Assert.False(Program.Find("BuyManager/Black_Buy").activeSelf);
         Assert.Equal(sent, Server.requests.Count);
 
         // renewing equipment with copper: the server says there is not enough
         Program.Perform("click Canvas/B_HeroSetting HeroConfig fn_ClickCurrentLabel 3");
-        Program.Perform("touch click Canvas/B_HeroSetting/List_Equips_Main/Scrooll_Parent/Ref_ItemCell_1/BuyButton_Both");
+        Program.Perform("touch click Canvas/B_HeroSetting/List_Equips/List_Equips_Main/Scrooll_Parent/Ref_ItemCell_1/BuyButton_Both");
         Program.Perform("click BuyManager BuyManager click_BuyOK 0");
         Assert.Equal("reqRecruitEquip(2,0)", Last());
         Program.Perform("server player respRecruitEquip [2,99999,0,3]");
@@ -73,7 +80,7 @@ public class ShopTests
         Program.Perform("click BuyManager BuyManager click_BuyOK 1");
         Assert.Equal("reqRecruitBarrack(3,1)", Last());
         Program.Perform("server player respRecruitBarrack [3,99999,0]");
-        Assert.Contains("Ref_ItemCell_1/Text_Name: 剑兵", Game.Show("Canvas/B_HeroSetting/List_Soldiers_Main"));
+        Assert.Contains("Ref_ItemCell_1/Text_Name: 剑兵", Game.Show("Canvas/B_HeroSetting/List_Soldiers/List_Soldiers_Main"));
     }
 
     [Fact]
@@ -101,7 +108,10 @@ public class ShopTests
     {
         Open(7);
         Program.Perform("click Canvas/B_HeroSetting HeroConfig fn_ClickCurrentLabel 3");
-        Program.Perform("click Canvas/B_HeroSetting/List_Equips_Main/Scrooll_Parent/Ref_ItemCell_0/UseButton Item_Parament Click_UseItem");
+        // after a purchase (the buy window closes), the use window still opens
+        Program.Perform("touch click Canvas/B_HeroSetting/List_Equips/List_Equips_Main/Scrooll_Parent/Ref_ItemCell_1/BuyButton_Both");
+        Program.Perform("click BuyManager BuyManager click_BuyOK 0");
+        Program.Perform("click Canvas/B_HeroSetting/List_Equips/List_Equips_Main/Scrooll_Parent/Ref_ItemCell_0/UseButton Item_Parament Click_UseItem");
         Assert.Contains("Frame/Bottom/LabBottom/Text: 人参", Game.Show("BuyManager/Frame_UseItem"));
         Program.Perform("click BuyManager BuyManager Click_UseItem");
         Assert.Equal("reqUseItem(32)", Last());

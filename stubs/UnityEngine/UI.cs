@@ -374,6 +374,14 @@ namespace UnityEngine.UI
             set { normalizedPosition = new Vector2(position.x, value); }
         }
         public void StopMovement() { velocity = Vector2.zero; }
+        // As Unity's, it tells its listeners after a frame in which its content moved (dragged, or set by a script).
+        Vector2 contentSeen;
+        void LateUpdate()
+        {
+            if (content == null || content.anchoredPosition == contentSeen) return;
+            contentSeen = content.anchoredPosition;
+            onValueChanged.Invoke(normalizedPosition);
+        }
     }
     public class Mask : UIBehaviour { }
     public class LayoutElement : UIBehaviour { }
