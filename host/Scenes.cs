@@ -186,18 +186,21 @@ public static class Scenes
     }
 
     // A player's children are the blocks it creates: what its fields hold sits elsewhere in the scene. Its team link
-    // prefab is LineRendererPF (the game looks for a team's link as "LineRendererPF(Clone)").
-    static void Player(string name)
+    // prefab is LineRendererPF (the game looks for a team's link as "LineRendererPF(Clone)"); its battle line is
+    // MainManager's. Player2 with its objects faces Player1 across the line (SoldierScript.InvertValue, oppBlocks[5 - x]).
+    static void Player(string name, MainManager main, float facing)
     {
         Transform player = Root(name, typeof(PlayerScript)).transform, view = new GameObject(name + "_View").transform;
+        player.eulerAngles = view.eulerAngles = new Vector3(0, facing, 0);
         foreach (Transform t in player.Cast<Transform>().ToList()) t.SetParent(view, false);
         player.GetComponent<PlayerScript>().GroupLink.name = "LineRendererPF";
+        player.GetComponent<PlayerScript>().BattleLine = main.BattleLine;
     }
 
     // The soldier prefabs are assets, not scene objects (kept under an inactive root): prefab i is of soldier type i
     // (fn_CreateNewSoldier takes SoldiersLibrary[typeID - 1]; fn_OpenSoldierInfo: typeID = soldierType + 1), and its
-    // soldiers run (a team's attack moves by RunSpeed until it is done). The flag (Chen Zhen's skill plants it) is a
-    // soldier prefab of type FLAG.
+    // soldiers run (a team's attack moves by RunSpeed until it is done) and cost their type's "cost" in d_soldiers
+    // (ActionConsume). The flag (Chen Zhen's skill plants it) is a soldier prefab of type FLAG.
     static void Prefabs(Transform[] soldiers, Transform flag)
     {
         Transform assets = new GameObject("Prefabs").transform;
@@ -208,6 +211,7 @@ public static class Scenes
             SoldierScript soldier = soldiers[i].gameObject.AddComponent<SoldierScript>();
             soldier.soldierType = (SoldierScript.SoldierType)i;
             soldier.RunSpeed = 3f;
+            int.TryParse(JSonLoader.self.GetTableInfo(JSonLoader.self.HeroSoldierList, i + 1, "cost").ToString(), out soldier.ActionConsume);
         }
         flag.SetParent(assets, false);
         flag.gameObject.AddComponent<SoldierScript>().soldierType = SoldierScript.SoldierType.FLAG;
@@ -227,8 +231,8 @@ public static class Scenes
         main.GetComponent<MainManager>().HpBottoms = new Texture[] { new Texture(), new Texture(), new Texture() };
         // The end panel holds the statistics: BattleStatistics finds the exit button beside StatPanel, MainManager in EndPanel.
         main.GetComponent<BattleStatistics>().StatPanel.SetParent(main.GetComponent<MainManager>().EndPanel.transform, false);
-        Player("Player1");
-        Player("Player2");
+        Player("Player1", main.GetComponent<MainManager>(), 0);
+        Player("Player2", main.GetComponent<MainManager>(), 180);
         Root("BG_BGM", typeof(BG_BGM));
         // The report's level-up toast and its six remarks.
         Root("LevelUpQuestTips", typeof(LevelUpQuestTips));

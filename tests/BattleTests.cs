@@ -103,7 +103,7 @@ public class BattleTests
         set player callForHelpUsed 1
         wait 3
         """;
-    // Alice's barrack is empty: she takes her spare soldiers, then picks a soldier without AP.
+    // Alice's barrack is empty: she takes her spare soldiers, then picks a soldier and drags one in without AP.
     const string Spare = """
         # the spare barrack
         click Player1 PlayerScript Click_UseBarrackSpare
@@ -114,6 +114,9 @@ public class BattleTests
         # a harmless mistake: no AP left, pick a soldier
         touch down Player1/BlockRef01
         touch up Player1/BlockRef01
+        touch down Player1_View/Barrack/BlockRef0
+        touch drag Player1/BlockRef05 0 0
+        touch up Player1/BlockRef05
         """;
     const string EndButton = """
         # end the round with the button
@@ -122,7 +125,7 @@ public class BattleTests
         wait 2
         """;
     // Bob's round after alice's, as the server replays it: his barrack soldier, a broken move, his hero, his row
-    // team's attack on alice's hero with the results, a failed skill, the end.
+    // team's attack on alice's soldiers 3 and 13 and her hero with the results, a failed skill, the end.
     // The start of bob's round: his barrack, the round, his first values.
     const string BobsRoundStart = """
         server OPP resetBarrack [{"values":[{"id":111,"typeID":1,"posID":1,"hp":3}]}]
@@ -145,8 +148,8 @@ public class BattleTests
         server OPP onMoveHero [4, -1]
         server OPP onUpdateAp [4, 3]
         wait 4
-        # the team attacks alice's hero
-        server OPP onStartAttack [6, 2, 0, 0, {"values":[{"mySoldierID":111,"oppSoldierID":0,"myHpDec":3,"oppHpDec":1,"extend":0,"posY":6},{"mySoldierID":102,"oppSoldierID":0,"myHpDec":3,"oppHpDec":1,"extend":0,"posY":6},{"mySoldierID":103,"oppSoldierID":0,"myHpDec":3,"oppHpDec":1,"extend":0,"posY":6}]}]
+        # the team attacks: 111 kills alice's 3 (posY 0) and hits her hero, 102 dies on her 13 (posY 1), 103 hits her hero
+        server OPP onStartAttack [6, 2, 0, 0, {"values":[{"mySoldierID":111,"oppSoldierID":3,"myHpDec":1,"oppHpDec":3,"extend":0,"posY":0},{"mySoldierID":111,"oppSoldierID":0,"myHpDec":2,"oppHpDec":1,"extend":0,"posY":6},{"mySoldierID":102,"oppSoldierID":13,"myHpDec":3,"oppHpDec":1,"extend":0,"posY":1},{"mySoldierID":103,"oppSoldierID":0,"myHpDec":3,"oppHpDec":1,"extend":0,"posY":6}]}]
         server OPP onUpdateAp [6, 2]
         server OPP onUpdateHp [6, 8, 7]
         server player oppFroutMoveResult [6, {"values":[]}, {"values":[]}]
@@ -250,6 +253,7 @@ public class BattleTests
         Assert.True(Program.Find("Player1_View/Button_BarrackSpare").activeSelf);
         Perform(Spare);
         Assert.False(Program.Find("Player1_View/Button_BarrackSpare").activeSelf);
+        Assert.Equal("Player1_View/Barrack/BlockRef0/SoldiersLibrary3(Clone)/NumberBottom/Child0: 3", Game.Show("Player1_View/Barrack"));
         Assert.Equal("clientapp: 机动力不足", Game.Show("clientapp"));
         Perform(EndButton);
         int id = UI.inst.player().id;
@@ -278,6 +282,7 @@ public class BattleTests
         PlayerScript me = Player(1), opp = Player(2);
         Assert.Equal(sent, Server.requests.Count);
         Assert.Equal(7, me.HitPoint);
+        Assert.Equal((false, 2), (me.SoldiersSets.ContainsKey(3), me.SoldiersSets[13].HitPoint));
         Assert.Equal(1, opp.HeroPos1);
         Assert.Empty(opp.SoldiersSets);
         Assert.Empty(opp.WD_BehaviorSequence);

@@ -221,7 +221,7 @@ public class SkillsTests
         (14, "", "", "105,2,1", "1:1,2,3,4:1,5:1", (me, opp) => Assert.False(me.SkillScript.fn_isButtonabel_Special())),
         (20, "", "", "0,0", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(PlayerScript.PlayerEquip.琥珀带钩, me.playerEquip2)),
         (30, "", "", "8", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal(1, UnityEngine.Object.FindObjectsOfType<Transform>().Count(t => t.name == "FireChain(Clone)"))),
-        (63, "", "", "1,2,3,3,2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal((1, 1), (me.BattleLine.GetChild(1).childCount, me.BattleLine.GetChild(2).childCount))),
+        (63, "", "", "1,2,3,3,2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Equal((1, 1), (MainManager.self.BattleLine.GetChild(1).childCount, me.BattleLine.GetChild(2).childCount))),
         // J: Fu Chai takes bob's 102 into alice's barrack; Guo Kai takes its HP; Fan Li sends soldier 2 to bob's field as a
         // traitor; Jing Ke's soldier 2 dies striking bob's 102 (a team's soldier at 0 HP stays, grayed).
         (11, "", "", "102,2", "1:1,2,3,4:1,5:1", (me, opp) => Assert.Same(me.SoldiersSets[102], me.Barrack.GetChild(1).GetComponent<BlockScript>().soldierScript)),
@@ -484,7 +484,8 @@ public class SkillsTests
     }
 
     // A pick skill's mode: the button turns it on (fn_SkillMode_Reset shows the targets), a finger goes down on soldier
-    // 2 and up on bob's soldier 101 (PickDown, Drag, isSkillUseable); if that sent nothing, the button turns it off.
+    // 2 and up on bob's soldier 101 (PickDown, Drag, isSkillUseable); Zou Yan's and Meng Chang Jun's picks on the battle
+    // line's blocks 1 and 4 (his third on alice's block 4) send them; if nothing was sent, the button turns the mode off.
     [Theory]
     [MemberData(nameof(PickHeroes))]
     public void APickSkillsModeTakesAFingerAndTheButtonTurnsItOff(int hero)
@@ -497,6 +498,12 @@ public class SkillsTests
             touch drag Player2/BlockRef00 0 0
             touch up Player2/BlockRef00
             """);
+        if (hero == 14 || hero == 63)
+        {
+            foreach (string block in new[] { "MainManager/BattleLine/BattleLineBlock01", "MainManager/BattleLine/BattleLineBlock04", "Player1/BlockRef04" }.Take(hero == 14 ? 3 : 2))
+                Perform("touch down " + block + "\ntouch up " + block);
+            Assert.Equal(hero == 14 ? "reqSkill(1, 1, 4, 104, (4.0, 1.0), (4.0, 1.0))" : "reqSkill(1, 1, 4, 0, (4.0, 0.0), (4.0, 0.0))", Sent().Last());
+        }
         if (!Sent().Last().StartsWith("reqSkill"))
             Perform("touch down Player1_View/SkillButtonScript\ntouch up Player1_View/SkillButtonScript");
         Assert.Empty(EngineLoop.exceptions);

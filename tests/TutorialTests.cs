@@ -18,7 +18,7 @@ public class TutorialTests
     // What the server sends after reqEnterNovice: the player and the level's AI opponent in battle, the battle's
     // data (a soldier of type 1 in the player's first barrack), the tutorial space.
     // (With newOpponent false, the level starts again in the same battle with the same opponent.)
-    static void ServerEntersLevel(string barrack = "{\"id\":1,\"typeID\":1,\"posID\":1,\"hp\":3}", bool newOpponent = true)
+    static void ServerEntersLevel(string barrack = "{\"id\":1,\"typeID\":1,\"posID\":1,\"hp\":3}", bool newOpponent = true, int hero = 1)
     {
         if (UI.inst.playerB() != null && newOpponent)
             Program.Perform("leave " + UI.inst.playerB().id);
@@ -28,7 +28,7 @@ public class TutorialTests
             Program.Perform("enter Avatar 教头 {\"inBattle\":1,\"isRobot\":1,\"spaceType\":4}");
         int me = UI.inst.player().id, opp = UI.inst.playerB().id;
         Program.Perform("server player respBattleInfo [{\"space\":{\"spaceType\":4,\"roundNum\":1,\"actionAvatarID\":" + me
-            + ",\"redRound\":0,\"dec\":0,\"mapID\":1,\"musicID\":1},\"player1\":" + Side(me, 1, 10, barrack)
+            + ",\"redRound\":0,\"dec\":0,\"mapID\":1,\"musicID\":1},\"player1\":" + Side(me, hero, 10, barrack)
             + ",\"player2\":" + Side(opp, 70, 5, "") + "}, 1]");
         Program.Perform("space battle_tutorial");
         Program.Perform("wait 3");
@@ -155,13 +155,14 @@ public class TutorialTests
     }
 
     // Job 3, the skill step of level 102: the tip asks for the hero's skill; the skill's reply moves the guide on
-    // to ending the round, which is then let through; the next round finds the guide done.
+    // to ending the round, which is then let through; the next round finds the guide done. Lian Po's skill (hero 43)
+    // plays out in a frame: the AP the server sends after the HP still shows.
     [Fact]
     public void SkillStepAdvancesOnTheSkillsReplyThenLetsTheRoundEnd()
     {
         Game.Start("tina");
         TutorialLevel.self.fn_EntryLevel(102);
-        ServerEntersLevel();
+        ServerEntersLevel(hero: 43);
         Program.Perform("set player heroSkillUseRemain 2");
         ServerStartsRound(5);
         Assert.Contains("Frame/Text_Title: 主将技能", Game.Show("MainManager/TipFrame_Black"));
@@ -171,6 +172,7 @@ public class TutorialTests
         Assert.Single(Sent("reqSkill"));
         ServerRepliesSkill();
         Assert.Equal("", Game.Show("MainManager/TipFrame_Black"));
+        Assert.Equal(0, MainManager.self.Player1.ActionPoints);
         Program.Perform("click MainManager MainManager fn_RoundEnd");
         Program.Perform("wait 2");
         Assert.Single(Sent("reqRoundEnd"));

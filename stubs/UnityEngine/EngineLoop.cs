@@ -256,12 +256,16 @@ namespace UnityEngine
                 if (!more) { r.stack.Pop(); continue; }
                 object current = top.Current;
                 if (current is IEnumerator nested) { r.stack.Push(nested); continue; }
+                if (current is Coroutine c && c.done) continue;
                 r.waitFor = current;
                 r.yieldFrame = Time.frameCount;
                 if (current is WaitForSeconds w) r.resumeAt = Time.time + w.seconds;
                 return;
             }
             Finish(r);
+            // Unity goes on with a coroutine waiting on this one as soon as it ends, in the same frame.
+            foreach (Routine waiting in routines.Where(x => x.waitFor == r.handle).ToList())
+                if (routines.Contains(waiting) && !waiting.owner.destroyed) Step(waiting);
         }
         static void Finish(Routine r)
         {
