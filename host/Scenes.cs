@@ -162,8 +162,8 @@ public static class Scenes
         Abilities(ability.Panel_FarMove, 11);
         // the HP-fragment bar is a frame of its own inside the map panel (fn_SetModePartShow hides the Fragment's parent)
         canvas.transform.Find("Panel_RandomMap").GetComponent<RandomMap>().Fragment.transform.SetParent(canvas.transform.Find("Panel_RandomMap/FragmentFrame"), false);
-        // Every recycled list (not those loaded whole from a text asset) shows four rows unless set above, and its scroll view calls its
-        // fn_ScroollPos when its content moves (onValueChanged).
+        // Every recycled list (not those loaded whole from a text asset) shows four rows unless set above, and its
+        // scroll view calls its fn_ScroollPos when its content moves (onValueChanged).
         foreach (CopyItem.Root_SetParament list in canvas.GetComponentsInChildren<CopyItem.Root_SetParament>(true).Where(l => l.GetComponents<List_LoadCopy>().Length == 0))
         {
             if (list.ListHeight_Count == 0) list.ListHeight_Count = 4;
