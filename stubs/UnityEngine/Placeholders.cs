@@ -54,8 +54,9 @@ namespace UnityEngine
         // the two apart (the row's script on the parent or the grandparent) by Unity's null.
         internal static bool HeldAbove(GameObject go, Type type)
         {
-            for (Transform t = go.transform.parent; t != null && type.Assembly != engine; t = t.parent)
-                if (t.gameObject.Existing(type) != null) return true;
+            if (IsScript(type))
+                for (Transform t = go.transform.parent; t != null; t = t.parent)
+                    if (t.gameObject.Existing(type) != null) return true;
             return false;
         }
 

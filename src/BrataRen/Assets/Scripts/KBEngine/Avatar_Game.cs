@@ -590,9 +590,9 @@ namespace KBEngine
                 Eq_SetParament.self.fn_UpdateItem(equipID);
             }
 
-            if (EquipID_CanUse.ContainsKey(equipID))
+            if (EquipID_CanUse.ContainsKey(equipID) || fn_GetListInfo_Equip(equipID) != null)   //已在装备表中（限时宝物或道具）
             {
-                if (EquipID_CanUse[equipID] == 1)
+                if (!EquipID_CanUse.ContainsKey(equipID) || EquipID_CanUse[equipID] == 1)
                 {
                     List_Equip[fn_GetListPosID_Equip(equipID)] = NewInfo;
                     if (Equip_SetParament.self)
@@ -607,14 +607,6 @@ namespace KBEngine
                     {
                         StayEquip_SetParament.self.fn_UpdateItem(equipID);
                     }
-                }
-            }
-            else if (fn_GetListInfo_Equip(equipID) != null)   //已在装备表中的道具
-            {
-                List_Equip[fn_GetListPosID_Equip(equipID)] = NewInfo;
-                if (Equip_SetParament.self)
-                {
-                    Equip_SetParament.self.fn_UpdateItem(equipID);
                 }
             }
                
