@@ -51,6 +51,9 @@ public static class Scenes
         BuyManager buy = Root("BuyManager", typeof(BuyManager)).GetComponent<BuyManager>();
         // UI_ShowMode sits on the main camera with MainSound (Icon_Drag.cs:49, ClickScroollGuide.cs:14).
         GameObject canvas = Camera("Canvas", typeof(MainSound), typeof(UI_ShowMode));
+        // The black fade starts clear and hidden, as each of its fades ends (UI_ShowMode.fn_FullScreenBlack).
+        canvas.GetComponent<UI_ShowMode>().UI_BlackFade.alpha = 0;
+        canvas.GetComponent<UI_ShowMode>().UI_BlackFade.gameObject.SetActive(false);
         // The buy window sits on its backdrop, which BuyManager shows and hides (Frame_Buy.parent) and the guide
         // checks (UI_ShowMode.Frame_Buy); it starts hidden.
         buy.Frame_Buy.SetParent(buy.transform.Find("Black_Buy"), false);

@@ -30,13 +30,12 @@ public class ArenaTests
         Program.Perform("wait 2");
     }
 
-    // Leaves the match screen, takes the server's battle result, comes back: what the score panel shows.
+    // Takes the server's battle result and comes back to the match screen as a battle's exit does (the main UI
+    // reloads, MainManager.fn_ExitBattle): what the score panel shows.
     static string BackAfterBattle(string result)
     {
-        Program.Perform("click Canvas UI_ShowMode fn_GoBack");
-        Program.Perform("wait 1");
         Program.Perform(result);
-        Program.Perform("click Canvas UI_ShowMode Click_QuickEnterScene 3");
+        Program.Perform("click clientapp UI fn_ResetToMainUI");
         Program.Perform("wait 2");
         return Game.Show("Canvas/J_Match/Panel_AddScore");
     }

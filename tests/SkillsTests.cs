@@ -486,7 +486,7 @@ public class SkillsTests
 
     // A pick skill's mode: the button turns it on (fn_SkillMode_Reset shows the targets), a finger goes down on soldier
     // 2 and up on bob's soldier 101 (PickDown, Drag, isSkillUseable); Zou Yan's and Meng Chang Jun's picks on the battle
-    // line's blocks 1 and 4 (his third on alice's block 4) send them; if nothing was sent, the button turns the mode off.
+    // line's blocks 1 and 4 (his third on bob's soldier 101) send them; if nothing was sent, the button turns the mode off.
     [Theory]
     [MemberData(nameof(PickHeroes))]
     public void APickSkillsModeTakesAFingerAndTheButtonTurnsItOff(int hero)
@@ -501,9 +501,9 @@ public class SkillsTests
             """);
         if (hero == 14 || hero == 63)
         {
-            foreach (string block in new[] { "MainManager/BattleLine/BattleLineBlock01", "MainManager/BattleLine/BattleLineBlock04", "Player1/BlockRef04" }.Take(hero == 14 ? 3 : 2))
+            foreach (string block in new[] { "MainManager/BattleLine/BattleLineBlock01", "MainManager/BattleLine/BattleLineBlock04", "Player2/BlockRef00" }.Take(hero == 14 ? 3 : 2))
                 Perform("touch down " + block + "\ntouch up " + block);
-            Assert.Equal(hero == 14 ? "reqSkill(1, 1, 4, 104, (4.0, 1.0), (4.0, 1.0))" : "reqSkill(1, 1, 4, 0, (4.0, 0.0), (4.0, 0.0))", Sent().Last());
+            Assert.Equal(hero == 14 ? "reqSkill(1, 1, 4, 200, (0.0, 2.0), (0.0, 2.0))" : "reqSkill(1, 1, 4, 0, (4.0, 0.0), (4.0, 0.0))", Sent().Last());
         }
         if (!Sent().Last().StartsWith("reqSkill"))
             Perform("touch down Player1_View/SkillButtonScript\ntouch up Player1_View/SkillButtonScript");

@@ -161,7 +161,7 @@ namespace UnityEngine
         }
         public Component GetComponent(Type type)
         {
-            return Existing(type) ?? (Placeholders.CanAdd(type) && !Placeholders.HeldAbove(this, type) ? Placeholders.Art(Add(type, true)) : null);
+            return Existing(type) ?? (Placeholders.CanAdd(type) && !Placeholders.Lacks(this, type) ? Placeholders.Art(Add(type, true)) : null);
         }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public Component GetComponent(string type)

@@ -15,7 +15,8 @@
 //    "X(Clone)", which only Instantiate makes at run time, is not there: Find returns null),
 //    GameObject.Find of a missing name creates that root (not a root of a scene that isn't loaded, which the host
 //    names when it registers the scene's builder: Unity's null), GetComponent of a missing component adds one (an Image
-//    so added carries a blank sprite; a game script that a parent holds is not added: Unity's null).
+//    so added carries a blank sprite; a game script that a parent holds, or that a prefab's copy holding other game
+//    scripts lacks, is not added: Unity's null).
 // A component the game adds while it runs (AddComponent outside a scene's build) gets none of these placeholders.
 // Instantiate copies an object with its children and its components' serialized fields, as Unity does.
 using System;
@@ -51,12 +52,14 @@ namespace UnityEngine
         }
 
         // A game script that a parent holds is its row's, as the prefab has it: the object lacks it, and the code tells
-        // the two apart (the row's script on the parent or the grandparent) by Unity's null.
-        internal static bool HeldAbove(GameObject go, Type type)
+        // the two apart (the row's script on the parent or the grandparent) by Unity's null. A prefab's copy that holds
+        // game scripts holds only those (a soldier has no FX_Hole: the code tells it from a hole by that null).
+        internal static bool Lacks(GameObject go, Type type)
         {
-            if (IsScript(type))
-                for (Transform t = go.transform.parent; t != null; t = t.parent)
-                    if (t.gameObject.Existing(type) != null) return true;
+            if (!IsScript(type)) return false;
+            if (go.instance && go.components.Any(c => IsScript(c.GetType()) && !c.destroyed)) return true;
+            for (Transform t = go.transform.parent; t != null; t = t.parent)
+                if (t.gameObject.Existing(type) != null) return true;
             return false;
         }
 
