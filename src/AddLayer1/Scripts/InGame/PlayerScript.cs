@@ -550,7 +550,7 @@ public partial class PlayerScript : MonoBehaviour
                 while (!fn_CheckTeamAttackDone())
                 {
                     float speed = Time.deltaTime * AttackSoldiers[0].RunSpeed;
-                    float nearDelta = MoveNum + speed - CurMoveNum;
+                    float nearDelta = CurMoveNum + 1 - MoveNum;
                     speed = Mathf.Min(speed, nearDelta);
                     fn_TeamForward(speed);
                     MoveNum += speed;
