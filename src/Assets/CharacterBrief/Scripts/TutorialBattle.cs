@@ -369,10 +369,17 @@ public class TutorialBattle : MonoBehaviour
         IntroduceText.gameObject.SetActive(false);
     }
 
+    private IEnumerator DnyTextIE;
+    private Text DnyText;
     public void shell_Anim_DnyTextShow(Text text, string AllString)
     {
-        StopCoroutine(Anim_DnyTextShow(text, AllString));
-        StartCoroutine(Anim_DnyTextShow(text, AllString));
+        if (DnyTextIE != null && DnyText == text)
+        {
+            StopCoroutine(DnyTextIE);
+        }
+        DnyText = text;
+        DnyTextIE = Anim_DnyTextShow(text, AllString);
+        StartCoroutine(DnyTextIE);
     }
     IEnumerator Anim_DnyTextShow(Text text, string AllString)
     {
@@ -798,13 +805,18 @@ public class TutorialBattle : MonoBehaviour
         }
     }
 
+    IEnumerator curSimTips;
     public void fn_ShowSimTips(bool show)
     {
         if(show)
         {
             SimTips.gameObject.SetActive(true);
-            StopCoroutine(IE_ShowSimTips());
-            StartCoroutine(IE_ShowSimTips());
+            if (curSimTips != null)
+            {
+                StopCoroutine(curSimTips);
+            }
+            curSimTips = IE_ShowSimTips();
+            StartCoroutine(curSimTips);
         }else{
             SimTips.gameObject.SetActive(false);
         }
