@@ -75,7 +75,7 @@ public class I_LvBuWei : Skill_Base
 				yield return null;
 			}
 			
-			OppEquipPic.sprite = CopyOppEquip.GetComponent<Image> ().sprite;
+			OppEquipPic.sprite = playerScript.MainScript.EquipIcon[(int)playerScript.playerEquip2 - 1];
 			Destroy (CopyOppEquip.gameObject);
 		}
 	}
