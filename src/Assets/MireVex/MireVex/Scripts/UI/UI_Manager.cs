@@ -101,7 +101,9 @@ public class UI_Manager : MonoBehaviour
 
     IEnumerator IE_EnterUIScene()
     {
+        Transform fadeParent = BlackFade.transform.parent;
         yield return StartCoroutine(IE_FadeOut("BattleLand"));
+        BlackFade.transform.SetParent(fadeParent);
         SceneManager.UnloadScene("BattleLand");
         SceneManager.LoadScene("MainUI", LoadSceneMode.Additive);
         yield return StartCoroutine(IE_FadeIn());
