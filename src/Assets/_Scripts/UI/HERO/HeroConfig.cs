@@ -202,12 +202,22 @@ public partial class HeroConfig : MonoBehaviour {
         Debug.Log("CurUseHeroID:" + player.CurHeroID_Base + "  goCurHero:" + goCurHero + "  ExtendListIsOpen:" + ExtendListIsOpen);
         //額外列表開啟中則直接收起
         if (ExtendListIsOpen && goCurHero) {
-            StartCoroutine(IE_CloseExtend(false, false));
+            StartCoroutine(IE_CloseExtendThenGotoHero());
             ExtendListIsOpen = false;
         }
         
-        if (goCurHero && List_Heros.gameObject.activeSelf) {
+        else if (goCurHero && List_Heros.gameObject.activeSelf) {
             //取得列表列位置
+            int pos = player.fn_GetListPosID_Hero(player.CurHeroID_Base);
+            fn_GotoHeroPos(pos, false);
+        }
+    }
+
+    //收起額外列表後移動至目前英雄位置
+    private IEnumerator IE_CloseExtendThenGotoHero() {
+        yield return StartCoroutine(IE_CloseExtend(false, false));
+        KBEngine.Avatar player = UI.inst.player();
+        if (List_Heros.gameObject.activeSelf) {
             int pos = player.fn_GetListPosID_Hero(player.CurHeroID_Base);
             fn_GotoHeroPos(pos, false);
         }
