@@ -114,7 +114,7 @@ public class Button_Skill : MonoBehaviour ,IPointerDownHandler , IPointerUpHandl
                 else
                 {
 
-                    if (fn_TestTutorial_mode() && fn_TestTutorial_ctrl("skillDown"))
+                    if (fn_TestTutorial_mode() && !fn_TestTutorial_ctrl("skillDown"))
                     {
                         DnyamicInfoManager.self.fn_AddShowDnyInfo(Localization.Get("IDS_DNYINFO_LookStep"));
                         ButtonImage.sprite = _lastSprite;
