@@ -81,7 +81,7 @@ public class B_WeiRan : HeroClass.Skill_Base {
 
     public override void fn_SkillMode_Drag() {
         DragDistance = Vector3.Distance(Input.mousePosition, PickPos);
-        if (DragDistance >= 50.0f) {
+        if (DragDistance >= 50.0f && fn_Pick1isSoldier()) {
             Vector3 DragVector = Input.mousePosition - PickPos;
             float DragX = DragVector.x;
             float DragY = DragVector.y;
@@ -105,10 +105,12 @@ public class B_WeiRan : HeroClass.Skill_Base {
     }
 
     IEnumerator ArrowStretch(Transform Arrow, bool OnOff = true) {
-        Arrow.GetComponent<Image>().color = OnOff ? Color.green : Color.white;
+        Image ArrowImage = Arrow.GetComponent<Image>();
+        ArrowImage.color = OnOff ? Color.green : Color.white;
+        Color ArrowColor = ArrowImage.color;
         float value = OnOff ? 100 : 72;
         RectTransform ArrowRect = Arrow.GetComponent<RectTransform>();
-        while (ArrowRect.sizeDelta.y != value) {
+        while (ArrowRect.sizeDelta.y != value && ArrowImage.color == ArrowColor) {
             ArrowRect.sizeDelta = new Vector2(56, Mathf.MoveTowards(ArrowRect.sizeDelta.y, value, Time.deltaTime * 300));
             yield return null;
         }
