@@ -131,7 +131,7 @@ public class JSonLoader : MonoBehaviour {
 	/// 添加英雄所有技能点到一表里头
 	/// </summary>
 	void fn_AddToHeroList(){
-		for (int i = 1; i < HeroLevelList.Count; i++) {
+		for (int i = 1; i <= HeroLevelList.Count; i++) {
 			JsonData item = HeroLevelList [i.ToString ()];
 			int level = int.Parse (item["Level"].ToString());
 			int EffectId = int.Parse(item ["EffectId"].ToString ());
