@@ -171,7 +171,7 @@ namespace KBEngine
                 "  loseCount:" + loseCount +
                 "  division:" + division);
 
-            if (UI_ShowMode.self && OneVsOneMain.self.isOpen())
+            if (UI_ShowMode.self && OneVsOneMain.self && OneVsOneMain.self.isOpen())
             {
                 return;
             }
