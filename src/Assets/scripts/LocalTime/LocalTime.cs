@@ -12,7 +12,7 @@ public class LocalTime : MonoBehaviour {
 	}
 	// 获取从1970年起的分钟数
 	public static uint GetSecondsNum(){
-		return (uint)Mathf.Floor(GetLongTime())/60;
+		return GetLongTime()/60;
 	}
 	// 获得时间戳
 	public static uint GetLongTime(){
