@@ -39,7 +39,11 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
-    public class UIBehaviour : MonoBehaviour { }
+    public class UIBehaviour : MonoBehaviour
+    {
+        protected virtual void OnEnable() { }
+        protected virtual void OnDisable() { }
+    }
 
     public class BaseEventData
     {
@@ -95,8 +99,8 @@ namespace UnityEngine.EventSystems
         GameObject pressed, dragged;
         PointerEventData pointer;
 
-        void OnEnable() { if (currentSystem == null) currentSystem = this; }
-        void OnDisable() { if (currentSystem == this) currentSystem = null; }
+        protected override void OnEnable() { if (currentSystem == null) currentSystem = this; }
+        protected override void OnDisable() { if (currentSystem == this) currentSystem = null; }
 
         public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
         internal GameObject PointerObject { get { return pointer?.pointerCurrentRaycast.gameObject; } }

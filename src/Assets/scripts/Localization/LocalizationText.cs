@@ -37,15 +37,17 @@ public class LocalizationText : Text
         text = str;
     }
 
-    void OnEnable()
+    protected override void OnEnable()
     {
+        base.OnEnable();
         LocalizationManager.OnLocalize += OnLocalize;
         if (keyString != string.Empty)
             OnLocalize();
     }
 
-    void OnDisable()
+    protected override void OnDisable()
     {
+        base.OnDisable();
         LocalizationManager.OnLocalize -= OnLocalize;
     }
 }
