@@ -137,8 +137,10 @@ public class MatchScript : MonoBehaviour
         {
             for (int i = TitleFlashList.Count - 1; i >=0 ; i--)
             {
-                Destroy(TitleFlashList[i].gameObject);
+                if (TitleFlashList[i])
+                    Destroy(TitleFlashList[i].gameObject);
             }
+            TitleFlashList.Clear();
         }
         isOpenedDF = false;
         isFollowing = false;
