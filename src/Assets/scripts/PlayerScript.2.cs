@@ -195,7 +195,7 @@ public partial class PlayerScript : MonoBehaviour
         {
             SliderAmount += Input.GetAxis("Mouse Y") * (Screen.height / 720f);
             SliderAmount *= 0.9f;
-            if (fn_isPlayer1() && SliderAmount > 30)
+            if ((fn_isPlayer1() && SliderAmount > 30) || (!fn_isPlayer1() && SliderAmount < -30))
             {
                 TouchOK = true;
                 AttackArrow.SetActive(true);
