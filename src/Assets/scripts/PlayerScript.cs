@@ -263,7 +263,7 @@ public partial class PlayerScript : MonoBehaviour
         for (int i = 2; i >= 0; i--)
             DestroyImmediate(Barrack.GetChild(i).gameObject);
 
-        for (int y = 0; y < LISTNUM_Y + 1; y++)
+        for (int y = 0; y < LISTNUM_Y + 2; y++)
         {
             for (int x = 0; x < LISTNUM_X; x++)
                 DestroyImmediate(Blocks[x, y].gameObject);
