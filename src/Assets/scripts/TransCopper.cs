@@ -30,12 +30,12 @@ public class TransCopper : MonoBehaviour {
         TransWindow = this.transform.gameObject;
         Text_MinNum.text = MinNum.ToString();
         slider.minValue = MinNum;
-        MaxNum = fn_GetMaxGlodLimit();
+        fn_GetMaxGlodLimit();
         InputGold = MinNum;
         slider.value = InputGold;
     }
     public void fn_OpenTransWindow() {
-		MaxNum = fn_GetMaxGlodLimit();
+		fn_GetMaxGlodLimit();
         TransWindow.SetActive(true);
     }
     void fn_UpdateInOutShow() {
@@ -48,7 +48,7 @@ public class TransCopper : MonoBehaviour {
         fn_UpdateInOutShow();
     }
     public void Click_AddMoney(int value) {
-        InputGold = Mathf.Clamp(InputGold + value, MinNum, MaxNum);
+        InputGold = Mathf.Clamp(InputGold + value, MinNum, (int)slider.maxValue);
         slider.value = InputGold;
     }
     public void Click_SendTranslateCopper() {
