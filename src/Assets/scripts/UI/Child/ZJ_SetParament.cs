@@ -81,6 +81,7 @@ public class ZJ_SetParament : CopyItem.Root_SetParament
                     HeroIcon.color = Color.white;
                 }
                 CurItem.GetComponent<ClickHeroIcon>().HeroId = i;
+                CurItem.GetComponent<ClickHeroIcon>().enabled = true;
 
             }
 
