@@ -88,7 +88,7 @@ namespace KBEngine
                 }
             }
 
-            if (Check_IsCurTalkAndOpenFriend(oppID))
+            if (info != null && Check_IsCurTalkAndOpenFriend(oppID))
             {
                 info.hasNewChat = false;
                 Friends_SetParament.self.fn_UpdateItem(frdInfo.Key);
@@ -482,7 +482,7 @@ namespace KBEngine
             int heroID = (int)HERO_INFO["HeroID"];
             if (fn_GetListInfo_Hero(heroID) != null)
                 OldHeroLevel = fn_GetListInfo_Hero(heroID)["Level"];
-            Debug.Log("onUpdateHeroInfo:" + heroID + "  LastDate:" + HeroID_LastDate[heroID]);
+            Debug.Log("onUpdateHeroInfo:" + heroID + "  LastDate:" + (HeroID_LastDate.ContainsKey(heroID) ? HeroID_LastDate[heroID].ToString() : "none"));
             Dictionary<string, int> NewInfo = fn_Translate_Hero(HERO_INFO);
             if (HeroID_LastDate.ContainsKey(heroID))
             {
@@ -530,7 +530,8 @@ namespace KBEngine
                     if (canUse == 1)
                     {
                         List_Soldier[fn_GetListPosID_Soldier(typeID)] = NewInfo;
-                        Soldier_SetParament.self.fn_UpdateItem(typeID);
+                        if (Soldier_SetParament.self)
+                            Soldier_SetParament.self.fn_UpdateItem(typeID);
                     }
                     else
                     {
