@@ -86,7 +86,7 @@ public class G_ChunShenJun : Skill_Base
                                 {
                                     Blocks[m, i].fn_ChangeDisplayState(BlockScript.DisplayState.HIGHLIGHT);
                                 }
-                                else
+                                else if (ssPointed && ssPointed.Team_Index == targetTeamNum)
                                 {
                                     Blocks[m, i].fn_ChangeDisplayState(BlockScript.DisplayState.NORMAL);
                                 }
@@ -102,7 +102,7 @@ public class G_ChunShenJun : Skill_Base
                                 {
                                     Blocks[j, m].fn_ChangeDisplayState(BlockScript.DisplayState.HIGHLIGHT);
                                 }
-                                else
+                                else if (ssPointed && ssPointed.Team_Index == targetTeamNum)
                                 {
                                     Blocks[j, m].fn_ChangeDisplayState(BlockScript.DisplayState.NORMAL);
                                 }
