@@ -37,7 +37,7 @@ public class G_QuYuan : Skill_Base
                         else
                         {
                             //Row
-                            for (int m = 0; m < LISTNUM_X; m++)
+                            for (int m = 0; m < LISTNUM_Y; m++)
                             {
                                 SoldierScript ssPointed = Blocks[j, m].soldierScript;
                                 if (ssPointed && ssPointed.Team_Index == targetTeamNum && playerScript.fn_TestLimitSoldierLV(ssPointed))
