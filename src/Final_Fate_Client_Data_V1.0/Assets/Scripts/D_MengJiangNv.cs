@@ -58,7 +58,7 @@ public class D_MengJiangNv : HeroClass.Skill_Base
 
 	public override void SetParament_Server ()
 	{
-		Para1 = PickBlock1_Script.soldierScript.Team_Index;
+		Para1 = PickBlock2_Script.soldierScript.Team_Index;
 	}
 
 	//==============
