@@ -176,12 +176,14 @@ public static class Scenes
         }
     }
 
-    // A list that its scene fills from a text asset (List_LoadCopy), the scroll's content (its items' parent) first.
+    // A list that its scene fills from a text asset (List_LoadCopy), four rows, the scroll's content (its items' parent) first.
     static void List(GameObject canvas, string path, System.Type script, string data)
     {
         GameObject list = canvas.transform.Find(path + "/Scrooll_ItemParent").parent.gameObject;
         list.AddComponent(script);
-        list.AddComponent<List_LoadCopy>().List_Base = Resources.Load<TextAsset>("Datas/" + data);
+        List_LoadCopy load = list.AddComponent<List_LoadCopy>();
+        load.List_Base = Resources.Load<TextAsset>("Datas/" + data);
+        load.ListHeight_Count = 4;
     }
 
     // A scrolled list: its content object "Scrooll_Parent" is its first child. Gives its row prefab.

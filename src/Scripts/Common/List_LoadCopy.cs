@@ -74,7 +74,7 @@ public class List_LoadCopy : MonoBehaviour {
     private void fn_CopyItem(RectTransform parent, GameObject RefItem)
     {
 
-        for (int i = 0; i < LenghtCount; i++)
+        for (int i = 0; i < Mathf.Min(LenghtCount, CopyCount_ZhuJian); i++)
         {
             RectTransform TempTrans = Instantiate(RefItem).GetComponent<RectTransform>();
             TempTrans.SetParent(parent);
