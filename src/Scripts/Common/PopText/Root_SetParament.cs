@@ -51,6 +51,11 @@ namespace CopyItem
 
         }
 
+        void OnDisable()
+        {
+            isMove = false;
+        }
+
         public void fn_SetScrollEnabled(bool enable)
         {
             ScrollRect sc = GetComponent<ScrollRect>();
@@ -199,7 +204,10 @@ namespace CopyItem
                     CurStartPos -= 1;
                     CurEndPos -= 1;
 
-                    fn_SetParament(CurStartPos, t);
+                    if (CurStartPos >= 0)
+                    {
+                        fn_SetParament(CurStartPos, t);
+                    }
                 }
             }
 
