@@ -482,7 +482,7 @@ public class RandomMap : MonoBehaviour
             }
             else
             {
-                if (mapData.Inn > 0 && MasterTatal < mapData.Battles * 0.7f && Random.Range(0,100) >= (float)MasterTatal / (float)mapData.Battles * 100 - 30)//减30增加旅店概率
+                if (mapData.Inn > 0 && MasterTatal > 1 && MasterTatal < mapData.Battles * 0.7f && Random.Range(0,100) >= (float)MasterTatal / (float)mapData.Battles * 100 - 30)//减30增加旅店概率
                 {
                     fn_SetIcon(curRect, IconParam.IconType.Inn, 0, true);
                     mapData.Inn--;
@@ -788,7 +788,7 @@ public class RandomMap : MonoBehaviour
             case 1: type = IconParam.IconType.Box; break;
             case 2: type = IconParam.IconType.Mystery; break;
             case 3:
-                if (FeederData.Count > 2)
+                if (FeederData.Count > 2 && FeederData.Exists(f => f[0] != 3))
                 {
                     fn_SetRandomFeeder(CurRect); return;
                 }
