@@ -726,8 +726,11 @@ namespace KBEngine
         {
             Debug.Log("取消并移除自己的挑战列表");
             int pos = ChallengeList_ID.FindIndex(d => ChallengeList_Info[d["id"]].DBID_1P == GetAvatarDBID());
-            ChallengeList_Info.Remove(ChallengeList_ID[pos]["id"]);
-            ChallengeList_ID.RemoveAt(pos);
+            if (pos >= 0)
+            {
+                ChallengeList_Info.Remove(ChallengeList_ID[pos]["id"]);
+                ChallengeList_ID.RemoveAt(pos);
+            }
 
             if (Challenge_SetParament.self)
             {
