@@ -341,6 +341,11 @@ public partial class PlayerScript : MonoBehaviour
                     }
                 }
 
+                if (j <= CurBlock.Coord_Y || Blocks[i, j].soldierScript)
+                {
+                    continue;
+                }
+
                 if (j > 0 && BeforeBlock.soldierScript && BeforeBlock != CurBlock)
                 {
                     bool isHasTraitor = true;
