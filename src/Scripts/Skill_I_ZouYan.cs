@@ -115,7 +115,7 @@ namespace HeroClass {
 					if (CurSnare) {
 						CurSnare.SetLifeNum (LiveNum, RoundNum);
 					} else {
-						fn_RemoveSnare (Snare);
+						fn_RemoveSnare (LineBlock.GetChild (0));
 						Sub_CreateSnare (LineBlock, Snare, LiveNum, RoundNum);
 					}
 				} else {
