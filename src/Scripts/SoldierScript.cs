@@ -842,7 +842,7 @@ public class SoldierScript : MonoBehaviour
 			}
 		}
 
-		if(oppSoldierID1 > 0) {
+		if(oppSoldierID1 > 0 && oppSoldier1) {
 			oppSoldier1.fn_CheckDestroy(fn_CheckJuInBaoFront(oppSoldier1) , PowerAddTo.Both);
 		}
 		else if(KillHero) {
