@@ -890,7 +890,10 @@ public class UI_ShowMode : MonoBehaviour
         
         KeyValuePair<string, object> ListObj = curPlayer.fn_GetNextTimeEndTips();
         if (this.transform == null || ListObj.Key == null)
+        {
+            isOpenTips = false;
             yield break;
+        }
 
         string key = ListObj.Key;
         List<int> listValue = (List<int>)ListObj.Value;
@@ -1492,7 +1495,10 @@ public class UI_ShowMode : MonoBehaviour
                         break;
                     
                 }
-                CurFrame_FS.SetActive(true);
+                if (CurFrame_FS)
+                {
+                    CurFrame_FS.SetActive(true);
+                }
                 
                 break;
         }
