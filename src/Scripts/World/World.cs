@@ -251,10 +251,11 @@ public class World : MonoBehaviour
 
         Debug.Log("IE_ResetBattle  me:" + me + "  opp:" + opp + "  DB:" + UI.inst.player().DB_BATTLE_INFOS.Count);
 
-        while (me == null || UI.inst.playerB() == null || (UI.inst.player().DB_BATTLE_INFOS.Count == 0))
+        while (UI.inst.playerA() == null || UI.inst.playerB() == null || (UI.inst.player().DB_BATTLE_INFOS.Count == 0))
         {
             yield return null;
         }
+        me = UI.inst.playerA();
         opp = UI.inst.playerB();
 
         if (mainManager)
