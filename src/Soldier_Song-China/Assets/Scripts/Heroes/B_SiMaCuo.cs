@@ -83,7 +83,7 @@ public class B_SiMaCuo : HeroClass.Skill_Base {
 	
 	public override void SetParament_Server(){
 		//发送服务器信息			
-		Para1 = PickBlock1_Script.soldierScript.Team_Index;
+		Para1 = PickBlock2_Script.soldierScript.Team_Index;
 	}
 	
 	private SoldierScript fn_CopySoldier (SoldierScript teamSoldier,SoldierScript singleSoldier,int sid)
