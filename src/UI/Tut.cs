@@ -127,6 +127,7 @@ public class Tut : MonoBehaviour {
                 rectTrans.anchoredPosition = new Vector2(rectTrans.anchoredPosition.x, (labSmallRoot.childCount - child) * -labSmallHeight);
             }//這裡的labBigRect是使用已有資料,不是真的搜尋得到(狀態會不正確)
             openStateLabBigRect = labSmallRoot;
+            openStateLabBigID = labBigID;
         }
         nowSelectLabGroupScroll.sizeDelta = new Vector2(nowSelectLabGroupScroll.sizeDelta.x, nowSelectLabGroupScroll.childCount * labBigHeight + 320);
         nowSelectLabGroupScroll.anchoredPosition = new Vector2(0, posY);
