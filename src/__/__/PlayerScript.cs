@@ -278,7 +278,7 @@ public partial class PlayerScript : MonoBehaviour
 
     private void fn_CheckBaoZhuReplace()
     {
-        if (fn_isUseBauZhu(playerEquip2))
+        if (fn_isUseBauZhu(playerEquip) || fn_isUseBauZhu(playerEquip2))
             fn_CheckRecoverShield();
         else
             fn_HideShield();
