@@ -325,7 +325,7 @@ namespace KBEngine
         {
             this.fn_ShowFullScreenBlack(false);
             Debug.Log(string.Concat(new object[] { 
-                "返回训练士兵：", sTypeID, "  lastDate:", lastDate, "  错误代码：", errorID, "  查找列表：", KBEngine.Avatar.getJsonSoldierName(sTypeID), "  ContType:", this.SoldierID_CanUse.ContainsKey(sTypeID), "  CanUse:", this.SoldierID_CanUse[sTypeID]
+                "返回训练士兵：", sTypeID, "  lastDate:", lastDate, "  错误代码：", errorID, "  查找列表：", KBEngine.Avatar.getJsonSoldierName(sTypeID), "  ContType:", this.SoldierID_CanUse.ContainsKey(sTypeID), "  CanUse:", this.SoldierID_CanUse.ContainsKey(sTypeID) ? this.SoldierID_CanUse[sTypeID] : 0
              }));
             if (errorID <= 0)
             {
@@ -382,7 +382,7 @@ namespace KBEngine
             if (errorID == 0)
             {
                 this.sub_respRecruitEquip(equipID, lastDate, num);
-                if (Equip_SetParament.self.transform.parent.gameObject.activeSelf)
+                if ((Equip_SetParament.self != null) && Equip_SetParament.self.transform.parent.gameObject.activeSelf)
                 {
                     Equip_SetParament.self.fn_GotoListPos(this.fn_GetListPosID_Equip(equipID), true);
                 }
@@ -664,7 +664,7 @@ namespace KBEngine
                         int date = 0;
                         Dictionary<string, int> dictionary2 = this.fn_GetListInfo_Equip(equipID);
                         int num5 = ((dictionary2 != null) ? dictionary2["num"] : 0) + 1;
-                        this.fn_UpdateNewEquipOrUseItem(equipID, date, num5);
+                        this.fn_UpdateNewEquipOrUseItem(equipID, date, num5 - ((dictionary2 != null) ? dictionary2["num"] : 0));
                         if (Eq_SetParament.self != null)
                         {
                             Eq_SetParament.self.fn_UpdateItem(equipID);
