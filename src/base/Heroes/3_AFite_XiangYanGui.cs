@@ -239,7 +239,7 @@ public class A_XiangYan : HeroClass.Skill_Base{
     }
     
     public override void SetParament_Server() {
-        Para1 = PickBlock1_Script.soldierScript.sID;
+        Para1 = PickBlock2_Script.soldierScript.sID;
     }
 
     public override IEnumerator fn_SkillOut(int oID, int skillID, List<object> soldiersList, List<object> hpList, List<object> idList, Dictionary<int, Dictionary<int, List<Dictionary<string, int>>>> FightList)
