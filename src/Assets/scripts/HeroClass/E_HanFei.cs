@@ -84,7 +84,7 @@ public class E_HanFei : HeroClass.Skill_Base
 
 	public override void SetParament_Server() // 設定傳送的參數
 	{
-		Para1 = PickBlock1_Script.soldierScript.sID;
+		Para1 = PickBlock2_Script.soldierScript.sID;
 	}
 
 	// 取得結果 
