@@ -404,7 +404,7 @@ namespace KBEngine
         return;
       }
 
-      if ((UI_ShowMode.self && ChallengeFriend.self.isOpen()) || OneVsOneMain.self.isOpen())
+      if ((UI_ShowMode.self && ChallengeFriend.self.isOpen()) || (OneVsOneMain.self && OneVsOneMain.self.isOpen()))
         return;
       fn_CheckNextOpenFrame_Friend();
     }
