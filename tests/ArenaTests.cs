@@ -195,8 +195,8 @@ public class ArenaTests
     }
 
     // In the battle scene with bob, set up as the battle's entry does (World.fn_SetInitScene, fn_SetHeroInfoShow);
-    // what the scene would hold is set here while the battle's issue mends the stand-in's players: each player's
-    // opponent, and no placeholder children on them, so that their blocks get created.
+    // what the scene would hold is set here: each player's opponent, and no placeholder children on them, so that
+    // their blocks get created.
     static MainManager EnterBattle()
     {
         Game.Start("alice");

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Heroes, soldiers and equipment (issue 7): the hero page's lists, drags and replies.
+// Heroes, soldiers and equipment: the hero page's lists, drags and replies.
 public class HeroesTests
 {
     const string Page = "Canvas/B_HeroSetting/";

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The shop (issue 8): buy, recruit and renew; the shop list; using items; the gold-to-copper exchange.
+// The shop: buy, recruit and renew; the shop list; using items; the gold-to-copper exchange.
 public class ShopTests
 {
     const string Shop = "Canvas/G_Shop/List_Shop/Scrooll_Parent/";
