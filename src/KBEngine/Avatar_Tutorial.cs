@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 namespace KBEngine
 {
-	// 其他脚本调用、但各 Avatar 分部里都没有的成员
+	// 新手引导、教学关、任务与天梯请求、到期提示队列、战场与主界面的调试请求
 	public partial class Avatar
 	{
 		#region 新手引导
