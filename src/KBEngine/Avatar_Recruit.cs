@@ -14,29 +14,29 @@ namespace KBEngine
 
         public int fn_GetEquipHaveState(int EquipID)
         {
-            int num = 0;
+            int state = 0;
             if (this.Equip_Status.ContainsKey(EquipID))
             {
-                num = this.Equip_Status[EquipID];
+                state = this.Equip_Status[EquipID];
             }
-            return num;
+            return state;
         }
 
         public int fn_GetHeroHaveState(int HeroID)
         {
-            int num = 0;
+            int state = 0;
             if (this.HeroID_LastDate.ContainsKey(HeroID))
             {
                 if (this.HeroID_LastDate[HeroID] > 0)
                 {
-                    num = 1;
+                    state = 1;
                 }
                 else if (this.HeroID_LastDate[HeroID] == -1)
                 {
-                    num = 2;
+                    state = 2;
                 }
             }
-            return num;
+            return state;
         }
 
         private int GetListPos(List<Dictionary<string, int>> List, int id, string IdKey)
@@ -84,12 +84,12 @@ namespace KBEngine
 
         public void onEquipCollection(Dictionary<string, object> EQUIP_COLLECTION_LIST)
         {
-            List<object> list = (List<object>) EQUIP_COLLECTION_LIST["values"];
-            foreach (Dictionary<string, object> dictionary in list)
+            List<object> equipList = (List<object>) EQUIP_COLLECTION_LIST["values"];
+            foreach (Dictionary<string, object> equipInfo in equipList)
             {
-                int key = (int) dictionary["equipID"];
-                int num2 = (int) dictionary["status"];
-                this.Equip_Status.Add(key, num2);
+                int equipID = (int) equipInfo["equipID"];
+                int status = (int) equipInfo["status"];
+                this.Equip_Status.Add(equipID, status);
             }
             Debug.Log("收到宝物状态表：" + this.Equip_Status.Count);
         }
@@ -118,9 +118,9 @@ namespace KBEngine
 
         public void onHearsayStrategy(List<object> StrategyList)
         {
-            foreach (int num in StrategyList)
+            foreach (int strategyID in StrategyList)
             {
-                this.fn_AddStrategy(num);
+                this.fn_AddStrategy(strategyID);
             }
             Debug.Log("收到策略消息：" + this.StrategyList.Count);
         }
@@ -141,11 +141,11 @@ namespace KBEngine
                 }
                 else
                 {
-                    foreach (Dictionary<string, int> dictionary in this.List_Equip_Still)
+                    foreach (Dictionary<string, int> stillInfo in this.List_Equip_Still)
                     {
-                        if (dictionary["equipID"] == equipID)
+                        if (stillInfo["equipID"] == equipID)
                         {
-                            this.List_Equip_Still.Remove(dictionary);
+                            this.List_Equip_Still.Remove(stillInfo);
                             if (StayEquip_SetParament.self != null)
                             {
                                 StayEquip_SetParament.self.fn_CheckRemoveOneItem();
@@ -177,11 +177,11 @@ namespace KBEngine
 
         public void onRemoveHeroInfo(int heroID)
         {
-            foreach (Dictionary<string, int> dictionary in this.List_Hero_Still)
+            foreach (Dictionary<string, int> stillInfo in this.List_Hero_Still)
             {
-                if (dictionary["HeroID"] == heroID)
+                if (stillInfo["HeroID"] == heroID)
                 {
-                    this.List_Hero_Still.Remove(dictionary);
+                    this.List_Hero_Still.Remove(stillInfo);
                     if (StayHero_SetParament.self != null)
                     {
                         StayHero_SetParament.self.fn_CheckRemoveOneItem();
@@ -264,11 +264,11 @@ namespace KBEngine
             if (errorID == 0)
             {
                 Debug.Log("已成功辞退主将：" + heroID);
-                foreach (Dictionary<string, int> dictionary in this.List_Hero)
+                foreach (Dictionary<string, int> heroInfo in this.List_Hero)
                 {
-                    if (dictionary["HeroID"] == heroID)
+                    if (heroInfo["HeroID"] == heroID)
                     {
-                        this.List_Hero.Remove(dictionary);
+                        this.List_Hero.Remove(heroInfo);
                         this.HeroID_LastDate.Remove(heroID);
                         if (Hero_SetParament.self != null)
                         {
@@ -299,20 +299,20 @@ namespace KBEngine
 
         private void fn_SortEquipList()
         {
-            List<Dictionary<string, int>> collection = new List<Dictionary<string, int>>();
+            List<Dictionary<string, int>> items = new List<Dictionary<string, int>>();
             for (int i = 0x20; i <= 0x23; i++)
             {
-                foreach (Dictionary<string, int> dictionary in this.List_Equip)
+                foreach (Dictionary<string, int> equipInfo in this.List_Equip)
                 {
-                    if (dictionary["equipID"] == i)
+                    if (equipInfo["equipID"] == i)
                     {
-                        collection.Add(dictionary);
-                        this.List_Equip.Remove(dictionary);
+                        items.Add(equipInfo);
+                        this.List_Equip.Remove(equipInfo);
                         break;
                     }
                 }
             }
-            this.List_Equip.InsertRange(0, collection);
+            this.List_Equip.InsertRange(0, items);
         }
 
         public void respExchangeCoin(int Copper, int errorID)
@@ -324,17 +324,15 @@ namespace KBEngine
         public void respRecruitBarrack(int sTypeID, int lastDate, int errorID)
         {
             this.fn_ShowFullScreenBlack(false);
-            Debug.Log(string.Concat(new object[] { 
-                "返回训练士兵：", sTypeID, "  lastDate:", lastDate, "  错误代码：", errorID, "  查找列表：", KBEngine.Avatar.getJsonSoldierName(sTypeID), "  ContType:", this.SoldierID_CanUse.ContainsKey(sTypeID), "  CanUse:", this.SoldierID_CanUse.ContainsKey(sTypeID) ? this.SoldierID_CanUse[sTypeID] : 0
-             }));
+            Debug.Log("返回训练士兵：" + sTypeID + "  lastDate:" + lastDate + "  错误代码：" + errorID + "  查找列表：" + KBEngine.Avatar.getJsonSoldierName(sTypeID) + "  ContType:" + this.SoldierID_CanUse.ContainsKey(sTypeID) + "  CanUse:" + (this.SoldierID_CanUse.ContainsKey(sTypeID) ? this.SoldierID_CanUse[sTypeID] : 0));
             if (errorID <= 0)
             {
                 if (this.SoldierID_CanUse.ContainsKey(sTypeID))
                 {
                     if (this.SoldierID_CanUse[sTypeID] == 1)
                     {
-                        Dictionary<string, int> dictionary = this.List_Soldier[this.fn_GetListPosID_Soldier(sTypeID)];
-                        dictionary["lastDate"] = (lastDate == -1) ? -1 : (lastDate - LocalTime.GetDateNum());
+                        Dictionary<string, int> soldierInfo = this.List_Soldier[this.fn_GetListPosID_Soldier(sTypeID)];
+                        soldierInfo["lastDate"] = (lastDate == -1) ? -1 : (lastDate - LocalTime.GetDateNum());
                         if (Soldier_SetParament.self != null)
                         {
                             Soldier_SetParament.self.fn_UpdateItem(sTypeID);
@@ -342,19 +340,19 @@ namespace KBEngine
                     }
                     else
                     {
-                        foreach (Dictionary<string, int> dictionary2 in this.List_Soldier_Still)
+                        foreach (Dictionary<string, int> stillInfo in this.List_Soldier_Still)
                         {
-                            if (dictionary2["typeID"] == sTypeID)
+                            if (stillInfo["typeID"] == sTypeID)
                             {
-                                this.List_Soldier_Still.Remove(dictionary2);
+                                this.List_Soldier_Still.Remove(stillInfo);
                                 if (StaySoldier_SetParament.self != null)
                                 {
                                     StaySoldier_SetParament.self.fn_CheckRemoveOneItem();
                                 }
                                 this.SoldierID_CanUse[sTypeID] = 1;
-                                dictionary2["canUse"] = 1;
-                                dictionary2["lastDate"] = (lastDate == -1) ? -1 : (lastDate - LocalTime.GetDateNum());
-                                this.List_Soldier.Add(dictionary2);
+                                stillInfo["canUse"] = 1;
+                                stillInfo["lastDate"] = (lastDate == -1) ? -1 : (lastDate - LocalTime.GetDateNum());
+                                this.List_Soldier.Add(stillInfo);
                                 if (Soldier_SetParament.self != null)
                                 {
                                     Soldier_SetParament.self.fn_AddItem();
@@ -412,29 +410,29 @@ namespace KBEngine
             {
                 if (this.EquipID_CanUse[equipID] == 1)
                 {
-                    Dictionary<string, int> dictionary = this.List_Equip[this.fn_GetListPosID_Equip(equipID)];
-                    dictionary["lastDate"] = lastDate - LocalTime.GetDateNum();
-                    dictionary["num"] += num;
+                    Dictionary<string, int> equipInfo = this.List_Equip[this.fn_GetListPosID_Equip(equipID)];
+                    equipInfo["lastDate"] = lastDate - LocalTime.GetDateNum();
+                    equipInfo["num"] += num;
                     if (Equip_SetParament.self != null)
                     {
                         Equip_SetParament.self.fn_UpdateItem(equipID);
                     }
-                    this.fn_UpdateShopList(dictionary);
+                    this.fn_UpdateShopList(equipInfo);
                 }
                 else
                 {
-                    foreach (Dictionary<string, int> dictionary2 in this.List_Equip_Still)
+                    foreach (Dictionary<string, int> stillEquip in this.List_Equip_Still)
                     {
-                        if (dictionary2["equipID"] == equipID)
+                        if (stillEquip["equipID"] == equipID)
                         {
                             Dictionary<string, int> stillInfo = this.fn_GetListInfo_EquipStill(equipID);
                             this.EquipID_CanUse[equipID] = 1;
                             stillInfo["canUse"] = 1;
                             stillInfo["lastDate"] = lastDate - LocalTime.GetDateNum();
                             stillInfo["num"] = num;
-                            this.List_Equip_Still.Remove(dictionary2);
+                            this.List_Equip_Still.Remove(stillEquip);
                             StayEquip_SetParament.self.fn_CheckRemoveOneItem();
-                            this.List_Equip.Add(dictionary2);
+                            this.List_Equip.Add(stillEquip);
                             this.fn_SortEquipList();
                             if (Equip_SetParament.self != null)
                             {
@@ -466,20 +464,20 @@ namespace KBEngine
         public void respRecruitHero(int heroID, int errorID, int recruitDate, int recruitPriceType, int recruitePrice)
         {
             this.fn_ShowFullScreenBlack(false);
-            string str = (errorID == 0) ? "招募主将成功：" : "招募主将失败：";
-            Debug.Log(str + heroID + "  错误代码：" + errorID + "  查找列表：" + heroID);
+            string resultText = (errorID == 0) ? "招募主将成功：" : "招募主将失败：";
+            Debug.Log(resultText + heroID + "  错误代码：" + errorID + "  查找列表：" + heroID);
             if (errorID <= 0)
             {
-                foreach (Dictionary<string, int> dictionary in this.List_Hero_Still)
+                foreach (Dictionary<string, int> heroInfo in this.List_Hero_Still)
                 {
-                    if (dictionary["HeroID"] == heroID)
+                    if (heroInfo["HeroID"] == heroID)
                     {
-                        this.List_Hero_Still.Remove(dictionary);
+                        this.List_Hero_Still.Remove(heroInfo);
                         StayHero_SetParament.self.fn_CheckRemoveOneItem();
-                        dictionary["recruitDate"] = (recruitDate + this.DismissDayNum) - LocalTime.GetDateNum();
-                        dictionary["recruitPriceType"] = recruitPriceType;
-                        dictionary["recruitPrice"] = recruitePrice;
-                        this.List_Hero.Add(dictionary);
+                        heroInfo["recruitDate"] = (recruitDate + this.DismissDayNum) - LocalTime.GetDateNum();
+                        heroInfo["recruitPriceType"] = recruitPriceType;
+                        heroInfo["recruitPrice"] = recruitePrice;
+                        this.List_Hero.Add(heroInfo);
                         this.HeroID_LastDate[heroID] = -1;
                         if (Hero_SetParament.self != null)
                         {
@@ -494,7 +492,7 @@ namespace KBEngine
                         }
                         if (Dismiss_SetParament.self != null)
                         {
-                            Dismiss_SetParament.self.fn_AddNewDictList(dictionary);
+                            Dismiss_SetParament.self.fn_AddNewDictList(heroInfo);
                             Dismiss_SetParament.self.fn_AddItem();
                             Dismiss_SetParament.self.fn_RefurbishItems();
                         }
@@ -565,40 +563,38 @@ namespace KBEngine
 
         public void respVisitEquip(int VisitID, Dictionary<string, object> EQUIP_INFO, int OtherID_Count, int rata)
         {
-            Debug.Log(string.Concat(new object[] { 
-                "寻宝结果：0一无所获1宝物2专家3兵法：", VisitID, "  EQUIP_ID:", (int) EQUIP_INFO["equipID"], "  OtherID:", OtherID_Count, "  rata", rata
-             }));
-            string param = string.Empty;
+            Debug.Log("寻宝结果：0一无所获1宝物2专家3兵法：" + VisitID + "  EQUIP_ID:" + (int) EQUIP_INFO["equipID"] + "  OtherID:" + OtherID_Count + "  rata" + rata);
+            string resultText = string.Empty;
             int visitID = VisitID;
             int equipID = (int) EQUIP_INFO["equipID"];
             switch (VisitID)
             {
                 case 0:
-                    param = Localization.Get("IDS_INTERNAL_FindNone");
+                    resultText = Localization.Get("IDS_INTERNAL_FindNone");
                     Debug.Log("　　一无所获，获得运气+2");
                     break;
 
                 case 1:
                 {
                     string jsonEquipName = KBEngine.Avatar.getJsonEquipName(equipID);
-                    param = Localization.Get("IDS_INTERNAL_FindedEquip").Replace("xxx", Localization.Get(jsonEquipName));
+                    resultText = Localization.Get("IDS_INTERNAL_FindedEquip").Replace("xxx", Localization.Get(jsonEquipName));
                     if (this.EquipID_CanUse.ContainsKey(equipID))
                     {
                         if (this.EquipID_CanUse[equipID] == 1)
                         {
-                            Debug.Log(string.Concat(new object[] { "寻得已有宝物：", equipID, "  返还铜币：", OtherID_Count }));
+                            Debug.Log("寻得已有宝物：" + equipID + "  返还铜币：" + OtherID_Count);
                         }
                         else
                         {
-                            Debug.Log(string.Concat(new object[] { "寻得静候宝物：", equipID, "  复位静候时间:", EQUIP_INFO["lastDate"] }));
+                            Debug.Log("寻得静候宝物：" + equipID + "  复位静候时间:" + EQUIP_INFO["lastDate"]);
                         }
                         break;
                     }
-                    Dictionary<string, int> item = this.fn_Translate_Equip(EQUIP_INFO);
-                    this.List_Equip_Still.Add(item);
-                    int num4 = item["canUse"];
-                    Debug.Log("  equipID:  canUse:" + num4);
-                    this.EquipID_CanUse.Add(equipID, num4);
+                    Dictionary<string, int> equipInfo = this.fn_Translate_Equip(EQUIP_INFO);
+                    this.List_Equip_Still.Add(equipInfo);
+                    int canUse = equipInfo["canUse"];
+                    Debug.Log("  equipID:  canUse:" + canUse);
+                    this.EquipID_CanUse.Add(equipID, canUse);
                     Debug.Log("　　寻得新宝物：" + equipID);
                     if (StayEquip_SetParament.self != null)
                     {
@@ -613,38 +609,38 @@ namespace KBEngine
                     break;
                 }
                 case 2:
-                    param = Localization.Get("IDS_INTERNAL_MasterBx");
+                    resultText = Localization.Get("IDS_INTERNAL_MasterBx");
                     Debug.Log("遇到礼仪老师：" + OtherID_Count + "  输入4个秘技方法");
                     if (OtherID_Count == 0)
                     {
-                        param = param + Localization.Get("IDS_INTERNAL_MasterBx0");
+                        resultText = resultText + Localization.Get("IDS_INTERNAL_MasterBx0");
                     }
                     else if (OtherID_Count == 1)
                     {
-                        param = param + Localization.Get("IDS_INTERNAL_MasterBx1");
+                        resultText = resultText + Localization.Get("IDS_INTERNAL_MasterBx1");
                     }
                     else if (OtherID_Count == 2)
                     {
-                        param = param + Localization.Get("IDS_INTERNAL_MasterBx2");
+                        resultText = resultText + Localization.Get("IDS_INTERNAL_MasterBx2");
                     }
                     else if (OtherID_Count == 3)
                     {
-                        param = param + Localization.Get("IDS_INTERNAL_MasterBx3");
+                        resultText = resultText + Localization.Get("IDS_INTERNAL_MasterBx3");
                     }
                     break;
 
                 case 3:
                 {
-                    JsonData data = JSonLoader.self.GetTableRow_ByValue(JSonLoader.self.Book3_BaseList, "numId", OtherID_Count.ToString());
-                    string str2 = data["introduce"].ToString();
-                    param = Localization.Get("IDS_INTERNAL_FindedManual") + Localization.Get(str2);
+                    JsonData manual = JSonLoader.self.GetTableRow_ByValue(JSonLoader.self.Book3_BaseList, "numId", OtherID_Count.ToString());
+                    string introduce = manual["introduce"].ToString();
+                    resultText = Localization.Get("IDS_INTERNAL_FindedManual") + Localization.Get(introduce);
                     this.fn_AddStrategy(OtherID_Count);
-                    Debug.Log("寻得兵法策略 第" + OtherID_Count + "篇：" + str2);
+                    Debug.Log("寻得兵法策略 第" + OtherID_Count + "篇：" + introduce);
                     break;
                 }
                 case 6:
-                    param = Localization.Get("IDS_INTERNAL_AllEquip").Replace("xxx", OtherID_Count.ToString());
-                    Debug.Log(param);
+                    resultText = Localization.Get("IDS_INTERNAL_AllEquip").Replace("xxx", OtherID_Count.ToString());
+                    Debug.Log(resultText);
                     break;
 
                 default:
@@ -652,19 +648,19 @@ namespace KBEngine
                     {
                         if (VisitID == 4)
                         {
-                            param = Localization.Get("IDS_INTERNAL_GetRenShen");
-                            Debug.Log(param);
+                            resultText = Localization.Get("IDS_INTERNAL_GetRenShen");
+                            Debug.Log(resultText);
                         }
                         else if (VisitID == 5)
                         {
-                            param = Localization.Get("IDS_INTERNAL_GetZhenCha");
-                            Debug.Log(param);
+                            resultText = Localization.Get("IDS_INTERNAL_GetZhenCha");
+                            Debug.Log(resultText);
                         }
                         OtherID_Count = equipID;
                         int date = 0;
-                        Dictionary<string, int> dictionary2 = this.fn_GetListInfo_Equip(equipID);
-                        int num5 = ((dictionary2 != null) ? dictionary2["num"] : 0) + 1;
-                        this.fn_UpdateNewEquipOrUseItem(equipID, date, num5 - ((dictionary2 != null) ? dictionary2["num"] : 0));
+                        Dictionary<string, int> equipInfo = this.fn_GetListInfo_Equip(equipID);
+                        int count = ((equipInfo != null) ? equipInfo["num"] : 0) + 1;
+                        this.fn_UpdateNewEquipOrUseItem(equipID, date, count - ((equipInfo != null) ? equipInfo["num"] : 0));
                         if (Eq_SetParament.self != null)
                         {
                             Eq_SetParament.self.fn_UpdateItem(equipID);
@@ -672,40 +668,40 @@ namespace KBEngine
                     }
                     break;
             }
-            Finding.self.respWaitingFinding(2, visitID, OtherID_Count, param, false);
+            Finding.self.respWaitingFinding(2, visitID, OtherID_Count, resultText, false);
         }
 
         public void respVisitHero(int VisitID, Dictionary<string, object> HERO_INFO, int OtherID, int rata)
         {
             Debug.Log("寻将结果：1主将2老师3兵法：" + VisitID + "  OtherID:" + OtherID + "  rata:" + rata);
             int visitID = VisitID;
-            string param = string.Empty;
+            string resultText = string.Empty;
             bool isHero = VisitID == 4;
             switch (VisitID)
             {
                 case 0:
-                    param = Localization.Get("IDS_INTERNAL_FindNone");
+                    resultText = Localization.Get("IDS_INTERNAL_FindNone");
                     Debug.Log("一无所获，获得运气+2" + "  幸运为：" + rata);
                     break;
 
                 case 1:
                 {
-                    int key = (int) HERO_INFO["HeroID"];
-                    string jsonHeroName = KBEngine.Avatar.getJsonHeroName(key);
-                    param = global::Localization.Get("IDS_INTERNAL_FindedHero").Replace("xxx", global::Localization.Get(jsonHeroName));
-                    if (this.HeroID_LastDate.ContainsKey(key))
+                    int heroID = (int) HERO_INFO["HeroID"];
+                    string jsonHeroName = KBEngine.Avatar.getJsonHeroName(heroID);
+                    resultText = global::Localization.Get("IDS_INTERNAL_FindedHero").Replace("xxx", global::Localization.Get(jsonHeroName));
+                    if (this.HeroID_LastDate.ContainsKey(heroID))
                     {
-                        if (this.HeroID_LastDate[key] != -1)
+                        if (this.HeroID_LastDate[heroID] != -1)
                         {
-                            Debug.Log(string.Concat(new object[] { "寻得静候主将：", key, "  复位静候时间:", HERO_INFO["lastDate"], "  ", jsonHeroName }));
+                            Debug.Log("寻得静候主将：" + heroID + "  复位静候时间:" + HERO_INFO["lastDate"] + "  " + jsonHeroName);
                         }
                         break;
                     }
-                    Dictionary<string, int> item = this.fn_Translate_Hero(HERO_INFO);
-                    this.List_Hero_Still.Add(item);
-                    int num3 = item["lastDate"];
-                    this.HeroID_LastDate.Add(key, num3);
-                    Debug.Log("寻得新主将：" + key + "  " + jsonHeroName);
+                    Dictionary<string, int> heroInfo = this.fn_Translate_Hero(HERO_INFO);
+                    this.List_Hero_Still.Add(heroInfo);
+                    int lastDate = heroInfo["lastDate"];
+                    this.HeroID_LastDate.Add(heroID, lastDate);
+                    Debug.Log("寻得新主将：" + heroID + "  " + jsonHeroName);
                     if (StayHero_SetParament.self != null)
                     {
                         StayHero_SetParament.self.fn_AddItem();
@@ -718,67 +714,67 @@ namespace KBEngine
                     break;
                 }
                 case 2:
-                    param = Localization.Get("IDS_INTERNAL_MasterDr");
+                    resultText = Localization.Get("IDS_INTERNAL_MasterDr");
                     Debug.Log("遇到礼仪老师：" + OtherID);
                     if (OtherID == 0)
                     {
-                        param = param + Localization.Get("IDS_INTERNAL_MasterDr0");
+                        resultText = resultText + Localization.Get("IDS_INTERNAL_MasterDr0");
                     }
                     else if (OtherID == 1)
                     {
-                        param = param + Localization.Get("IDS_INTERNAL_MasterDr1");
+                        resultText = resultText + Localization.Get("IDS_INTERNAL_MasterDr1");
                     }
                     else if (OtherID == 2)
                     {
-                        param = param + Localization.Get("IDS_INTERNAL_MasterDr2");
+                        resultText = resultText + Localization.Get("IDS_INTERNAL_MasterDr2");
                     }
                     else if (OtherID == 3)
                     {
-                        param = param + Localization.Get("IDS_INTERNAL_MasterDr3");
+                        resultText = resultText + Localization.Get("IDS_INTERNAL_MasterDr3");
                     }
                     break;
 
                 case 3:
                 {
-                    JsonData data = JSonLoader.self.GetTableRow_ByValue(JSonLoader.self.Book3_BaseList, "numId", OtherID.ToString());
-                    string str2 = data["introduce"].ToString();
-                    param = global::Localization.Get("IDS_INTERNAL_FindedManual") + global::Localization.Get(str2);
+                    JsonData manual = JSonLoader.self.GetTableRow_ByValue(JSonLoader.self.Book3_BaseList, "numId", OtherID.ToString());
+                    string introduce = manual["introduce"].ToString();
+                    resultText = global::Localization.Get("IDS_INTERNAL_FindedManual") + global::Localization.Get(introduce);
                     this.fn_AddStrategy(OtherID);
                     Debug.Log("寻得主将策略：" + OtherID);
                     break;
                 }
                 case 4:
                 {
-                    string str3 = KBEngine.Avatar.getJsonHeroName((int) HERO_INFO["HeroID"]);
-                    param = global::Localization.Get("IDS_INTERNAL_HaveHero").Replace("xxx", global::Localization.Get(str3)).Replace("yyy", global::Localization.Get(UI_ShowMode.self.fn_GetHeroTypeKeyName(OtherID)));
-                    int num4 = (int) HERO_INFO["HeroID"];
-                    Debug.Log(param);
+                    string heroName = KBEngine.Avatar.getJsonHeroName((int) HERO_INFO["HeroID"]);
+                    resultText = global::Localization.Get("IDS_INTERNAL_HaveHero").Replace("xxx", global::Localization.Get(heroName)).Replace("yyy", global::Localization.Get(UI_ShowMode.self.fn_GetHeroTypeKeyName(OtherID)));
+                    int heroID = (int) HERO_INFO["HeroID"];
+                    Debug.Log(resultText);
                     this.fn_SetAndAdd_Poetry(OtherID, 1, 1);
-                    OtherID = num4;
+                    OtherID = heroID;
                     break;
                 }
             }
-            Finding.self.respWaitingFinding(1, visitID, OtherID, param, isHero);
+            Finding.self.respWaitingFinding(1, visitID, OtherID, resultText, isHero);
         }
 
         private void Sub_RemoveEquipList(int equipID)
         {
-            foreach (Dictionary<string, int> dictionary in this.List_Equip)
+            foreach (Dictionary<string, int> equipInfo in this.List_Equip)
             {
-                if (dictionary["equipID"] == equipID)
+                if (equipInfo["equipID"] == equipID)
                 {
-                    string str = JSonLoader.self.GetTableInfo(JSonLoader.self.HeroEquipList, equipID, "useId").ToString();
-                    if (str == "0")
+                    string useId = JSonLoader.self.GetTableInfo(JSonLoader.self.HeroEquipList, equipID, "useId").ToString();
+                    if (useId == "0")
                     {
-                        dictionary["lastDate"] = 0;
-                        dictionary["num"] = 0;
-                        this.fn_UpdateShopList(dictionary);
+                        equipInfo["lastDate"] = 0;
+                        equipInfo["num"] = 0;
+                        this.fn_UpdateShopList(equipInfo);
                         if (Eq_SetParament.self != null)
                         {
                             Eq_SetParament.self.fn_UpdateItem(equipID);
                         }
                     }
-                    this.List_Equip.Remove(dictionary);
+                    this.List_Equip.Remove(equipInfo);
                     if (Equip_SetParament.self != null)
                     {
                         Equip_SetParament.self.fn_CheckRemoveOneItem();
@@ -845,14 +841,14 @@ namespace KBEngine
         {
             if (this.fn_GetListInfo_Equip(equipID) == null)
             {
-                Dictionary<string, int> item = new Dictionary<string, int>();
-                item["equipID"] = equipID;
-                item["lastDate"] = date;
-                item["num"] = num;
-                item["canUse"] = (date > 0) ? 1 : 0;
-                item["useRec1"] = 0;
-                item["useRec2"] = 0;
-                item["useCurr"] = 0;
+                Dictionary<string, int> newInfo = new Dictionary<string, int>();
+                newInfo["equipID"] = equipID;
+                newInfo["lastDate"] = date;
+                newInfo["num"] = num;
+                newInfo["canUse"] = (date > 0) ? 1 : 0;
+                newInfo["useRec1"] = 0;
+                newInfo["useRec2"] = 0;
+                newInfo["useCurr"] = 0;
                 if (date > 0)
                 {
                     this.EquipID_CanUse.Add(equipID, 1);
@@ -861,25 +857,25 @@ namespace KBEngine
                         Book2_Equips.self.fn_RefurbishItems();
                     }
                 }
-                this.List_Equip.Add(item);
+                this.List_Equip.Add(newInfo);
                 this.fn_SortEquipList();
                 if (Equip_SetParament.self != null)
                 {
                     Equip_SetParament.self.fn_AddItem();
                     Equip_SetParament.self.fn_RefurbishItems();
                 }
-                this.fn_UpdateShopList(item);
+                this.fn_UpdateShopList(newInfo);
             }
             else
             {
-                Dictionary<string, int> dictionary = this.List_Equip[this.fn_GetListPosID_Equip(equipID)];
-                dictionary["lastDate"] = date;
-                dictionary["num"] += num;
+                Dictionary<string, int> equipInfo = this.List_Equip[this.fn_GetListPosID_Equip(equipID)];
+                equipInfo["lastDate"] = date;
+                equipInfo["num"] += num;
                 if (Equip_SetParament.self != null)
                 {
                     Equip_SetParament.self.fn_UpdateItem(equipID);
                 }
-                this.fn_UpdateShopList(dictionary);
+                this.fn_UpdateShopList(equipInfo);
             }
         }
     }
