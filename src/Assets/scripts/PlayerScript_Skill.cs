@@ -77,27 +77,27 @@ public partial class PlayerScript : MonoBehaviour
 
 	public int skl_SoldierShareHP_YJ(SoldierScript AttackSoldier, int YJ_TeamNum, int Damage)
 	{
-		int num = Mathf.Min(AttackSoldier.HitPoint, Damage);
-		for (byte b = 0; b < PlayerScript.LISTNUM_X; b = (byte)(b + 1))
+		int damageLeft = Mathf.Min(AttackSoldier.HitPoint, Damage);
+		for (byte x = 0; x < PlayerScript.LISTNUM_X; x = (byte)(x + 1))
 		{
-			for (byte b2 = 0; b2 < PlayerScript.LISTNUM_Y; b2 = (byte)(b2 + 1))
+			for (byte y = 0; y < PlayerScript.LISTNUM_Y; y = (byte)(y + 1))
 			{
-				SoldierScript soldierScript = Blocks[b, b2].soldierScript;
+				SoldierScript soldierScript = Blocks[x, y].soldierScript;
 				if ((bool)soldierScript && soldierScript.Team_Index == YJ_TeamNum)
 				{
-					int num2 = soldierScript.HitPoint - 1;
-					if (num > 0)
+					int spareHP = soldierScript.HitPoint - 1;
+					if (damageLeft > 0)
 					{
 						if (soldierScript.HitPoint > 1)
 						{
 							StartCoroutine(fn_SubSoldierMove(soldierScript.transform, AttackSoldier.transform.position, 20f));
-							if (num2 > num)
+							if (spareHP > damageLeft)
 							{
-								soldierScript.fn_UpdateHP(-num, string.Empty);
+								soldierScript.fn_UpdateHP(-damageLeft, string.Empty);
 								return 0;
 							}
-							soldierScript.fn_UpdateHP(-num2, string.Empty);
-							num -= num2;
+							soldierScript.fn_UpdateHP(-spareHP, string.Empty);
+							damageLeft -= spareHP;
 						}
 						continue;
 					}
@@ -105,7 +105,7 @@ public partial class PlayerScript : MonoBehaviour
 				}
 			}
 		}
-		return num;
+		return damageLeft;
 	}
 
 	public Transform fn_GetLevelUpSoldier(SoldierScript CurSoldier)
@@ -119,17 +119,17 @@ public partial class PlayerScript : MonoBehaviour
 		{
 			soldierClass = SoldierScript.SoldierClass.ADVANCED;
 		}
-		Transform[] array = new Transform[2];
-		int num = 0;
+		Transform[] candidates = new Transform[2];
+		int count = 0;
 		for (int i = 0; i < SoldierLibrary.Length; i++)
 		{
 			if ((bool)SoldierLibrary[i] && SoldierLibrary[i].GetComponent<SoldierScript>().soldierClass == soldierClass)
 			{
-				array[num] = SoldierLibrary[i].GetComponent<SoldierScript>().transform;
-				num++;
+				candidates[count] = SoldierLibrary[i].GetComponent<SoldierScript>().transform;
+				count++;
 			}
 		}
-		return (num <= 0) ? null : array[UnityEngine.Random.Range(0, num)];
+		return (count <= 0) ? null : candidates[UnityEngine.Random.Range(0, count)];
 	}
 
 	public void fn_SetSkillSealRound(int SealNum)
@@ -226,26 +226,26 @@ public partial class PlayerScript : MonoBehaviour
 
 	private void Sub_SetRenTu()
 	{
-		RectTransform component = Panel_RenTu.FindChild("Block1").GetComponent<RectTransform>();
-		RectTransform component2 = Panel_RenTu.FindChild("Block2").GetComponent<RectTransform>();
-		Text component3 = Panel_RenTu.FindChild("Text1").GetComponent<Text>();
-		Text component4 = Panel_RenTu.FindChild("Text2").GetComponent<Text>();
-		float x = component.FindChild("Fill").GetComponent<RectTransform>().sizeDelta.x;
-		int num = Mathf.Clamp(RenTu_Pow, 0, RenTu_CellPow);
-		int num2 = Mathf.Clamp(RenTu_Pow - RenTu_CellPow, 0, RenTu_CellPow);
-		component.sizeDelta = new Vector2((float)num / 20f * x, component.sizeDelta.y);
-		component2.sizeDelta = new Vector2((float)num2 / 20f * x, component2.sizeDelta.y);
-		component3.text = num.ToString();
-		component4.text = num2.ToString();
+		RectTransform block1 = Panel_RenTu.FindChild("Block1").GetComponent<RectTransform>();
+		RectTransform block2 = Panel_RenTu.FindChild("Block2").GetComponent<RectTransform>();
+		Text block1Text = Panel_RenTu.FindChild("Text1").GetComponent<Text>();
+		Text block2Text = Panel_RenTu.FindChild("Text2").GetComponent<Text>();
+		float fillWidth = block1.FindChild("Fill").GetComponent<RectTransform>().sizeDelta.x;
+		int cell1Pow = Mathf.Clamp(RenTu_Pow, 0, RenTu_CellPow);
+		int cell2Pow = Mathf.Clamp(RenTu_Pow - RenTu_CellPow, 0, RenTu_CellPow);
+		block1.sizeDelta = new Vector2(cell1Pow / 20f * fillWidth, block1.sizeDelta.y);
+		block2.sizeDelta = new Vector2(cell2Pow / 20f * fillWidth, block2.sizeDelta.y);
+		block1Text.text = cell1Pow.ToString();
+		block2Text.text = cell2Pow.ToString();
 	}
 
 	public void skl_RenTuPowerAdd(int value)
 	{
 		RenTu_Pow += value;
-		int num = 40;
-		if (RenTu_Pow > num)
+		int maxPow = 40;
+		if (RenTu_Pow > maxPow)
 		{
-			RenTu_Pow = num;
+			RenTu_Pow = maxPow;
 		}
 		Sub_SetRenTu();
 	}
@@ -261,8 +261,8 @@ public partial class PlayerScript : MonoBehaviour
 
 	private bool fn_TestRenTu()
 	{
-		SoldierScript component = PickBlock_1.GetComponent<BlockScript>().soldierScript;
-		return UsingRenTu && RenTu_Pow / RenTu_CellPow >= component.Team_ReadyTime && fn_TestLimitSoldierLV(component);
+		SoldierScript pickedSoldier = PickBlock_1.GetComponent<BlockScript>().soldierScript;
+		return UsingRenTu && RenTu_Pow / RenTu_CellPow >= pickedSoldier.Team_ReadyTime && fn_TestLimitSoldierLV(pickedSoldier);
 	}
 
 	private void Awake_SetSkillUI()
@@ -619,8 +619,8 @@ public partial class PlayerScript : MonoBehaviour
 	{
 		if (SkillPower_Max != 0)
 		{
-			float a = Mathf.Max(0.1f, (float)SkillPower / (float)SkillPower_Max * 100f);
-			Rect_PowerBar.sizeDelta = new Vector2(a, 8f);
+			float barWidth = Mathf.Max(0.1f, (float)SkillPower / SkillPower_Max * 100f);
+			Rect_PowerBar.sizeDelta = new Vector2(barWidth, 8f);
 			Rect_PowerBar.GetChild(0).GetComponent<Image>().color = ((SkillPower != SkillPower_Max) ? Color.white : new Color(1f, 0.6f, 0.24f));
 		}
 		else
@@ -703,9 +703,9 @@ public partial class PlayerScript : MonoBehaviour
 		SkillLimitSoldierLV = AVATAR.LimitSoldierLV;
 		Debug.Log("主将ID：" + hID + "  Name:" + HeroSkillData["heroName"] + "AVATAR.LimitSoldierLV:" + AVATAR.LimitSoldierLV);
 		Text_HeroName.text = Localization.Get(HeroSkillData["heroName"].ToString());
-		string value = HeroSkillData["skillName"].ToString();
-		SkillButtonScript.transform.GetChild(0).GetComponent<Text>().text = Localization.Get(value);
-		SkillTextAnim.transform.FindChild("Text_SkillName/SkillName").GetComponent<Text>().text = Localization.Get(value);
+		string skillName = HeroSkillData["skillName"].ToString();
+		SkillButtonScript.transform.GetChild(0).GetComponent<Text>().text = Localization.Get(skillName);
+		SkillTextAnim.transform.FindChild("Text_SkillName/SkillName").GetComponent<Text>().text = Localization.Get(skillName);
 		SkillTextAnim.transform.FindChild("HeroPic").GetComponent<Image>().sprite = Img_HeroPic.sprite;
 		int Consume_Dec = 0;
 		int CoolDown_Dec = 0;
@@ -718,12 +718,12 @@ public partial class PlayerScript : MonoBehaviour
 		SkillConsume_Org = SkillConsume;
 		MaxSkillNum = (int)HeroSkillData["useNum"];
 		Click_Drag = (int)HeroSkillData["click_drag"] == 0;
-		int num = (int)HeroSkillData["power"];
-		isSkillPowerMode = num > 0;
+		int power = (int)HeroSkillData["power"];
+		isSkillPowerMode = power > 0;
 		pickOne_DragTow = (int)HeroSkillData["pickOne"];
-		int abilityMaxLevel = AVATAR.GetAbilityMaxLevel((List<object>)AVATAR.getDefinedProperty("heroAbilitiesCell"), 6);
-		int abilityMaxLevel2 = AVATAR.GetAbilityMaxLevel((List<object>)AVATAR.getDefinedProperty("heroAbilitiesCell"), 4);
-		Debug.Log(">-----------------------  avatarName:" + AVATAR.avatarName + "  MP:" + abilityMaxLevel + "  CH:" + abilityMaxLevel2);
+		int moraleLevel = AVATAR.GetAbilityMaxLevel((List<object>)AVATAR.getDefinedProperty("heroAbilitiesCell"), 6);
+		int callHelpLevel = AVATAR.GetAbilityMaxLevel((List<object>)AVATAR.getDefinedProperty("heroAbilitiesCell"), 4);
+		Debug.Log(">-----------------------  avatarName:" + AVATAR.avatarName + "  MP:" + moraleLevel + "  CH:" + callHelpLevel);
 		if (spaceType != 4)
 		{
 			fn_SetInitForce();
@@ -736,7 +736,7 @@ public partial class PlayerScript : MonoBehaviour
 		{
 			BT_ConerR.SetActive(false);
 			BT_Power.SetActive(true);
-			SkillPower_Max = num;
+			SkillPower_Max = power;
 			fn_UpdatePowerMax(0);
 		}
 		else
