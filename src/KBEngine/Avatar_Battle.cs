@@ -787,19 +787,19 @@ namespace KBEngine
                     Debug.Log(text + "  AttPosY: " + KVP2.Key);
                     foreach (Dictionary<string, int> KVP3 in KVP2.Value)
                     {
-                        string text1 = "---- ";
+                        string entryText = "---- ";
                         foreach (KeyValuePair<string, int> KVP4 in KVP3)
                         {
                             if (KVP4.Key.Equals("oppSoldierID"))
                             {
                                 if (playerScript.oppScript.SoldiersSets.ContainsKey(KVP4.Value))
                                 {
-                                    text1 += playerScript.oppScript.SoldiersSets[KVP4.Value].soldierType + "  ";
+                                    entryText += playerScript.oppScript.SoldiersSets[KVP4.Value].soldierType + "  ";
                                 }
                             }
-                            text1 += KVP4.Key + "  " + KVP4.Value + "  ";
+                            entryText += KVP4.Key + "  " + KVP4.Value + "  ";
                         }
-                        Debug.Log(text1);
+                        Debug.Log(entryText);
                     }
                 }
             }
