@@ -239,8 +239,13 @@ public class CourtHomeTests
         Assert.DoesNotContain("reqVisit", Requests());
         Do("touch click Canvas/D_Home/BoxScript", "wait 0.5", "server player respVisitEquip [1,{\"equipID\":3,\"canUse\":1,\"lastDate\":-1,\"useRec1\":0,\"useRec2\":0,\"useCurr\":0,\"num\":1},3,2]", "wait 2");
         Assert.Equal("Canvas/D_Home/ContentBottom/Text_Content: 寻得神兵血石带钩", Game.Show("Canvas/D_Home/ContentBottom"));
+        // a ginseng found twice: one more each time, as the shop's row counts
+        for (int i = 0; i < 2; i++) Do("touch click Canvas/D_Home/BoxScript", "wait 0.5", "server player respVisitEquip [4,{\"equipID\":32},0,2]", "wait 2");
         for (int i = 0; i < 5; i++) Do("touch click Canvas/D_Home/BoxScript", "wait 0.5");
         Assert.Equal(5, Server.requests.Count(r => r.ToString().Contains("reqVisitEquip(0, 0)")));
         Assert.Equal("Canvas/D_Home/Text_MoreFind/Child0: (5/5)", Game.Show("Canvas/D_Home/Text_MoreFind"));
+        Do("click Canvas UI_ShowMode Click_QuickEnterScene 2", "wait 1");
+        const string ginseng = "Canvas/G_Shop/List_Shop/Scrooll_Parent/Ref_ItemCell_4/Img_Strength/Text_Num";
+        Assert.Equal(ginseng + ": 2", Game.Show(ginseng));
     }
 }

@@ -37,10 +37,10 @@ public class HeroesTests
         Program.Perform("wait 1");
         return me;
     }
-    static Avatar OpenHeroPage()
+    static Avatar OpenHeroPage(params string[] more)
     {
-        Avatar me = Login("onHeroInfoList", Heroes, "onBarrackInfoList", Barracks, "onEquipInfoList", Equips,
-            "onEquipCollection", "[{\"values\":[{\"equipID\":2,\"status\":2},{\"equipID\":4,\"status\":1}]}]", "onHearsayStrategy", "[[1]]");
+        Avatar me = Login(new[] { "onHeroInfoList", Heroes, "onBarrackInfoList", Barracks, "onEquipInfoList", Equips,
+            "onEquipCollection", "[{\"values\":[{\"equipID\":2,\"status\":2},{\"equipID\":4,\"status\":1}]}]", "onHearsayStrategy", "[[1]]" }.Concat(more).ToArray());
         Program.Perform("click Canvas UI_ShowMode Click_SwitchUIScene 7");
         Program.Perform("wait 1");
         return me;
@@ -87,6 +87,10 @@ public class HeroesTests
         Assert.Contains("Ref_ItemCell_1/Sprite_BG/Sprite_StaHp/Text_HP: 28", Game.Show(Page + "List_Heros/List_Heros_Main"));
         Assert.Contains("Text_Hero_HP: 30", Game.Show(Page + "List_Heros/List_Heros_Main/HeroPortrait_Parent"));
         Assert.Equal(5, me.Stamina);
+        // an update of a hero she doesn't hold (yet) changes none of her lists
+        Program.Perform("server player onUpdateHeroInfo [" + hero2.Replace("\"HeroID\":2", "\"HeroID\":5") + "]");
+        Assert.Equal(new[] { 1, 2 }, me.List_Hero.Select(h => h["HeroID"]));
+        Assert.Equal(0, me.fn_GetHeroHaveState(5));
 
         // a waiting hero's update and removal
         Program.Perform("server player onUpdateHeroInfo [" + hero2.Replace("\"HeroID\":2", "\"HeroID\":3").Replace("\"lastDate\":-1", "\"lastDate\":99990") + "]");
@@ -151,7 +155,10 @@ public class HeroesTests
     [Fact]
     public void InventoriesFollowTheServerAndARowOpensItsInfoPage()
     {
-        Avatar me = OpenHeroPage();
+        // a soldier's update at login, before the page's lists are built, shows once the soldier tab opens (no list yet,
+        // as at the app's start: statics outlive EngineLoop.Reset)
+        Soldier_SetParament.self = null;
+        Avatar me = OpenHeroPage("onUpdateBarrackInfo", "[{\"typeID\":2,\"canUse\":1,\"lastDate\":99000}]");
         Program.Perform("click Canvas/B_HeroSetting HeroConfig fn_ClickCurrentLabel 3");
         Program.Perform("server player onUpdateEquipInfo [{\"equipID\":4,\"canUse\":0,\"lastDate\":99000,\"useRec1\":0,\"useRec2\":0,\"useCurr\":0,\"num\":0}]");
         Assert.Equal(99000 - LocalTime.GetDateNum(), me.fn_GetListInfo_EquipStill(4)["lastDate"]);
@@ -162,6 +169,7 @@ public class HeroesTests
         Program.Perform("server player onUpdateBarrackInfo [{\"typeID\":3,\"canUse\":0,\"lastDate\":0}]");
         Program.Perform("click Canvas/B_HeroSetting HeroConfig fn_ClickCurrentLabel 2");
         Assert.Contains("Ref_ItemCell_1/Text_Name: 剑兵", Game.Show(Page + "List_Soldiers/List_Waiting"));
+        Assert.Contains("Ref_ItemCell_1/Text_DayStr/Child0: " + (99000 - LocalTime.GetDateNum()), Game.Show(Page + "List_Soldiers/List_Soldiers_Main"));
 
         Program.Perform("click Canvas/B_HeroSetting HeroConfig fn_ClickCurrentLabel 1");
         Program.Perform("touch down " + Page + "List_Heros/List_Heros_Main/Scrooll_Parent/Ref_ItemCell_1/Level_Bottom");

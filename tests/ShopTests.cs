@@ -142,5 +142,15 @@ public class ShopTests
         Program.Perform("set player copper 1050");
         Program.Perform("wait 1");
         Assert.Equal("Canvas/IF_MoneyInfo/I_Bottom_Copper/Icon_Copper/Child0: 1050\nCanvas/IF_MoneyInfo/I_Bottom_Gold/Icon_Gold/Child0: 95", Game.Show("Canvas/IF_MoneyInfo"));
+
+        // reopened with 95 gold the input stops there; once the server raises the gold, reopened, it goes on to 100
+        Program.Perform("touch click Canvas/G_Shop/List_Charge/Scrooll_Parent/Ref_ItemCell_0/BuyButton_Both");
+        Program.Perform("click Canvas/TransCopperScript TransCopper Click_AddMoney 200");
+        Assert.Equal("Canvas/TransCopperScript/InputText: 95", Game.Show("Canvas/TransCopperScript/InputText"));
+        Program.Perform("click Canvas/TransCopperScript TransCopper Click_SendTranslateCopper");
+        Program.Perform("set player gold 150");
+        Program.Perform("touch click Canvas/G_Shop/List_Charge/Scrooll_Parent/Ref_ItemCell_0/BuyButton_Both");
+        Program.Perform("click Canvas/TransCopperScript TransCopper Click_AddMoney 200");
+        Assert.Equal("Canvas/TransCopperScript/InputText: 100", Game.Show("Canvas/TransCopperScript/InputText"));
     }
 }
