@@ -509,4 +509,58 @@ public class SkillsTests
             Perform("touch down Player1_View/SkillButtonScript\ntouch up Player1_View/SkillButtonScript");
         Assert.Empty(EngineLoop.exceptions);
     }
+
+    // A pick skill's target is the block the finger is released on: its soldier (Xiang Yan, Guan Zhong, Han Fei: a
+    // single soldier), alice's team (Si Ma Cuo: a team with a soldier of its kind at its end) or bob's (Meng Jiang Nv),
+    // not the pressed block's. The field from a rejoin: alice's column team 1 (DAO 1, 4, 5) with DAO 6 behind it, 2
+    // (QIANG), 3 (DAO), row team 2 (DAO 7, 8, 9) beside 3; bob's row team 2 (101, 102, 103) and column team 1 (QIANG
+    // 104, 105, 106) in his column 5. The finger goes from soldier 3 to soldier 2, from team 1 to team 2.
+    [Theory]
+    [InlineData(39, "Player1/BlockRef02", "Player1/BlockRef01")]
+    [InlineData(22, "Player1/BlockRef02", "Player1/BlockRef01")]
+    [InlineData(61, "Player1/BlockRef02", "Player1/BlockRef01")]
+    [InlineData(37, "Player1/BlockRef06", "Player1/BlockRef04")]
+    [InlineData(67, "Player2/BlockRef05", "Player2/BlockRef01")]
+    public void APickSkillTakesTheBlockTheFingerIsReleasedOn(int hero, string down, string up)
+    {
+        static string Soldiers(int type, params (int id, int pos)[] s) { return string.Concat(s.Select(x => $",{{\"id\":{x.id},\"typeID\":{type},\"posID\":{x.pos},\"hp\":3}}")); }
+        Battle(hero);
+        Perform(Lines("Rejoin").Replace("\"heroID\":1,\"heroHp\":9", "\"heroID\":" + hero + ",\"heroHp\":9")
+            .Replace("\"hp\":2}", "\"hp\":2}" + Soldiers(1, (4, 6), (5, 12), (6, 18), (7, 3), (8, 4), (9, 5)))
+            .Replace("\"teamsInfoList\":{\"values\":[]}", "\"teamsInfoList\":{\"values\":[{\"teamID\":1,\"waitingTimes\":0,\"members\":[1,4,5]},{\"teamID\":2,\"waitingTimes\":0,\"members\":[7,8,9]}]}")
+            .Replace("\"posID\":2,\"hp\":3}", "\"posID\":2,\"hp\":3}" + Soldiers(2, (104, 5), (105, 11), (106, 17)))
+            .Replace("[101,102,103]}", "[101,102,103]},{\"teamID\":1,\"waitingTimes\":1,\"members\":[104,105,106]}"));
+        Perform($"""
+            touch down Player1_View/SkillButtonScript
+            touch up Player1_View/SkillButtonScript
+            touch down {down}
+            touch drag {up} 0 0
+            touch up {up}
+            """);
+        Assert.StartsWith("reqSkill(1, 2, 0, 0, ", Sent().Last());
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    // Wei Ran's skill moves a single soldier the way the finger drags it. A drag let go off the board (on the skill
+    // button) leaves his mode on with the round's picks shown, team 1's soldiers among them: a far drag from soldier 4 of
+    // team 1 sends nothing (it took its direction from the last drag's start); one from soldier 3 sends its move.
+    [Fact]
+    public void WeiRansDragFromATeamsSoldierSendsNothing()
+    {
+        Field(29);
+        Perform("""
+            touch down Player1_View/SkillButtonScript
+            touch up Player1_View/SkillButtonScript
+            touch down Player1/BlockRef02
+            touch drag Player1_View/SkillButtonScript 0 0
+            touch up Player1_View/SkillButtonScript
+            touch down Player1/BlockRef06
+            touch drag Player1/BlockRef06 200 0
+            touch up Player1/BlockRef06
+            """);
+        Assert.DoesNotContain(Sent(), r => r.StartsWith("reqSkill"));
+        Perform("touch down Player1/BlockRef02\ntouch drag Player1/BlockRef02 200 0\ntouch up Player1/BlockRef02");
+        Assert.StartsWith("reqSkill(1, 2, 4, 0, ", Sent().Last());
+        Assert.Empty(EngineLoop.exceptions);
+    }
 }
