@@ -201,23 +201,19 @@ public partial class HeroConfig : MonoBehaviour {
         this.gameObject.SetActive(true);
         Debug.Log("CurUseHeroID:" + player.CurHeroID_Base + "  goCurHero:" + goCurHero + "  ExtendListIsOpen:" + ExtendListIsOpen);
         //額外列表開啟中則直接收起
-        if (ExtendListIsOpen && goCurHero) {
-            StartCoroutine(IE_CloseExtendThenGotoHero());
+        if (goCurHero) {
+            StartCoroutine(IE_GotoCurHero(ExtendListIsOpen));
             ExtendListIsOpen = false;
-        }
-        
-        else if (goCurHero && List_Heros.gameObject.activeSelf) {
-            //取得列表列位置
-            int pos = player.fn_GetListPosID_Hero(player.CurHeroID_Base);
-            fn_GotoHeroPos(pos, false);
         }
     }
 
-    //收起額外列表後移動至目前英雄位置
-    private IEnumerator IE_CloseExtendThenGotoHero() {
-        yield return StartCoroutine(IE_CloseExtend(false, false));
-        KBEngine.Avatar player = UI.inst.player();
+    //移動至目前英雄位置（額外列表開啟中則先收起）
+    private IEnumerator IE_GotoCurHero(bool closeExtend) {
+        if (closeExtend)
+            yield return StartCoroutine(IE_CloseExtend(false, false));
         if (List_Heros.gameObject.activeSelf) {
+            //取得列表列位置
+            KBEngine.Avatar player = UI.inst.player();
             int pos = player.fn_GetListPosID_Hero(player.CurHeroID_Base);
             fn_GotoHeroPos(pos, false);
         }
