@@ -170,6 +170,10 @@ public class HeroesTests
         Program.Perform("click Canvas/B_HeroSetting HeroConfig fn_ClickCurrentLabel 2");
         Assert.Contains("Ref_ItemCell_1/Text_Name: 剑兵", Game.Show(Page + "List_Soldiers/List_Waiting"));
         Assert.Contains("Ref_ItemCell_1/Text_DayStr/Child0: " + (99000 - LocalTime.GetDateNum()), Game.Show(Page + "List_Soldiers/List_Soldiers_Main"));
+        // and back to usable
+        Program.Perform("server player onUpdateBarrackInfo [{\"typeID\":3,\"canUse\":1,\"lastDate\":-1}]");
+        Assert.DoesNotContain("剑兵", Game.Show(Page + "List_Soldiers/List_Waiting"));
+        Assert.Contains("Ref_ItemCell_2/Text_Name: 剑兵", Game.Show(Page + "List_Soldiers/List_Soldiers_Main"));
 
         Program.Perform("click Canvas/B_HeroSetting HeroConfig fn_ClickCurrentLabel 1");
         Program.Perform("touch down " + Page + "List_Heros/List_Heros_Main/Scrooll_Parent/Ref_ItemCell_1/Level_Bottom");

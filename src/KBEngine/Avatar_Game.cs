@@ -554,6 +554,18 @@ namespace KBEngine
 
                     }
                 }
+                else if (canUse == 1)
+                {
+                    List_Soldier_Still.RemoveAll(delegate(Dictionary<string, int> soldier) { return soldier["typeID"] == typeID; });
+                    if (StaySoldier_SetParament.self)
+                        StaySoldier_SetParament.self.fn_CheckRemoveOneItem();
+                    List_Soldier.Add(NewInfo);
+                    if (Soldier_SetParament.self)
+                    {
+                        Soldier_SetParament.self.fn_AddItem();
+                        Soldier_SetParament.self.fn_RefurbishItems();
+                    }
+                }
                 else
                 {
                     List_Soldier_Still[fn_GetListPosID_SoldierStill(typeID)] = NewInfo;
